@@ -1,0 +1,14 @@
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Binders;
+using VALNEVIK.Huxley.Services.API.Events;
+
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Binders
+{
+    using Validation.Containers;
+
+    /// <summary>
+    /// Connects the cash receipt event line rule container to ISAPICashReceiptEventLineBase.
+    /// </summary>
+    internal class CashReceiptEventLineValidationBinder : ObjectBinder<CashReceiptEventLineValidationOperationContainer, ISAPICashReceiptEventLineBase>
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Containers;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Binders;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Binders
+{
+    /// <summary>
+    /// Connects the pay superannuation event line rules to IPaySuperannuationEventLine. The body is
+    /// empty.
+    /// </summary>
+    internal class PaySuperannuationEventLineValidationBinder : ObjectBinder<PaySuperannuationEventLineValidationOperationContainer, IPaySuperannuationEventLine>
+    {
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Client;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Operations;
+using VALNEVIK.Huxley.API.Services.Core;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Rules;
+using VALNEVIK.Huxley.API.Services.Queries;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Initialization;
+using VALNEVIK.Huxley.Services.API.Entities;
+using VALNEVIK.Huxley.Services.API.Events;
+using VALNEVIK.Huxley.API.Utilities.DTO;
+using VALNEVIK.Huxley.API.Utilities.DTO.Request;
+using VALNEVIK.Huxley.Utilities.API;
+
+
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
+{
+	/// <summary>
+	/// Blocks deleting an account linked to sale or purchase events or to orders and quotes.
+	/// </summary>
+	public class AccountDeleteLinkedSaleOrPurchaseRule : DatabaseRule<IAccount>
+	{
+        #region Methods
+
+        public override IEnumerable<IValidationInitializationOperation> GetInitializationOperations(IAccount instance)
+        {
+            yield return new DoesAccountLinkedSaleOrPurchaseEventInitializationOperation(instance.Id, () => SetKey(instance.Id));
+        }
+
+        #endregion
+
+        #region Overrides
+
+        public override ValidationCodes DefaultFailureCode
+		{
+            get { return ValidationCodes.AccountHasLinkedSaleOrPurchaseOrders; }
+		}
+
+        public override Boolean Evaluate(IScopedDictionary context, IAccount value)
+        {
+            // The order and quote check runs first and fails without consulting the loaded result.
+            if (AccountRuleHelper.HasLinkedOrderQuotes(context, value))
+            {
+                return false;
+            }
+            
+            // An absent value defaults to false, so the rule passes.
+            return !context.GetScopedValue(Key, true, false);
+        }
+
+        #endregion
+	}
+}

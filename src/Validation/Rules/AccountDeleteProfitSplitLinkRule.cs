@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Rules;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Initialization;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Operations;
+using VALNEVIK.Huxley.Utilities.API;
+
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
+{
+    /// <summary>
+    /// Blocks deletion while a profit split allocation setup uses this account. The flag is read
+    /// from the key that the initialization operation set for the account id.
+    /// </summary>
+    public class AccountDeleteProfitSplitLinkRule : DatabaseRule<IAccount>
+    {
+        public override IEnumerable<IValidationInitializationOperation> GetInitializationOperations(IAccount instance)
+        {
+            yield return new DoesAccountLinkedProfitSplitAllocationInitializationOperation(instance.Id, () => SetKey(instance.Id));
+        }
+
+        public override ValidationCodes DefaultFailureCode => ValidationCodes.AccountDeleteInUsedByProfitSplitSetup;
+
+        public override bool Evaluate(IScopedDictionary context, IAccount value)
+        {
+            // The default false means a missing lookup result passes the rule. Only a stored true
+            // blocks the delete.
+            return !context.GetScopedValue(Key, true, false);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Rules;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.ValueObjects;
+using VALNEVIK.Huxley.Utilities.API;
+
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
+{
+    public class BankAccountNameExistsRule : PropertyRule<IBankingDetails>
+    {
+        public override ValidationCodes DefaultFailureCode => ValidationCodes.BankingDetailsBankAccountNameRequired;
+
+        public override bool Evaluate(IScopedDictionary context, IBankingDetails value)
+        {
+            // Missing details pass here and are left to BankingDetailExistsRule.
+            if (value == null) return true;
+
+            return !string.IsNullOrEmpty(value.AccountName);
+        }
+    }
+}

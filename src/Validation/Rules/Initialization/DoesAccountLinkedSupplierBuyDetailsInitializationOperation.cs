@@ -1,0 +1,26 @@
+using System;
+using VALNEVIK.Huxley.API.Operations;
+using VALNEVIK.Huxley.Utilities.API;
+using VALNEVIK.JalviBex.QueryRepository.Repositories;
+using VALNEVIK.JalviBex.QueryRepository.Utilities;
+
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Initialization
+{
+	/// <summary>
+	/// Registers a lazy check for whether any supplier buying detail is linked to the account.
+	/// </summary>
+	public class DoesAccountLinkedSupplierBuyDetailsInitializationOperation : DatabasePromiseInitializationOperation<SupplierBuyingDetailQueryRepository, bool>
+	{
+        private int AccountId { get; set; }
+
+        public DoesAccountLinkedSupplierBuyDetailsInitializationOperation(int accountId, Func<string> keyFactory) : base(keyFactory)
+		{
+            AccountId = accountId;
+		}
+
+        protected override bool Promise(IScopedDictionary context)
+        {
+            return Repository.HasAccountLinkedSupplierBuyingDetail(context.GetExecutionContext(), AccountId);
+        }
+	}
+}

@@ -1,0 +1,33 @@
+using JetBrains.Annotations;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Rules;
+using VALNEVIK.Huxley.API;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.Utilities.API;
+
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
+{
+    public class SuperFundBsbStringRequiredRule : ObjectRule<ISuperannuationFund>
+    {
+        public override ValidationCodes DefaultFailureCode => ValidationCodes.SuperFundBsbInvalid;
+
+        /// <summary>
+        /// Pay-super funds of type Fund need a non-blank BSB, reported with the same code as a
+        /// malformed BSB.
+        /// </summary>
+        public override bool Evaluate(IScopedDictionary context, ISuperannuationFund value)
+        {
+            if (!value.IsPaySuperFund)
+            {
+                // Fall back to regular account validation
+                return true;
+            }
+
+            if (value.FundType != SuperannuationFundType.Fund)
+            {
+                return true;
+            }
+
+            return !string.IsNullOrWhiteSpace(value.BankNumber);
+        }
+    }
+}

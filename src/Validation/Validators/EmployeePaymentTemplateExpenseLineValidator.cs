@@ -1,0 +1,22 @@
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Validators;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Operations;
+using VALNEVIK.Huxley.ValidationFramework.API.Binders;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Binders;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Binders;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Validator;
+
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Validators
+{
+    /// <summary>
+    /// Validates a single expense line. The template validator binds the same binder directly.
+    /// </summary>
+    internal class EmployeePaymentTemplateExpenseLineValidator:
+        ObjectValidator<IEmployeePaymentTemplateExpenseLine>
+    {
+        protected override IObjectBinder<IEmployeePaymentTemplateExpenseLine> DefaultBinder
+        {
+            get { return new EmployeePaymentTemplateExpenseLineValidationBinder(); }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Validators;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Operations;
+using VALNEVIK.Huxley.ValidationFramework.API.Binders;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Binders;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Binders;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Validator;
+
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Validators
+{
+    /// <summary>
+    /// Validates a single after-tax superannuation deduction line. The template validator binds the
+    /// same binder directly.
+    /// </summary>
+    internal class EmployeePaymentTemplateSuperannuationDeductionAfterTaxLineValidator:
+        ObjectValidator<IEmployeePaymentTemplateSuperannuationDeductionAfterTaxLine>
+    {
+        protected override IObjectBinder<IEmployeePaymentTemplateSuperannuationDeductionAfterTaxLine> DefaultBinder
+        {
+            get { return new EmployeePaymentTemplateSuperannuationDeductionAfterTaxLineValidationBinder(); }
+        }
+    }
+}
