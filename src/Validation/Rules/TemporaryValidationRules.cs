@@ -368,12 +368,20 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
         public override ValidationCodes DefaultFailureCode => (ValidationCodes)Reference.ValidationCodes.CustomerHasSales;
         public override Severity Severity => Severity.Warning;
 
-        /// <summary>
-        /// Supplies no initialization operations.
-        /// </summary>
         public override IEnumerable<IValidationInitializationOperation> GetInitializationOperations(TEntity instance)
         {
-            yield break;
+            yield return new DoesCardReferenceAnySalesInitializationOperation(instance.CardId.GetValueOrDefault(), () => SetKey(instance.CardId));
+        }
+
+        /// <summary>
+        /// Warns when the event's card is a customer that sales already refer to.
+        /// </summary>
+        public override bool Evaluate(IScopedDictionary context, TEntity transferEvent)
+        {
+            if (transferEvent?.CardId == null || context.GetCardById<ICardValidationProjection>(transferEvent.CardId)?.Type != CardType.Customer)
+                return true;
+
+            return !context.GetScopedValue(Key, true);
         }
     }
 

@@ -4,6 +4,10 @@ using VALNEVIK.Huxley.Utilities.API;
 
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Validators
 {
+    public interface IAggregateValidator
+    {
+    }
+
     public interface IAggregateValidator<TAggregate> : IValidator<TAggregate>, IAggregateValidator
     {
         /// <summary>

@@ -1,0 +1,3 @@
+// Namespaces of this program that some files import but from which they use no type.
+namespace VALNEVIK.JalviBex.Services.Utilities { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Payroll { internal static class NamespaceMarker { } }

@@ -1,0 +1,27 @@
+// Stand-in for the company-file database (a SQL server that can't be had here): an in-memory store
+// of entity objects that the host fills and the program's query repositories read with LINQ.
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+
+namespace VALNEVIK.Huxley.CompanyFile
+{
+    public class InMemoryCompanyFile
+    {
+        private readonly List<object> _entities = new List<object>();
+
+        public InMemoryCompanyFile Add(params object[] entities)
+        {
+            _entities.AddRange(entities);
+            return this;
+        }
+
+        /// <summary>Every stored entity that is a <typeparamref name="T"/>.</summary>
+        public IEnumerable<T> Query<T>() => _entities.OfType<T>();
+    }
+
+    public class ExecutionContext : IExecutionContext
+    {
+        public InMemoryCompanyFile CompanyFile { get; set; } = new InMemoryCompanyFile();
+    }
+}

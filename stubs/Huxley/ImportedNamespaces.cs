@@ -1,0 +1,12 @@
+// Stand-in: platform namespaces that the code imports but from which it uses no type (a using
+// directive needs the namespace to exist).
+namespace VALNEVIK.Huxley.API.Security { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.BusinessLayer { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.BusinessLayer.API { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.BusinessLayer.API.Security { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.BusinessComponent.Utilities { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.QueryExpressions { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.QueryExpressions.Fluent { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Utilities.Context { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Enums { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Enums.Payroll { internal static class NamespaceMarker { } }

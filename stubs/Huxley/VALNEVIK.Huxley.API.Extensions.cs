@@ -1,0 +1,48 @@
+// Stand-in for the platform's expression helpers (VALNEVIK.Huxley.API.Extensions).
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using VALNEVIK.Huxley.API.Projections;
+
+namespace VALNEVIK.Huxley.API.Extensions
+{
+    public static class ExpressionExtensions
+    {
+        /// <summary>
+        /// The member path an expression selects ("Amount.Value"); conversions are looked through,
+        /// a method call gives its name and the parameter itself gives an empty string.
+        /// </summary>
+        public static string GetName<T, TValue>(this Expression<Func<T, TValue>> expression)
+        {
+            var names = new List<string>();
+            var node = expression.Body;
+            while (node != null)
+            {
+                switch (node)
+                {
+                    case UnaryExpression unary when unary.NodeType == ExpressionType.Convert || unary.NodeType == ExpressionType.ConvertChecked || unary.NodeType == ExpressionType.TypeAs:
+                        node = unary.Operand;
+                        continue;
+                    case MemberExpression member:
+                        names.Insert(0, member.Member.Name);
+                        node = member.Expression;
+                        continue;
+                    case MethodCallExpression call:
+                        names.Insert(0, call.Method.Name);
+                        node = call.Object;
+                        continue;
+                }
+
+                break;
+            }
+
+            return string.Join(".", names);
+        }
+    }
+
+    public static class AccountProjectionExtensions
+    {
+        /// <summary>Transactions can be posted to detail accounts only, not to headers.</summary>
+        public static bool IsPostable(this IAccountValidationProjection account) => !account.IsHeader;
+    }
+}

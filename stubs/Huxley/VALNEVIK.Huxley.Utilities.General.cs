@@ -1,0 +1,12 @@
+// Stand-in for the platform's collection helpers (VALNEVIK.Huxley.Utilities.General).
+using System.Collections.Generic;
+using System.Linq;
+
+namespace VALNEVIK.Huxley.Utilities.General
+{
+    public static class EnumerableExtensions
+    {
+        /// <summary>True when the sequence has no element.</summary>
+        public static bool IsEmpty<T>(this IEnumerable<T> source) => !source.Any();
+    }
+}

@@ -1,0 +1,22 @@
+using VALNEVIK.Huxley.API.Operations;
+using VALNEVIK.Huxley.CompanyFile;
+using VALNEVIK.Huxley.Utilities.API;
+using VALNEVIK.Huxley.Utilities.Core;
+using VALNEVIK.JalviBex.Dynamic;
+
+namespace VALNEVIK.JalviBex.BusinessLayer.Tests
+{
+    /// <summary>
+    /// The host's part: a company file holding the given records, and a scope over it.
+    /// </summary>
+    internal static class CompanyFileContext
+    {
+        public static ScopedDictionary Scope(params object[] records) =>
+            new ScopedDictionary(new ExecutionContext { CompanyFile = new InMemoryCompanyFile().Add(records) });
+
+        public static Tree<IBusinessOperation> Tree(params object[] records) =>
+            new Tree<IBusinessOperation>(Scope(records));
+
+        public static T New<T>() where T : class => JalviBexDynamicType<T>.NewInstance();
+    }
+}
