@@ -9,4 +9,7 @@ namespace VALNEVIK.Huxley.QueryExpressions { internal static class NamespaceMark
 namespace VALNEVIK.Huxley.QueryExpressions.Fluent { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Utilities.Context { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Enums { internal static class NamespaceMarker { } }
-namespace VALNEVIK.Huxley.API.Enums.Payroll { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.ValueObjects { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Core.Entities { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Core.ValueObjects { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Core.Authentication { internal static class NamespaceMarker { } }

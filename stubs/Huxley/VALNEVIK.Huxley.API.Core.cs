@@ -18,4 +18,10 @@ namespace VALNEVIK.Huxley.API.Core
     {
         InMemoryCompanyFile CompanyFile { get; }
     }
+
+    /// <summary>A money amount.</summary>
+    public interface IAmount
+    {
+        decimal Value { get; }
+    }
 }

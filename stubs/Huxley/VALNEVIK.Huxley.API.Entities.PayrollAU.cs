@@ -46,4 +46,57 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         DateTime? StartDate { get; set; }
         DateTime? EndDate { get; set; }
     }
+
+    /// <summary>A payment of employees' super liabilities out of a cash account.</summary>
+    public interface IPaySuperannuationEvent : IBaseTransferEvent
+    {
+        int? AccountId { get; set; }
+        string EventId { get; set; }
+        DateTime DatedFrom { get; set; }
+        DateTime DatedTo { get; set; }
+        string Memo { get; set; }
+        IList<IPaySuperannuationEventLine> Lines { get; set; }
+    }
+
+    /// <summary>One paid super liability: a line of an employee's pay.</summary>
+    public interface IPaySuperannuationEventLine : IBusinessObject
+    {
+        int? AccountId { get; set; }
+        int EmployeePaymentEventId { get; set; }
+        int EmployeePaymentEventLineId { get; set; }
+        int SuperannuationFundId { get; set; }
+        bool IsReversal { get; set; }
+        IAmount Amount { get; set; }
+    }
+
+    /// <summary>
+    /// The fund types, as the number <see cref="ISuperannuationFund.FundType"/> holds.
+    /// </summary>
+    public static class SuperannuationFundType
+    {
+        /// <summary>A self-managed fund: it has its own ABN, electronic service address and bank account.</summary>
+        public const int Fund = 1;
+    }
+
+    public interface ISuperannuationFund : IAggregateRoot
+    {
+        string Description { get; set; }
+        string EmployerMembershipNumber { get; set; }
+        string ContactPhoneNumber { get; set; }
+        string Website { get; set; }
+        int FundType { get; set; }
+        bool IsPaySuperFund { get; set; }
+        string SuperProductAbn { get; set; }
+        string ElectronicServiceAddress { get; set; }
+        string BankNumber { get; set; }
+        string AccountNumber { get; set; }
+    }
+
+    public enum PayrollCategoryType
+    {
+        Wage,
+        P_SuperannuationMandatoryEmployerContribution,
+        P_SuperannuationVoluntaryEmployerContribution,
+        P_SuperannuationVoluntaryEmployeeContribution,
+    }
 }

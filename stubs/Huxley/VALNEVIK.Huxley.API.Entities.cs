@@ -58,5 +58,67 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         int BusinessEventId { get; set; }
         DateTime DateOccurred { get; set; }
+        int AccountId { get; set; }
+    }
+
+    /// <summary>An event that moves money to or from an account.</summary>
+    public interface IBaseTransferEvent : IBusinessEventBase
+    {
+        IAmount Amount { get; set; }
+    }
+
+    public enum AccountType
+    {
+        Asset,
+        Liability,
+        Equity,
+    }
+
+    public enum SubAccountType
+    {
+        Bank,
+        CreditCard,
+    }
+
+    public enum InventoryPoolType
+    {
+        EntryFeeVoucherInstances,
+        SeedVoucherInstances,
+    }
+
+    public interface IAddress
+    {
+        string Street { get; set; }
+        string City { get; set; }
+        string State { get; set; }
+        string PostalCode { get; set; }
+        string Country { get; set; }
+        string Email { get; set; }
+        string Phone01 { get; set; }
+    }
+
+    public enum CompanyDefaultFormType
+    {
+    }
+
+    /// <summary>The form a company uses by default for one form type.</summary>
+    public interface ICompanyDefaultForm : IAggregateRoot
+    {
+        CompanyDefaultFormType FormType { get; set; }
+        string FormName { get; set; }
+    }
+
+    /// <summary>The sender details a company's e-mails go out with.</summary>
+    public interface ICompanySendEmailProfile : IAggregateRoot
+    {
+        string FromName { get; set; }
+        string ReplyToEmail { get; set; }
+        string CctoEmail { get; set; }
+    }
+
+    public interface IIntCompanyPreferences : IAggregateRoot
+    {
+        bool IsOnlineEmail { get; set; }
+        ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }
     }
 }

@@ -2,7 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
+using VALNEVIK.Huxley.API.Configuration;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Projections;
+using VALNEVIK.Huxley.Core.Utilities;
 
 namespace VALNEVIK.Huxley.API.Extensions
 {
@@ -44,5 +47,17 @@ namespace VALNEVIK.Huxley.API.Extensions
     {
         /// <summary>Transactions can be posted to detail accounts only, not to headers.</summary>
         public static bool IsPostable(this IAccountValidationProjection account) => !account.IsHeader;
+    }
+
+    public static class AddressExtensions
+    {
+        /// <summary>
+        /// An address with no country is taken to be in the company's own region; otherwise its
+        /// country must be Australia.
+        /// </summary>
+        public static bool IsInAustralia(this IAddress address, ComplianceRegion complianceRegion) =>
+            string.IsNullOrWhiteSpace(address.Country)
+                ? complianceRegion == ComplianceRegion.Australia
+                : CountryResourceHelper.GetCountryCode(address.Country) == "AU";
     }
 }

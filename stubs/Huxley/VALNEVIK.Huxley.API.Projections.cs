@@ -2,6 +2,8 @@
 // of company-file records that the rules and services query.
 using System;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums.Payroll;
 
 namespace VALNEVIK.Huxley.API.Projections
 {
@@ -13,6 +15,10 @@ namespace VALNEVIK.Huxley.API.Projections
     public interface IAccountValidationProjection : IProjection
     {
         bool IsHeader { get; }
+        string Identifier { get; }
+        string Name { get; }
+        AccountType AccountType { get; }
+        SubAccountType SubType { get; }
     }
 
     public interface ICardValidationProjection : IProjection
@@ -29,12 +35,17 @@ namespace VALNEVIK.Huxley.API.Projections
         bool LockPeriods { get; }
         DateTime? LockDate { get; }
         bool WarnTransactionNoJobAssigned { get; }
+        bool WarnDuplicateCheque { get; }
     }
 
     public interface IAccountingPropertiesValidationProjection : IProjection
     {
         DateTime ConvertDate { get; }
         DateTime StartOfFinancialYear { get; }
+        int CurrentFiscalYear { get; }
+        int LastFiscalMonth { get; }
+        DateTime? LastRolloverDate { get; }
+        DateTime? RolloverReversalDate { get; }
     }
 
     /// <summary>One entitlement row of a role the current login holds.</summary>
@@ -44,5 +55,57 @@ namespace VALNEVIK.Huxley.API.Projections
         int EntitlementId { get; }
         bool DeltaToggle { get; }
         bool IsReadOnly { get; }
+    }
+
+    public interface IAccountProjection : IProjection
+    {
+        decimal? OpeningBalance { get; }
+    }
+
+    public interface IUserPreferencesValidationProjection
+    {
+        bool WarnBeforeRecordingPostDatedTransactions { get; }
+    }
+
+    public interface IPayrollCategoryProjection : IProjection
+    {
+        PayrollCategoryType Type { get; }
+    }
+
+    public interface IInventoryPoolProjection : IProjection
+    {
+        InventoryPoolType PoolType { get; }
+        bool IsClosed { get; }
+    }
+
+    /// <summary>
+    /// A super liability line of a pay: <see cref="IProjection.Id"/> is the employee payment event
+    /// line's id.
+    /// </summary>
+    public interface IPaySuperSummaryProjection : IProjection
+    {
+        int CardId { get; }
+        int PayrollCategoryId { get; }
+        int SuperannuationFundId { get; }
+        int FundType { get; }
+        string SuperProductName { get; }
+        bool IsLiabilityPaid { get; }
+    }
+
+    /// <summary>
+    /// The employee behind a super liability line, with the details a super payment sends:
+    /// <see cref="IProjection.Id"/> is the employee payment event line's id.
+    /// </summary>
+    public interface IPaySuperEmployeeProjection : IProjection
+    {
+        int CardId { get; }
+        string CardIdentifier { get; }
+        string FirstName { get; }
+        string LastName { get; }
+        DateTime? DateOfBirth { get; }
+        string TaxFileNumber { get; }
+        IAddress Address { get; }
+        string SuperProductId { get; }
+        SuperannuationContributionBasis PayrollContributionsBasis { get; }
     }
 }

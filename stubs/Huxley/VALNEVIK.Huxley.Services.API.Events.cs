@@ -6,5 +6,7 @@ namespace VALNEVIK.Huxley.Services.API.Events
     public interface ISAPIBaseTransferEvent : IBusinessEventBase
     {
         int? CardId { get; set; }
+        int? AccountId { get; set; }
+        string EventId { get; set; }
     }
 }

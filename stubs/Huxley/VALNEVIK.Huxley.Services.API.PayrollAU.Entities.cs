@@ -1,4 +1,6 @@
-// Stand-in for the platform's payroll service enums (VALNEVIK.Huxley.Services.API.PayrollAU.Entities).
+// Stand-in for the platform's payroll service enums and entities (VALNEVIK.Huxley.Services.API.PayrollAU.Entities).
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+
 namespace VALNEVIK.Huxley.Services.API.PayrollAU.Entities
 {
     public enum PaymentMethodEmployee
@@ -6,5 +8,9 @@ namespace VALNEVIK.Huxley.Services.API.PayrollAU.Entities
         Cash,
         Cheque,
         EFT,
+    }
+
+    public interface ISAPISuperannuationFund : ISuperannuationFund
+    {
     }
 }

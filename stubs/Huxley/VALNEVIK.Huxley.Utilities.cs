@@ -1,4 +1,9 @@
 // Stand-in for the platform's general utilities (VALNEVIK.Huxley.Utilities).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
 namespace VALNEVIK.Huxley.Utilities
 {
     public static class StringExtensions
@@ -6,5 +11,49 @@ namespace VALNEVIK.Huxley.Utilities
         /// <summary>The first <paramref name="length"/> characters, or the whole string when shorter.</summary>
         public static string Left(this string value, int length) =>
             value == null || value.Length <= length ? value : value.Substring(0, length);
+    }
+
+    public static class DateUtility
+    {
+        /// <summary>The time on the machine the services run on.</summary>
+        public static DateTime NowForServices() => DateTime.Now;
+
+        /// <summary>Whole years from <paramref name="dateOfBirth"/> to <paramref name="asOf"/>.</summary>
+        public static int GetAge(DateTime dateOfBirth, DateTime asOf)
+        {
+            var age = asOf.Year - dateOfBirth.Year;
+            return asOf.Date < dateOfBirth.Date.AddYears(age) ? age - 1 : age;
+        }
+    }
+
+    public static class EmailUtility
+    {
+        private static readonly Regex EmailAddress = new Regex(@"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+
+        /// <summary>
+        /// Whether the text is one e-mail address (name@domain.tld). No address is not a bad one:
+        /// null and empty pass, and whether one is required is left to the caller.
+        /// </summary>
+        public static bool IsValidEmailAddress(string email) =>
+            string.IsNullOrEmpty(email) || EmailAddress.IsMatch(email);
+    }
+
+    public static class TypeExtensions
+    {
+        /// <summary>
+        /// The interfaces a type names itself, in declaration order: not those it has only through
+        /// its base class or through another of its interfaces.
+        /// </summary>
+        public static IEnumerable<Type> GetDirectInterfaces(this Type type)
+        {
+            var all = type.GetInterfaces();
+            var inherited = new HashSet<Type>(all.SelectMany(a => a.GetInterfaces()));
+            if (type.BaseType != null)
+            {
+                inherited.UnionWith(type.BaseType.GetInterfaces());
+            }
+
+            return all.Where(a => !inherited.Contains(a));
+        }
     }
 }

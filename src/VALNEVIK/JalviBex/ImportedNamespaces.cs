@@ -1,3 +1,7 @@
 // Namespaces of this program that some files import but from which they use no type.
 namespace VALNEVIK.JalviBex.Services.Utilities { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Payroll { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.Core.Exceptions { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.QueryRepository.QueryObjects { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.Utilities.Utilities { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.PeriodClosingValidation { internal static class NamespaceMarker { } }

@@ -18,7 +18,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
                 // The copy address has no required or minimum-length rule, so it may be left
                 // empty, unlike the sender name and reply-to address. Where an address is given it
                 // must fit the e-mail format and stay within 255 characters.
-                return new[]
+                return new IValidationOperation<ICompanySendEmailProfile>[]
                 {
                     //FromName
                     MakePropertyRule(new StringRequiredRule(), a => a.FromName),

@@ -18,7 +18,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
                 // ToName has no required rule, so it may be empty, but it is capped at 40
                 // characters. The phone number is required and capped at 20 characters. Content is
                 // capped at 160 characters, the length of one standard SMS.
-                return new[]
+                return new IValidationOperation<ISmsMessageTo>[]
                 {
                     //ToName
                     MakePropertyRule(new StringNoLeadingSpacesRule(), a => a.ToName),

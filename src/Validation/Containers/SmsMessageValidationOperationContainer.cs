@@ -16,7 +16,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
             {
                 // The sender name is required, may not start or end with a space, and is capped at
                 // 40 characters, the same cap as the recipient name.
-                return new[]
+                return new IValidationOperation<ISmsMessage>[]
                 {
                     //FromName
                     MakePropertyRule(new StringRequiredRule(), a => a.FromName),

@@ -27,5 +27,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
         {
             get { return Severity.Warning; }
         }
+
+        /// <summary>
+        /// Voiding a saved transaction (its amount set to zero) cannot be undone, so it warns.
+        /// </summary>
+        public override bool Evaluate(IScopedDictionary context, TEntity transferEvent)
+        {
+            return transferEvent.IsNew || transferEvent.Amount == null || transferEvent.Amount.Value != decimal.Zero;
+        }
     }
 }

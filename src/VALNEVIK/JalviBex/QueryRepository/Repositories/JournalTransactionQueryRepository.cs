@@ -12,5 +12,10 @@ namespace VALNEVIK.JalviBex.QueryRepository.Repositories
             return executionContext.CompanyFile.Query<IJournalTransaction>()
                 .Any(a => a.BusinessEventId == businessEventId && a.DateOccurred < date);
         }
+
+        public bool AreThereAnyJournalTransactionsForAccount(IExecutionContext executionContext, int accountId)
+        {
+            return executionContext.CompanyFile.Query<IJournalTransaction>().Any(a => a.AccountId == accountId);
+        }
     }
 }

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.Utilities.API;
 
@@ -67,6 +70,58 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         public static IEnumerable<ILoginRoleEntitlementProjection> GetCurrentLoginRoleEntitlement(this IScopedDictionary context)
         {
             return context.Query<ILoginRoleEntitlementProjection>();
+        }
+
+        public static IDictionary<int, IAccountProjection> GetAccounts(this IScopedDictionary context)
+        {
+            return context.Query<IAccountProjection>().ToDictionary(a => a.Id);
+        }
+
+        /// <summary>
+        /// The region the company file is set up for (stored in it as a <see cref="ComplianceRegion"/> record).
+        /// </summary>
+        public static ComplianceRegion GetComplianceRegion(this IScopedDictionary context)
+        {
+            return context.Query<ComplianceRegion>().FirstOrDefault();
+        }
+
+        public static T GetCurrentUserPreferences<T>(this IScopedDictionary context) where T : class
+        {
+            return context.Query<T>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The time where the user is.
+        /// </summary>
+        public static DateTime GetClientTime(this IScopedDictionary context)
+        {
+            return DateTime.Now;
+        }
+
+        public static IEnumerable<IInventoryPoolProjection> GetInventoryPoolsByType(this IScopedDictionary context, InventoryPoolType poolType)
+        {
+            return context.Query<IInventoryPoolProjection>().Where(a => a.PoolType == poolType);
+        }
+
+        /// <summary>
+        /// The super liability line with the given employee payment event line id.
+        /// </summary>
+        public static T GetSuperSummariesByLineId<T>(this IScopedDictionary context, int lineId) where T : class, IProjection
+        {
+            return context.GetById<T>(lineId);
+        }
+
+        /// <summary>
+        /// The employees behind the super liability lines, keyed by employee payment event line id.
+        /// </summary>
+        public static IDictionary<int, IPaySuperEmployeeProjection> GetPaySuperEmployeeProjection(this IScopedDictionary context)
+        {
+            return context.Query<IPaySuperEmployeeProjection>().ToDictionary(a => a.Id);
+        }
+
+        public static IPaySuperEmployeeProjection GetPaySuperEmployeeProjectionById(this IScopedDictionary context, int lineId)
+        {
+            return context.GetById<IPaySuperEmployeeProjection>(lineId);
         }
     }
 }

@@ -1,0 +1,9 @@
+// Stand-in for the platform's configuration enums (VALNEVIK.Huxley.API.Configuration).
+namespace VALNEVIK.Huxley.API.Configuration
+{
+    /// <summary>The country whose rules (tax, payroll, addresses) a company file follows.</summary>
+    public enum ComplianceRegion
+    {
+        Australia,
+    }
+}
