@@ -8,8 +8,12 @@ namespace VALNEVIK.Huxley.BusinessComponent.Utilities { internal static class Na
 namespace VALNEVIK.Huxley.QueryExpressions { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.QueryExpressions.Fluent { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Utilities.Context { internal static class NamespaceMarker { } }
-namespace VALNEVIK.Huxley.API.Enums { internal static class NamespaceMarker { } }
-namespace VALNEVIK.Huxley.API.ValueObjects { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Core.Entities { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Core.ValueObjects { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Core.Authentication { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Enums.Payroll { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Services { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Core.Mathematics { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Core.Exceptions { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Core.Exceptions { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.BusinessLayer.Utilities { internal static class NamespaceMarker { } }

@@ -1,4 +1,5 @@
-// Stand-in for the platform's core entity and execution-context interfaces (VALNEVIK.Huxley.API.Core).
+// Stand-in for the platform's core entity and execution-context interfaces and its tracked values
+// (VALNEVIK.Huxley.API.Core).
 using VALNEVIK.Huxley.CompanyFile;
 
 namespace VALNEVIK.Huxley.API.Core
@@ -23,5 +24,16 @@ namespace VALNEVIK.Huxley.API.Core
     public interface IAmount
     {
         decimal Value { get; }
+    }
+
+    /// <summary>
+    /// A value an entity tracks, such as the stored state of a member before an edit; reads as the
+    /// value itself.
+    /// </summary>
+    public class TrackingReference<T>
+    {
+        public T Value { get; set; }
+
+        public static implicit operator T(TrackingReference<T> reference) => reference.Value;
     }
 }

@@ -100,3 +100,38 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         P_SuperannuationVoluntaryEmployeeContribution,
     }
 }
+
+namespace VALNEVIK.Huxley.API.Entities.PayrollAU
+{
+    public interface IEmployeePaymentEvent : IAggregateRoot
+    {
+        int? AccountId { get; set; }
+        string EventId { get; set; }
+        IList<IEmployeePaymentEventLineBase> Lines { get; set; }
+    }
+
+    public interface IEmployeePaymentEventLineBase
+    {
+    }
+
+    public interface IEmployeePaymentEventFinancialLine : IEmployeePaymentEventLineBase
+    {
+        decimal? Amount { get; set; }
+    }
+
+    public interface IEmployeePaymentEventHourlyLine : IEmployeePaymentEventLineBase
+    {
+        decimal Hours { get; set; }
+    }
+
+    public interface IEmployeePaymentEventHourlyWagesLine : IEmployeePaymentEventHourlyLine
+    {
+        int? EntitlementPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventEntitlementLine : IEmployeePaymentEventLineBase
+    {
+        int EntitlementPayrollCategoryId { get; set; }
+        decimal Hours { get; set; }
+    }
+}

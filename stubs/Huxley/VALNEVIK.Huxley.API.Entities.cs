@@ -1,6 +1,7 @@
 // Stand-in for the platform's entity interfaces and enums (VALNEVIK.Huxley.API.Entities).
 using System;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.ValueObjects;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
@@ -78,6 +79,8 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         Bank,
         CreditCard,
+        None,
+        BankingFinancial = Bank,
     }
 
     public enum InventoryPoolType
@@ -120,5 +123,71 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         bool IsOnlineEmail { get; set; }
         ICompanySendEmailProfile DefaultSendEmailProfile { get; set; }
+    }
+}
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    public interface IAccount : IAggregateRoot
+    {
+        string Identifier { get; set; }
+        int AccountNumber { get; set; }
+        int? ParentAccountId { get; set; }
+        bool IsHeader { get; set; }
+        bool IsCredit { get; set; }
+        bool IsProfitAndLossAccount { get; set; }
+        SubAccountType SubType { get; set; }
+        int? ForeignCurrencyId { get; set; }
+        TrackingReference<decimal> OpeningBalance { get; }
+    }
+
+    /// <summary>The bank file settings of a bank account, with its bank details.</summary>
+    public interface IAccountBankingDetails
+    {
+        int BankingDetailsId { get; set; }
+        string BankCode { get; set; }
+        string CompanyTradingName { get; set; }
+        string DirectEntryUserId { get; set; }
+        bool CreateBankFile { get; set; }
+        bool IncludeSelfBalancingTransaction { get; set; }
+        int BankAccountType { get; set; }
+        IBankingDetails BankDetails { get; set; }
+    }
+
+    public interface IAccountRegister : IBusinessObject
+    {
+        int Month { get; set; }
+    }
+
+    public interface IAccountBalance
+    {
+        int AccountId { get; set; }
+        decimal CurrentBalance { get; set; }
+    }
+
+    public interface ICompanySettings : IAggregateRoot
+    {
+        int SuperStatus { get; set; }
+    }
+
+    public enum ScheduleFrequency
+    {
+        Daily,
+        Weekly,
+        Fortnightly,
+        Semimonthly,
+        Tridaily,
+        Quadweekly,
+        Monthly,
+        Bimonthly,
+        Quarterly,
+        Fourthmonthly,
+        Semiannually,
+        Yearly,
+    }
+
+    public enum RepetitionType
+    {
+        UntilSpecifiedNoOfTimes = 1,
     }
 }

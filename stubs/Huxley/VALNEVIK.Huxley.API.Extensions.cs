@@ -47,6 +47,9 @@ namespace VALNEVIK.Huxley.API.Extensions
     {
         /// <summary>Transactions can be posted to detail accounts only, not to headers.</summary>
         public static bool IsPostable(this IAccountValidationProjection account) => !account.IsHeader;
+
+        /// <summary>An account kept in a currency other than the local one.</summary>
+        public static bool IsForeignCurrency(this IAccountProjection account) => account.ForeignCurrencyId.HasValue;
     }
 
     public static class AddressExtensions

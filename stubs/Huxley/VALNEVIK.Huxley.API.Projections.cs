@@ -1,6 +1,7 @@
 // Stand-in for the platform's read projections (VALNEVIK.Huxley.API.Projections): the read-only views
 // of company-file records that the rules and services query.
 using System;
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums.Payroll;
@@ -57,11 +58,6 @@ namespace VALNEVIK.Huxley.API.Projections
         bool IsReadOnly { get; }
     }
 
-    public interface IAccountProjection : IProjection
-    {
-        decimal? OpeningBalance { get; }
-    }
-
     public interface IUserPreferencesValidationProjection
     {
         bool WarnBeforeRecordingPostDatedTransactions { get; }
@@ -107,5 +103,89 @@ namespace VALNEVIK.Huxley.API.Projections
         IAddress Address { get; }
         string SuperProductId { get; }
         SuperannuationContributionBasis PayrollContributionsBasis { get; }
+    }
+}
+
+namespace VALNEVIK.Huxley.API.Projections
+{
+    public enum DefaultAccountSettingType
+    {
+        RetainedEarnings,
+        HistoricalBalancing,
+        AustralianDollar,
+        NonRepresentableCurrency,
+    }
+
+    public interface IDefaultAccountSettingProjection
+    {
+        DefaultAccountSettingType SettingType { get; }
+        int? AccountId { get; }
+    }
+
+    public interface IAccountProjection : IProjection
+    {
+        new int Id { get; set; }
+        string Identifier { get; }
+        string AccountName { get; }
+        int? AccountNumber { get; }
+        AccountType AccountType { get; }
+        SubAccountType SubType { get; }
+        short Level { get; }
+        int? ParentAccountId { get; set; }
+        bool IsHeader { get; }
+        bool IsCredit { get; set; }
+        bool IsProfitAndLossAccount { get; }
+        bool IsVisible { get; }
+        int? ForeignCurrencyId { get; set; }
+        decimal? OpeningBalance { get; }
+        decimal? OpeningBalanceForeign { get; }
+        int? TaxCodeId { get; }
+        int? ChangeCtr { get; }
+        DateTime? LastReconcileDate { get; }
+        IAccountBankingDetails BankingDetails { get; }
+    }
+
+    /// <summary>An account's cheque (or receipt) number sequence.</summary>
+    public interface ISequenceNumberProjection
+    {
+        int Id { get; set; }
+        int? ChangeCtr { get; set; }
+        int? AccountId { get; set; }
+        int SequenceNumberId { get; }
+        string Prefix { get; set; }
+        string FormatSpecifier { get; set; }
+        long LastNumber { get; set; }
+        long MaxValue { get; set; }
+        int EventType { get; set; }
+        int Type { get; set; }
+    }
+
+    /// <summary>The event ids (cheque numbers) already used on an account.</summary>
+    public interface IAllocatedAccountIdentifierSequenceNumberProjection
+    {
+        int AccountId { get; }
+        IEnumerable<string> EventIds { get; }
+    }
+
+    public interface ICompanyPreferencesProjection : IProjection
+    {
+        bool UseAlphaAccountIdentifier { get; }
+        bool AutoLogForCheques { get; }
+        bool AutoLogForDeposits { get; }
+    }
+
+    public interface ICompanySettingsProjection : IProjection
+    {
+        int SuperStatus { get; }
+    }
+
+    public interface ICompanyDefaultFormProjection : IProjection
+    {
+        CompanyDefaultFormType FormType { get; }
+        string FormName { get; }
+    }
+
+    public interface ILocationProjection : IProjection
+    {
     }
 }

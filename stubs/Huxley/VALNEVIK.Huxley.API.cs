@@ -1,4 +1,7 @@
-// Stand-in for the platform's validation code enum (VALNEVIK.Huxley.API): the codes this layer names.
+// Stand-in for the platform's validation and exception code enums and its exceptions (VALNEVIK.Huxley.API):
+// the codes this layer names.
+using System;
+
 namespace VALNEVIK.Huxley.API
 {
     public enum ValidationCodes
@@ -337,5 +340,31 @@ namespace VALNEVIK.Huxley.API
         EventDateIsNotInConversionPeriod,
         MaximumPercentageAmount,
         StringMustBeAtLeastMinLengthCharacters,
+    }
+
+    public enum ExceptionCodes
+    {
+        BusinessLogicException,
+        RecordNotFound,
+    }
+
+    /// <summary>A fault in the data a request works on, with the code that names it.</summary>
+    public class HuxleyDataException : Exception
+    {
+        public HuxleyDataException(ExceptionCodes code, string message, object data = null)
+            : base(message)
+        {
+            Code = code;
+        }
+
+        public ExceptionCodes Code { get; }
+    }
+
+    public class HuxleyDataNotFoundException : Exception
+    {
+        public HuxleyDataNotFoundException(string message)
+            : base(message)
+        {
+        }
     }
 }

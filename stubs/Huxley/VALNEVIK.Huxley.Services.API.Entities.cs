@@ -1,5 +1,7 @@
 // Stand-in for the platform's service entity interfaces (VALNEVIK.Huxley.Services.API.Entities).
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 
 namespace VALNEVIK.Huxley.Services.API.Entities
 {
@@ -15,5 +17,52 @@ namespace VALNEVIK.Huxley.Services.API.Entities
         string Identifier { get; set; }
         string Name { get; set; }
         string Description { get; set; }
+    }
+
+    /// <summary>
+    /// An account as edited: its new state, the stored state of the members an edit may change
+    /// (the Tracked members) and its bank details.
+    /// </summary>
+    public interface ISAPIAccount : IAccount
+    {
+        AccountType AccountType { get; set; }
+        int Level { get; set; }
+        decimal OpeningBalanceForeign { get; set; }
+        bool IsSwitchedFromHeaderAccount { get; set; }
+        IAccountBankingDetails BankingDetails { get; set; }
+        TrackingReference<string> TrackedIdentifier { get; }
+        TrackingReference<int?> TrackedParentId { get; }
+        TrackingReference<SubAccountType> TrackedSubType { get; }
+        TrackingReference<decimal> TrackedOpeningBalance { get; }
+        TrackingReference<decimal> TrackedOpeningBalanceForeign { get; }
+
+        void AddToOpenBalance(decimal amount, bool isCredit);
+    }
+
+    public interface ISAPIAccountBalance : IAccountBalance
+    {
+    }
+
+    public interface ISAPILocation : IAggregateRoot
+    {
+    }
+
+    public interface ISAPISequenceNumber : IAggregateRoot
+    {
+        int? ChangeCtr { get; set; }
+        long LastNumber { get; set; }
+    }
+
+    public interface ISAPIIdentifierSequence
+    {
+        string Prefix { get; set; }
+        string FormatSpecifier { get; set; }
+        long MaxValue { get; set; }
+        IdentifierSequenceEventType SequenceType { get; set; }
+    }
+
+    public interface ISAPIAccountIdentifierSequence : ISAPIIdentifierSequence, IAggregateRoot
+    {
+        int AccountId { get; set; }
     }
 }

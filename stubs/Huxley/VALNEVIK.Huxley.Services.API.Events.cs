@@ -9,4 +9,18 @@ namespace VALNEVIK.Huxley.Services.API.Events
         int? AccountId { get; set; }
         string EventId { get; set; }
     }
+
+    public interface ISAPICashPaymentEvent : ISAPIBaseTransferEvent
+    {
+        string EventId { get; set; }
+        decimal? Amount { get; set; }
+        decimal? EffectiveTaxAmount { get; set; }
+    }
+
+    public interface ISAPICashReceiptEvent : ISAPIBaseTransferEvent
+    {
+        string EventId { get; set; }
+        decimal? Amount { get; set; }
+        decimal? EffectiveTaxAmount { get; set; }
+    }
 }

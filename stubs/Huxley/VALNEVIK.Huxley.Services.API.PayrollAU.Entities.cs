@@ -13,4 +13,10 @@ namespace VALNEVIK.Huxley.Services.API.PayrollAU.Entities
     public interface ISAPISuperannuationFund : ISuperannuationFund
     {
     }
+
+    public interface ISAPIEmployeePaymentEvent : IEmployeePaymentEvent
+    {
+        int? CardId { get; set; }
+        decimal? Amount { get; set; }
+    }
 }

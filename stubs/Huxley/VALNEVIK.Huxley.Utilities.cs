@@ -24,6 +24,10 @@ namespace VALNEVIK.Huxley.Utilities
             var age = asOf.Year - dateOfBirth.Year;
             return asOf.Date < dateOfBirth.Date.AddYears(age) ? age - 1 : age;
         }
+
+        public static bool IsLastDayInMonth(DateTime date) => date.Day == DateTime.DaysInMonth(date.Year, date.Month);
+
+        public static DateTime GetLastDayOfThisMonth(DateTime date) => date.AddDays(DateTime.DaysInMonth(date.Year, date.Month) - date.Day);
     }
 
     public static class EmailUtility

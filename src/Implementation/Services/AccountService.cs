@@ -47,7 +47,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             ISAPIAccount aggregateRoot,
             IList<IAccountRegister> accountRegisters)
         {
-            var updatedTree = OnInsertOrUpdateItem(context, aggregateRoot);
+            var updatedTree = OnInsertOrUpdateItem(context, aggregateRoot, null);
             OnInsertItem(updatedTree, aggregateRoot, accountRegisters);
             return updatedTree;
         }

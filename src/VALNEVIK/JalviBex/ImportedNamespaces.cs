@@ -5,3 +5,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Core.Exceptions { internal static clas
 namespace VALNEVIK.JalviBex.QueryRepository.QueryObjects { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.Utilities.Utilities { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.PeriodClosingValidation { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.API.Protocol.Company { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.Dynamic.Entities.Projections { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.Base.Services { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.QueryRepository.Integration { internal static class NamespaceMarker { } }

@@ -123,5 +123,48 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         {
             return context.GetById<IPaySuperEmployeeProjection>(lineId);
         }
+
+        public static IAccountBalance GetAccountBalanceByAccountId(this IScopedDictionary context, int accountId)
+        {
+            return context.Query<IAccountBalance>().FirstOrDefault(a => a.AccountId == accountId);
+        }
+
+        public static IEnumerable<IAccountRegister> GetAccountRegistersOfAccount(this IScopedDictionary context)
+        {
+            return context.Query<IAccountRegister>();
+        }
+
+        public static IDictionary<DefaultAccountSettingType, IDefaultAccountSettingProjection> GetDefaultAccountSettings(this IScopedDictionary context)
+        {
+            return context.Query<IDefaultAccountSettingProjection>().ToDictionary(a => a.SettingType);
+        }
+
+        public static IDictionary<int, ISequenceNumberProjection> GetAccountIdentifierSequences(this IScopedDictionary context)
+        {
+            return context.Query<ISequenceNumberProjection>().ToDictionary(a => a.Id);
+        }
+
+        /// <summary>
+        /// The event ids (cheque numbers) already used, by account id.
+        /// </summary>
+        public static IDictionary<int, IAllocatedAccountIdentifierSequenceNumberProjection> GetAllocatedAccountIdentifierSequenceNumbers(this IScopedDictionary context)
+        {
+            return context.Query<IAllocatedAccountIdentifierSequenceNumberProjection>().ToDictionary(a => a.AccountId);
+        }
+
+        public static ICompanySettingsProjection GetCompanySettings(this IScopedDictionary context)
+        {
+            return context.Query<ICompanySettingsProjection>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Registers the company preferences under <see cref="ScopedValues.BuildCompanyPreferencesMap"/>,
+        /// read from the company file when first taken from the scope.
+        /// </summary>
+        public static void BuildCompanyPreferencesMap(this IScopedDictionary context)
+        {
+            context.SetScopedValue(ScopedValues.BuildCompanyPreferencesMap,
+                new Lazy<ICompanyPreferencesProjection>(() => context.GetCompanyPreferences<ICompanyPreferencesProjection>()));
+        }
     }
 }

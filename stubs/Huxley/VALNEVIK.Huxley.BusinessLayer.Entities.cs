@@ -1,0 +1,129 @@
+// Stand-in for the platform's concrete entity classes (VALNEVIK.Huxley.BusinessLayer.Entities): an
+// account over its stored columns, its bank file detail and its balance row.
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.Services.API.Entities;
+
+namespace VALNEVIK.Huxley.BusinessLayer.Entities
+{
+    /// <summary>
+    /// An account record. The stored columns (RecordID, AcctType, SubAcctType, ChartLevel, ParentPtr,
+    /// ConversionOpeningBalance...) back the members of <see cref="ISAPIAccount"/>.
+    /// </summary>
+    public class Account : ISAPIAccount
+    {
+        public int RecordID { get; set; }
+        public bool IsNew { get; set; }
+        public string Identifier { get; set; }
+        public string AccountName { get; set; }
+        public int AccountNumber { get; set; }
+        public short AcctType { get; set; }
+        public short SubAcctType { get; set; }
+        public short ChartLevel { get; set; }
+        public int? ParentPtr { get; set; }
+        public bool IsHeader { get; set; }
+        public bool IsCredit { get; set; }
+        public bool IsProfitAndLossAccount { get; set; }
+        public bool IsSwitchedFromHeaderAccount { get; set; }
+        public bool IsVisible { get; set; }
+        public int? ForeignCurrencyId { get; set; }
+        public int? TaxCodeId { get; set; }
+        public int? ChangeCtr { get; set; }
+        public DateTime? LastReconcileDate { get; set; }
+        public decimal ConversionOpeningBalanceForeign { get; set; }
+        public IAccountBankingDetails BankingDetails { get; set; }
+        public ICollection<AccountBankDetail> AccountBankDetail { get; } = new List<AccountBankDetail>();
+
+        public TrackingReference<decimal> OpeningBalance { get; } = new TrackingReference<decimal>();
+        public TrackingReference<string> TrackedIdentifier { get; } = new TrackingReference<string>();
+        public TrackingReference<int?> TrackedParentId { get; } = new TrackingReference<int?>();
+        public TrackingReference<SubAccountType> TrackedSubType { get; } = new TrackingReference<SubAccountType>();
+        public TrackingReference<decimal> TrackedOpeningBalance { get; } = new TrackingReference<decimal>();
+        public TrackingReference<decimal> TrackedOpeningBalanceForeign { get; } = new TrackingReference<decimal>();
+
+        public decimal ConversionOpeningBalance
+        {
+            get => OpeningBalance.Value;
+            set => OpeningBalance.Value = value;
+        }
+
+        public int Id
+        {
+            get => RecordID;
+            set => RecordID = value;
+        }
+
+        public AccountType AccountType
+        {
+            get => (AccountType)AcctType;
+            set => AcctType = (short)value;
+        }
+
+        public SubAccountType SubType
+        {
+            get => (SubAccountType)SubAcctType;
+            set => SubAcctType = (short)value;
+        }
+
+        public int Level
+        {
+            get => ChartLevel;
+            set => ChartLevel = (short)value;
+        }
+
+        public int? ParentAccountId
+        {
+            get => ParentPtr;
+            set => ParentPtr = value;
+        }
+
+        public decimal OpeningBalanceForeign
+        {
+            get => ConversionOpeningBalanceForeign;
+            set => ConversionOpeningBalanceForeign = value;
+        }
+
+        /// <summary>Adds the amount when its side matches the account's side, else subtracts it.</summary>
+        public void AddToOpenBalance(decimal amount, bool isCredit)
+        {
+            OpeningBalance.Value += isCredit == IsCredit ? amount : -amount;
+        }
+    }
+
+    /// <summary>The bank file settings stored with a bank account.</summary>
+    public class AccountBankDetail
+    {
+        public int RecordID { get; set; }
+        public string BankCode { get; set; }
+        public string CompanyTradingName { get; set; }
+        public string DirectEntryUserId { get; set; }
+        public bool CreateBankFile { get; set; }
+        public bool IncludeSelfBalancingTransaction { get; set; }
+        public int BankAccountType { get; set; }
+        public BankingDetails BankingDetails { get; set; }
+    }
+
+    public class BankingDetails
+    {
+        public string AccountName { get; set; }
+        public string AccountNumber { get; set; }
+        public string BankName { get; set; }
+        public string BankNumber { get; set; }
+        public string ABAAccountNumber { get; set; }
+        public string FinancialInstitutionName { get; set; }
+        public string Detail1 { get; set; }
+        public string Detail2 { get; set; }
+        public string Detail3 { get; set; }
+    }
+
+    /// <summary>An account's balance row.</summary>
+    public class AccountBalance : ISAPIAccountBalance
+    {
+        public int AccountId { get; set; }
+        public decimal CurrentBalance { get; set; }
+        public decimal CurrentBalanceForeign { get; set; }
+        public int? ForeignCurrencyId { get; set; }
+    }
+}
