@@ -12,14 +12,12 @@ namespace VALNEVIK.Huxley.Services.API.Events
 
     public interface ISAPICashPaymentEvent : ISAPIBaseTransferEvent
     {
-        string EventId { get; set; }
         decimal? Amount { get; set; }
         decimal? EffectiveTaxAmount { get; set; }
     }
 
     public interface ISAPICashReceiptEvent : ISAPIBaseTransferEvent
     {
-        string EventId { get; set; }
         decimal? Amount { get; set; }
         decimal? EffectiveTaxAmount { get; set; }
     }
