@@ -7,7 +7,6 @@ namespace VALNEVIK.Huxley.BusinessLayer.API.Security { internal static class Nam
 namespace VALNEVIK.Huxley.BusinessComponent.Utilities { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.QueryExpressions { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.QueryExpressions.Fluent { internal static class NamespaceMarker { } }
-namespace VALNEVIK.Huxley.Utilities.Context { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Core.Entities { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Core.ValueObjects { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Core.Authentication { internal static class NamespaceMarker { } }
@@ -17,3 +16,12 @@ namespace VALNEVIK.Huxley.API.Core.Mathematics { internal static class Namespace
 namespace VALNEVIK.Huxley.API.Core.Exceptions { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Core.Exceptions { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.BusinessLayer.Utilities { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Client { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Database.Utilities { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Services.Core { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Services.Queries { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Utilities.DTO { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Utilities.DTO.Events.BusinessEventBase { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Utilities.DTO.Request { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Configuration.API { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Configuration.API.Keys { internal static class NamespaceMarker { } }

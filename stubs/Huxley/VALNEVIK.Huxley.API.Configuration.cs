@@ -5,5 +5,13 @@ namespace VALNEVIK.Huxley.API.Configuration
     public enum ComplianceRegion
     {
         Australia,
+        NewZealand,
+    }
+
+    /// <summary>The product edition a company file is licensed for.</summary>
+    public enum ProductCode
+    {
+        MoneyManager = 1,
+        SmallBusinessManager,
     }
 }

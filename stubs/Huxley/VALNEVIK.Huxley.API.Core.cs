@@ -20,6 +20,12 @@ namespace VALNEVIK.Huxley.API.Core
         InMemoryCompanyFile CompanyFile { get; }
     }
 
+    /// <summary>An amount that can be changed in place.</summary>
+    public interface IMutableAmount
+    {
+        decimal Value { get; set; }
+    }
+
     /// <summary>A money amount.</summary>
     public interface IAmount
     {
@@ -35,5 +41,10 @@ namespace VALNEVIK.Huxley.API.Core
         public T Value { get; set; }
 
         public static implicit operator T(TrackingReference<T> reference) => reference.Value;
+    }
+
+    /// <summary>A tracked money amount that can also be changed in place as an amount.</summary>
+    public class TrackingAmount : TrackingReference<decimal>, IMutableAmount
+    {
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the platform's entity interfaces and enums (VALNEVIK.Huxley.API.Entities).
 using System;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.ValueObjects;
 
 namespace VALNEVIK.Huxley.API.Entities
@@ -68,11 +69,18 @@ namespace VALNEVIK.Huxley.API.Entities
         IAmount Amount { get; set; }
     }
 
+    /// <summary>The account type; its number is the first digit of a numeric account identifier ("1-1100").</summary>
     public enum AccountType
     {
-        Asset,
-        Liability,
-        Equity,
+        None = 0,
+        Asset = 1,
+        Liability = 2,
+        Equity = 3,
+        Income = 4,
+        CostOfSales = 5,
+        Expense = 6,
+        OtherIncome = 8,
+        OtherExpense = 9,
     }
 
     public enum SubAccountType
@@ -81,6 +89,7 @@ namespace VALNEVIK.Huxley.API.Entities
         CreditCard,
         None,
         BankingFinancial = Bank,
+        Credit = CreditCard,
     }
 
     public enum InventoryPoolType
@@ -131,14 +140,24 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface IAccount : IAggregateRoot
     {
         string Identifier { get; set; }
+        string AccountName { get; set; }
+        string AccountantLinkCode { get; set; }
+        string AccountDescription { get; set; }
         int AccountNumber { get; set; }
+        AccountType AccountType { get; set; }
+        int Level { get; set; }
         int? ParentAccountId { get; set; }
         bool IsHeader { get; set; }
         bool IsCredit { get; set; }
+        bool IsSystem { get; set; }
+        bool IsPostable { get; set; }
+        bool IsVisible { get; set; }
+        bool IsBalanceSheetAccount { get; set; }
         bool IsProfitAndLossAccount { get; set; }
         SubAccountType SubType { get; set; }
+        int? TaxCodeId { get; set; }
         int? ForeignCurrencyId { get; set; }
-        TrackingReference<decimal> OpeningBalance { get; }
+        TrackingAmount OpeningBalance { get; }
     }
 
     /// <summary>The bank file settings of a bank account, with its bank details.</summary>
@@ -154,15 +173,20 @@ namespace VALNEVIK.Huxley.API.Entities
         IBankingDetails BankDetails { get; set; }
     }
 
+    /// <summary>Monthly activity and adjustments posted to an account.</summary>
     public interface IAccountRegister : IBusinessObject
     {
         int Month { get; set; }
+        int AccountId { get; set; }
+        decimal Activity { get; set; }
+        decimal Adjustment { get; set; }
     }
 
     public interface IAccountBalance
     {
         int AccountId { get; set; }
         decimal CurrentBalance { get; set; }
+        decimal CurrentBalanceForeign { get; set; }
     }
 
     public interface ICompanySettings : IAggregateRoot
@@ -189,5 +213,95 @@ namespace VALNEVIK.Huxley.API.Entities
     public enum RepetitionType
     {
         UntilSpecifiedNoOfTimes = 1,
+    }
+
+    /// <summary>Budget amounts of an account.</summary>
+    public interface IAccountBudget : IBusinessObject
+    {
+        int AccountId { get; set; }
+        decimal Amount { get; set; }
+    }
+
+    /// <summary>A time-billing activity and the account it posts to.</summary>
+    public interface IActivity : IBusinessObject
+    {
+        int? AccountId { get; set; }
+    }
+
+    /// <summary>A bank feed mapped to an account.</summary>
+    public interface IBankFeedAccount : IBusinessObject
+    {
+        int AccountId { get; set; }
+    }
+
+    /// <summary>The account a bank-feed rule applies to.</summary>
+    public interface IBankFeedRuleAccount : IBusinessObject
+    {
+        int AccountId { get; set; }
+    }
+
+    /// <summary>An allocation line of a bank-feed rule.</summary>
+    public interface IBankFeedRuleAllocation : IBusinessObject
+    {
+        int AccountId { get; set; }
+    }
+
+    /// <summary>The default income account of a customer.</summary>
+    public interface ICustomerSellingDetail : IBusinessObject
+    {
+        int? AccountId { get; set; }
+    }
+
+    /// <summary>The default expense account of a supplier.</summary>
+    public interface ISupplierBuyingDetail : IBusinessObject
+    {
+        int? AccountId { get; set; }
+    }
+
+    public interface IJobBalance : IBusinessObject
+    {
+        int AccountId { get; set; }
+        decimal CurrentBalance { get; set; }
+    }
+
+    public interface IJobBudget : IBusinessObject
+    {
+        int AccountId { get; set; }
+    }
+
+    public interface IJobRegister : IBusinessObject
+    {
+        int AccountId { get; set; }
+    }
+
+    /// <summary>A cash or journal template and the account it posts to.</summary>
+    public interface IBusinessEventTemplate : IBusinessObject
+    {
+        BusinessEventTemplateType TemplateType { get; set; }
+        int? AccountId { get; set; }
+    }
+
+    public interface IPurchaseOrderLineTemplate : IBusinessObject
+    {
+        PurchaseOrderLineTemplateType TemplateType { get; set; }
+        int? AccountId { get; set; }
+    }
+
+    public interface IPurchaseQuoteLineTemplate : IBusinessObject
+    {
+        PurchaseQuoteLineTemplateType TemplateType { get; set; }
+        int? AccountId { get; set; }
+    }
+
+    public interface ISaleOrderLineTemplate : IBusinessObject
+    {
+        SaleOrderLineTemplateType TemplateType { get; set; }
+        int? AccountId { get; set; }
+    }
+
+    public interface ISaleQuoteLineTemplate : IBusinessObject
+    {
+        SaleQuoteLineTemplateType TemplateType { get; set; }
+        int? AccountId { get; set; }
     }
 }

@@ -5,4 +5,62 @@ namespace VALNEVIK.Huxley.API.Enums
     public enum IdentifierSequenceEventType
     {
     }
+
+    public enum BusinessEventOfType
+    {
+        Purchase,
+        Sale,
+    }
+
+    public enum BusinessEventTemplateType
+    {
+        CashPayment_Refund,
+        CashPayment_Standard,
+        CashReceipt_Refund,
+        CashReceipt_Standard,
+        JournalTransaction,
+        JournalTransactionForeign,
+    }
+
+    public enum PurchaseOrderLineTemplateType
+    {
+        Purchase_Changing,
+        Purchase_FinalCancellation,
+        Purchase_New,
+        Purchase_PartialCancellation,
+        Purchase_PartialFinal,
+        Purchase_PartialReceivingNoInvoice,
+    }
+
+    public enum PurchaseQuoteLineTemplateType
+    {
+        Purchase_Changing,
+        Purchase_Expired,
+        Purchase_FinalCancellation,
+        Purchase_New,
+        Purchase_PartialCancellation,
+        Purchase_PartialFinal,
+    }
+
+    public enum SaleOrderLineTemplateType
+    {
+        OpeningBalance_SaleOrder,
+        Sale_Changing,
+        Sale_FinalCancellation,
+        Sale_New,
+        Sale_PartialCancellation,
+        Sale_PartialFinal,
+        Sale_PartialShippingNoInvoice,
+    }
+
+    public enum SaleQuoteLineTemplateType
+    {
+        Sale_Changing,
+        Sale_Expired,
+        Sale_FinalCancellation,
+        Sale_New,
+        Sale_PartialCancellation,
+        Sale_PartialReceiving,
+        Sale_PartialShipping,
+    }
 }

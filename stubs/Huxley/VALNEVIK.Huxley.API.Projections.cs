@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Enums.Payroll;
 
 namespace VALNEVIK.Huxley.API.Projections
@@ -37,6 +38,7 @@ namespace VALNEVIK.Huxley.API.Projections
         DateTime? LockDate { get; }
         bool WarnTransactionNoJobAssigned { get; }
         bool WarnDuplicateCheque { get; }
+        bool UseAlphaAccountIdentifier { get; }
     }
 
     public interface IAccountingPropertiesValidationProjection : IProjection
@@ -47,6 +49,50 @@ namespace VALNEVIK.Huxley.API.Projections
         int LastFiscalMonth { get; }
         DateTime? LastRolloverDate { get; }
         DateTime? RolloverReversalDate { get; }
+    }
+
+    public interface IAccountingPropertiesProjection : IProjection
+    {
+        DateTime ConvertDate { get; }
+        DateTime StartOfFinancialYear { get; }
+        int LastFiscalMonth { get; }
+        int CurrentFiscalYear { get; }
+    }
+
+    /// <summary>Which account is the default for a purpose (a setting type), as the rules read it.</summary>
+    public interface IDefaultAccountSettingValidationProjection : IDefaultAccountSettingProjection
+    {
+    }
+
+    public interface ITaxCodeProjection : IProjection
+    {
+        int? CollectedAccountId { get; }
+        int? PaidAccountId { get; }
+    }
+
+    public interface IItemProjection : IProjection
+    {
+        int? AssetAccountId { get; }
+        int? CostOfSalesAccountId { get; }
+        int? ExpenseAccountId { get; }
+        int? IncomeAccountId { get; }
+    }
+
+    public interface IEmployeePayrollDetailProjection : IProjection
+    {
+        int? WagesExpenseAccountId { get; }
+    }
+
+    public interface IBusinessEventProjection : IProjection
+    {
+        BusinessEventOfType BusinessEventType { get; }
+        int? AccountId { get; }
+        IList<IBusinessEventLineProjection> EventLines { get; }
+    }
+
+    public interface IBusinessEventLineProjection : IProjection
+    {
+        int? AccountId { get; }
     }
 
     /// <summary>One entitlement row of a role the current login holds.</summary>
@@ -66,6 +112,8 @@ namespace VALNEVIK.Huxley.API.Projections
     public interface IPayrollCategoryProjection : IProjection
     {
         PayrollCategoryType Type { get; }
+        int? AccountId { get; }
+        int? ExpenseAccountId { get; }
     }
 
     public interface IInventoryPoolProjection : IProjection
@@ -114,6 +162,15 @@ namespace VALNEVIK.Huxley.API.Projections
         HistoricalBalancing,
         AustralianDollar,
         NonRepresentableCurrency,
+        AccountOpeningBalanceCurrentEarnings,
+        AccountOpeningBalanceHistoricalBalancing,
+        Bill,
+        BillPaySendingAccount,
+        DefaultCityCouncilAccountItem,
+        GSTReportingMethodAccount,
+        Invoice,
+        InvoicePaySendingAccount,
+        Tax,
     }
 
     public interface IDefaultAccountSettingProjection
@@ -172,6 +229,7 @@ namespace VALNEVIK.Huxley.API.Projections
         bool UseAlphaAccountIdentifier { get; }
         bool AutoLogForCheques { get; }
         bool AutoLogForDeposits { get; }
+        bool UseMultiCurrency { get; }
     }
 
     public interface ICompanySettingsProjection : IProjection

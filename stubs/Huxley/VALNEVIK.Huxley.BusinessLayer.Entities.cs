@@ -18,6 +18,8 @@ namespace VALNEVIK.Huxley.BusinessLayer.Entities
         public bool IsNew { get; set; }
         public string Identifier { get; set; }
         public string AccountName { get; set; }
+        public string AccountantLinkCode { get; set; }
+        public string AccountDescription { get; set; }
         public int AccountNumber { get; set; }
         public short AcctType { get; set; }
         public short SubAcctType { get; set; }
@@ -25,6 +27,9 @@ namespace VALNEVIK.Huxley.BusinessLayer.Entities
         public int? ParentPtr { get; set; }
         public bool IsHeader { get; set; }
         public bool IsCredit { get; set; }
+        public bool IsSystem { get; set; }
+        public bool IsPostable { get; set; }
+        public bool IsBalanceSheetAccount { get; set; }
         public bool IsProfitAndLossAccount { get; set; }
         public bool IsSwitchedFromHeaderAccount { get; set; }
         public bool IsVisible { get; set; }
@@ -36,7 +41,9 @@ namespace VALNEVIK.Huxley.BusinessLayer.Entities
         public IAccountBankingDetails BankingDetails { get; set; }
         public ICollection<AccountBankDetail> AccountBankDetail { get; } = new List<AccountBankDetail>();
 
-        public TrackingReference<decimal> OpeningBalance { get; } = new TrackingReference<decimal>();
+        public TrackingAmount OpeningBalance { get; } = new TrackingAmount();
+        public TrackingReference<bool> TrackedIsHeader { get; } = new TrackingReference<bool>();
+        public TrackingReference<int?> TrackedCurrencyId { get; } = new TrackingReference<int?>();
         public TrackingReference<string> TrackedIdentifier { get; } = new TrackingReference<string>();
         public TrackingReference<int?> TrackedParentId { get; } = new TrackingReference<int?>();
         public TrackingReference<SubAccountType> TrackedSubType { get; } = new TrackingReference<SubAccountType>();

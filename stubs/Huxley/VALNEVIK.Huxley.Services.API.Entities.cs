@@ -25,11 +25,11 @@ namespace VALNEVIK.Huxley.Services.API.Entities
     /// </summary>
     public interface ISAPIAccount : IAccount
     {
-        AccountType AccountType { get; set; }
-        int Level { get; set; }
         decimal OpeningBalanceForeign { get; set; }
         bool IsSwitchedFromHeaderAccount { get; set; }
         IAccountBankingDetails BankingDetails { get; set; }
+        TrackingReference<bool> TrackedIsHeader { get; }
+        TrackingReference<int?> TrackedCurrencyId { get; }
         TrackingReference<string> TrackedIdentifier { get; }
         TrackingReference<int?> TrackedParentId { get; }
         TrackingReference<SubAccountType> TrackedSubType { get; }

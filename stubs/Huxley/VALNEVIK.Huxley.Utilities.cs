@@ -28,6 +28,17 @@ namespace VALNEVIK.Huxley.Utilities
         public static bool IsLastDayInMonth(DateTime date) => date.Day == DateTime.DaysInMonth(date.Year, date.Month);
 
         public static DateTime GetLastDayOfThisMonth(DateTime date) => date.AddDays(DateTime.DaysInMonth(date.Year, date.Month) - date.Day);
+
+        /// <summary>
+        /// The financial year a date falls in (named by the calendar year it ends in) and the date's
+        /// period (1-12) within it, for a year that ends with <paramref name="lastFiscalMonth"/>. The
+        /// 13th-period flag and the current year do not change the result here.
+        /// </summary>
+        public static void GetFinancialYearAndPeriod(DateTime date, bool is13Period, int lastFiscalMonth, int currentFiscalYear, out int financialYear, out int period)
+        {
+            financialYear = date.Month > lastFiscalMonth ? date.Year + 1 : date.Year;
+            period = (date.Month - lastFiscalMonth + 11) % 12 + 1;
+        }
     }
 
     public static class EmailUtility

@@ -9,3 +9,6 @@ namespace VALNEVIK.JalviBex.API.Protocol.Company { internal static class Namespa
 namespace VALNEVIK.JalviBex.Dynamic.Entities.Projections { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.BusinessLayer.Base.Services { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.QueryRepository.Integration { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.API.Query.ScopedValues { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.QueryRepository.Order { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.QueryRepository.Quote { internal static class NamespaceMarker { } }

@@ -28,7 +28,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
                 // other rule is handed the whole account through the identity selector, because
                 // its check needs more than one field. A rule added for a new kind of link belongs
                 // in this array, or deletion will not consider it.
-                return new[]
+                return new IValidationOperation<IAccount>[]
                            {
                                MakePropertyRule(new AccountDeleteLevelRule(), @_ => @_.Level, 1), 
                                MakeObjectRule(new AccountDeleteLinkedSaleOrPurchaseRule(), @_ => @_),

@@ -23,7 +23,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
         {
             get
             {
-                return new[]
+                return new IValidationOperation<IAccount>[]
                            {
                                MakeObjectRule(new AccountHeaderDetailChangeForProfitSplitRule(), _ => _.IsHeader),
                                MakePropertyRule(new EnumUnequalRule(), _ => _.SubType, SubAccountType.None, ValidationCodes.AccountSubTypeMustBeSet),

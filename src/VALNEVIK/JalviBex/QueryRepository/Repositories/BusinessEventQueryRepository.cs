@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.Services.API.Events;
 
 namespace VALNEVIK.JalviBex.QueryRepository.Repositories
@@ -13,6 +16,16 @@ namespace VALNEVIK.JalviBex.QueryRepository.Repositories
         {
             return executionContext.CompanyFile.Query<ISAPIBaseTransferEvent>()
                 .Any(a => a.Id != recordId && a.AccountId.GetValueOrDefault() == accountId && a.EventId == eventId);
+        }
+
+        /// <summary>
+        /// Whether an event of one of the given types uses the account, on the event or on a line.
+        /// </summary>
+        public bool DoesEventOrEventLineLinkedAccount(IExecutionContext executionContext, int accountId, List<BusinessEventOfType> businessEventTypes)
+        {
+            return executionContext.CompanyFile.Query<IBusinessEventProjection>()
+                .Where(a => businessEventTypes.Contains(a.BusinessEventType))
+                .Any(a => a.AccountId == accountId || a.EventLines.Any(l => l.AccountId == accountId));
         }
     }
 }

@@ -67,6 +67,29 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
             return context.GetAccountingProperties<IAccountingPropertiesValidationProjection>();
         }
 
+        public static IDictionary<int, ITaxCodeProjection> GetTaxCodes(this IScopedDictionary context)
+        {
+            return context.Query<ITaxCodeProjection>().ToDictionary(a => a.Id);
+        }
+
+        public static T GetDefaultAccountSettingByType<T>(this IScopedDictionary context, DefaultAccountSettingType settingType) where T : class, IDefaultAccountSettingProjection
+        {
+            return context.Query<T>().FirstOrDefault(a => a.SettingType == settingType);
+        }
+
+        /// <summary>
+        /// The default-account settings that name the account.
+        /// </summary>
+        public static IEnumerable<IDefaultAccountSettingProjection> GetDefaultAccountSettingsById(this IScopedDictionary context, int accountId)
+        {
+            return context.Query<IDefaultAccountSettingProjection>().Where(a => a.AccountId == accountId);
+        }
+
+        public static bool IsDefaultAccountSetting(this IScopedDictionary context, int accountId)
+        {
+            return context.GetDefaultAccountSettingsById(accountId).Any();
+        }
+
         public static IEnumerable<ILoginRoleEntitlementProjection> GetCurrentLoginRoleEntitlement(this IScopedDictionary context)
         {
             return context.Query<ILoginRoleEntitlementProjection>();
@@ -83,6 +106,14 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         public static ComplianceRegion GetComplianceRegion(this IScopedDictionary context)
         {
             return context.Query<ComplianceRegion>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The product edition the company file is licensed for (stored in it as a <see cref="ProductCode"/> record).
+        /// </summary>
+        public static ProductCode GetComplianceProductCode(this IScopedDictionary context)
+        {
+            return context.Query<ProductCode>().FirstOrDefault();
         }
 
         public static T GetCurrentUserPreferences<T>(this IScopedDictionary context) where T : class

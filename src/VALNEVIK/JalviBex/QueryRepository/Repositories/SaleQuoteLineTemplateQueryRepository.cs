@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
+
+namespace VALNEVIK.JalviBex.QueryRepository.Repositories
+{
+    public class SaleQuoteLineTemplateQueryRepository
+    {
+        /// <summary>
+        /// Whether a line template of one of the given types posts to the account.
+        /// </summary>
+        public bool HasLinkedAccount(IExecutionContext executionContext, int accountId, List<SaleQuoteLineTemplateType> templateTypes)
+        {
+            return executionContext.CompanyFile.Query<ISaleQuoteLineTemplate>()
+                .Any(a => a.AccountId == accountId && templateTypes.Contains(a.TemplateType));
+        }
+    }
+}
