@@ -1,14 +1,22 @@
 // The start: does the host's part (a company file, a scope over it) and runs the program's own
 // validators and services on input it makes, printing what comes back.
 using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Operations;
+using VALNEVIK.Huxley.API.Security.Licensing;
 using VALNEVIK.Huxley.CompanyFile;
 using VALNEVIK.Huxley.Services.API.Entities;
 using VALNEVIK.Huxley.Utilities.API;
 using VALNEVIK.Huxley.Utilities.Core;
+using VALNEVIK.JalviBex.API.Implementation;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services;
+using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.OnlinePayments;
+using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.PaymentValidation;
+using VALNEVIK.JalviBex.BusinessOperations;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Validators;
 using VALNEVIK.JalviBex.Dynamic;
+using VALNEVIK.Stubs.WebServices;
 
 static ISAPICategory Category(int id, string identifier)
 {
@@ -43,3 +51,30 @@ var root = new Tree<IBusinessOperation>(scope);
 new CategoryService().InsertItem(root, Category(0, "WHS"));
 Console.WriteLine("Insert category 'WHS':");
 Print(root);
+
+// Online payments against the loopback stand-in of the outside services, and a payment-information check.
+using (var services = new LoopbackWebServices())
+{
+    var settings = JalviBexDynamicType<IHuxleyConfigurationSettings>.NewInstance();
+    settings.MerchantConfigServiceApiUrl = services.MerchantConfigUrl;
+    settings.MerchantConfigServiceResourceId = LoopbackWebServices.MerchantConfigResource;
+    settings.IdamConfigurationSettings = JalviBexDynamicType<IIdamConfigurationSettings>.NewInstance();
+    settings.IdamConfigurationSettings.AuthorizationServerHost = services.SignInUrl;
+    settings.PaymentInformationIdentificationRules = "[{\"IsEnabled\":true,\"TargetType\":\"AccountNumber\",\"RegexPattern\":\"\\\\b\\\\d{6,10}\\\\b\"}]";
+    var licence = JalviBexDynamicType<ICompanyFileLicence>.NewInstance();
+    licence.ProductProfile = JalviBexDynamicType<IProductProfile>.NewInstance();
+    var merchantConfig = new MerchantConfigService(new ExecutionContext { CompanyFile = companyFile, Configuration = settings, Licence = licence });
+
+    var file = Guid.NewGuid();
+    services.MerchantAccounts[file] = new MerchantAccount { ApplicationStatus = "VERIFIED", ProductStatus = "ACTIVE", HasOipEligibility = true };
+    foreach (var dataFileGuid in new[] { Guid.NewGuid(), file })
+    {
+        var onlinePayments = (GetMerchantConfigBusinessOperation)merchantConfig.GetOnlinePaymentSettings(new OnlinePaymentSettingsRequestBusinessOperation(dataFileGuid, "SN-1"));
+        Console.WriteLine($"Online payments of file {dataFileGuid}: {onlinePayments.Result.OnlinePaymentsRegistrationStatus}");
+    }
+
+    var items = new List<PaymentValidationItem> { new PaymentValidationItem { ResourceId = "INV-1", ValidationContent = "Please pay into account 12345678." } };
+    var check = (PaymentValidationResultBusinessOperation)new PaymentValidationService()
+        .ProcessRequest(new PaymentValidationRequestBusinessOperation(settings, items, file, "Invoices", "Send"));
+    Console.WriteLine($"Payment information in '{items[0].ValidationContent}': {check.Status} ({string.Join("; ", check.Reasons.ConvertAll(a => a.Message))})");
+}

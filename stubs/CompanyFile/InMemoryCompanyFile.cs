@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Security.Licensing;
 
 namespace VALNEVIK.Huxley.CompanyFile
 {
@@ -23,5 +24,9 @@ namespace VALNEVIK.Huxley.CompanyFile
     public class ExecutionContext : IExecutionContext
     {
         public InMemoryCompanyFile CompanyFile { get; set; } = new InMemoryCompanyFile();
+
+        public IHuxleyConfigurationSettings Configuration { get; set; }
+
+        public ICompanyFileLicence Licence { get; set; }
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for the platform's core entity and execution-context interfaces and its tracked values
 // (VALNEVIK.Huxley.API.Core).
+using VALNEVIK.Huxley.API.Security.Licensing;
 using VALNEVIK.Huxley.CompanyFile;
+using VALNEVIK.Huxley.Utilities.JalviBex.WebServices;
 
 namespace VALNEVIK.Huxley.API.Core
 {
@@ -18,6 +20,31 @@ namespace VALNEVIK.Huxley.API.Core
     public interface IExecutionContext
     {
         InMemoryCompanyFile CompanyFile { get; }
+
+        IHuxleyConfigurationSettings Configuration { get; }
+
+        ICompanyFileLicence Licence { get; }
+    }
+
+    /// <summary>The host's settings: outside services' URLs, credentials and rules.</summary>
+    public interface IHuxleyConfigurationSettings
+    {
+        IIdamConfigurationSettings IdamConfigurationSettings { get; set; }
+        string MerchantConfigServiceApiUrl { get; set; }
+        string MerchantConfigServiceResourceId { get; set; }
+        int MerchantConfigServiceRetryTimes { get; set; }
+        int MerchantConfigServiceRetryInterval { get; set; }
+        IWebServiceClientSettings WebServiceClientSettings { get; set; }
+        string PaymentInformationIdentificationRules { get; set; }
+        string PaymentInformationIgnoreRules { get; set; }
+    }
+
+    /// <summary>The sign-in service and this program's client credential.</summary>
+    public interface IIdamConfigurationSettings
+    {
+        string AuthorizationServerHost { get; set; }
+        string ClientId { get; set; }
+        string ClientSecret { get; set; }
     }
 
     /// <summary>A money amount.</summary>

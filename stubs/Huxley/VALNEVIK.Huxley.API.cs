@@ -346,6 +346,9 @@ namespace VALNEVIK.Huxley.API
     {
         BusinessLogicException,
         RecordNotFound,
+        PayDirectOnlineServiceBadRequest,
+        PayDirectOnlineServiceOtherHTTPStatusCodes,
+        PayDirectOnlineServiceGeneralException,
     }
 
     /// <summary>A fault in the data a request works on, with the code that names it.</summary>
@@ -366,5 +369,20 @@ namespace VALNEVIK.Huxley.API
             : base(message)
         {
         }
+    }
+
+    /// <summary>A failed call to the direct-payment service, with the registration status known before it.</summary>
+    public class HuxleyPayDirectOnlineServiceException : Exception
+    {
+        public HuxleyPayDirectOnlineServiceException(ExceptionCodes code, string message, int currentRegistrationStatus)
+            : base(message)
+        {
+            Code = code;
+            CurrentRegistrationStatus = currentRegistrationStatus;
+        }
+
+        public ExceptionCodes Code { get; }
+
+        public int CurrentRegistrationStatus { get; }
     }
 }

@@ -1,5 +1,7 @@
-// Stand-in for the platform's financial-year request containers
+// Stand-in for the platform's application-service request containers
 // (VALNEVIK.Huxley.ApplicationServices.Container.API).
+using VALNEVIK.Huxley.API.Enums.OnlinePayments;
+
 namespace VALNEVIK.Huxley.ApplicationServices.Container.API
 {
     /// <summary>A financial year as a request names it.</summary>
@@ -11,5 +13,13 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
     public interface IRollbackFinancialYearContainer
     {
         FinancialYearInfo CurrentYear { get; set; }
+    }
+
+    /// <summary>Where payment information was found, and a message saying so.</summary>
+    public interface IPaymentIdentificationReason
+    {
+        PaymentResourceType ResourceType { get; set; }
+        string ResourceId { get; set; }
+        string Message { get; set; }
     }
 }

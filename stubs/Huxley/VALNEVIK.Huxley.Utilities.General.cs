@@ -8,5 +8,8 @@ namespace VALNEVIK.Huxley.Utilities.General
     {
         /// <summary>True when the sequence has no element.</summary>
         public static bool IsEmpty<T>(this IEnumerable<T> source) => !source.Any();
+
+        /// <summary>True when the sequence has an element.</summary>
+        public static bool IsNotEmpty<T>(this IEnumerable<T> source) => source.Any();
     }
 }

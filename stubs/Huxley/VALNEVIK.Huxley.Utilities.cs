@@ -60,4 +60,16 @@ namespace VALNEVIK.Huxley.Utilities
             return all.Where(a => !inherited.Contains(a));
         }
     }
+
+    public static class DictionaryExtensions
+    {
+        /// <summary>Adds every entry of <paramref name="values"/>; a key already present throws.</summary>
+        public static void AddRange<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, IDictionary<TKey, TValue> values)
+        {
+            foreach (var value in values)
+            {
+                dictionary.Add(value.Key, value.Value);
+            }
+        }
+    }
 }
