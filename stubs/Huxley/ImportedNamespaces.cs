@@ -2,7 +2,6 @@
 // directive needs the namespace to exist).
 namespace VALNEVIK.Huxley.API.Security { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.BusinessLayer { internal static class NamespaceMarker { } }
-namespace VALNEVIK.Huxley.BusinessLayer.API { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.BusinessLayer.API.Security { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.BusinessComponent.Utilities { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.QueryExpressions { internal static class NamespaceMarker { } }
@@ -10,7 +9,6 @@ namespace VALNEVIK.Huxley.QueryExpressions.Fluent { internal static class Namesp
 namespace VALNEVIK.Huxley.API.Core.Entities { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Core.ValueObjects { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Core.Authentication { internal static class NamespaceMarker { } }
-namespace VALNEVIK.Huxley.API.Enums.Payroll { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Services { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Core.Mathematics { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Core.Exceptions { internal static class NamespaceMarker { } }
@@ -25,3 +23,10 @@ namespace VALNEVIK.Huxley.API.Utilities.DTO.Events.BusinessEventBase { internal 
 namespace VALNEVIK.Huxley.API.Utilities.DTO.Request { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Configuration.API { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Configuration.API.Keys { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Core.Utility { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Criteria { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Entities.Attributes { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Entities.Events { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Outputs.Projections { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Utilities.API.Security { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.ValidationFramework.API.Binders { internal static class NamespaceMarker { } }

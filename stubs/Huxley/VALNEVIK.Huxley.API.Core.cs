@@ -47,12 +47,6 @@ namespace VALNEVIK.Huxley.API.Core
         string ClientSecret { get; set; }
     }
 
-    /// <summary>An amount that can be changed in place.</summary>
-    public interface IMutableAmount
-    {
-        decimal Value { get; set; }
-    }
-
     /// <summary>A money amount.</summary>
     public interface IAmount
     {
@@ -73,5 +67,11 @@ namespace VALNEVIK.Huxley.API.Core
     /// <summary>A tracked money amount that can also be changed in place as an amount.</summary>
     public class TrackingAmount : TrackingReference<decimal>, IMutableAmount
     {
+    }
+
+    /// <summary>An amount whose value can be changed in place.</summary>
+    public interface IMutableAmount : IAmount
+    {
+        new decimal Value { get; set; }
     }
 }

@@ -10,6 +10,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     public interface IEmployeePaymentTemplate : IAggregateRoot
     {
         int EmployeeId { get; set; }
+        int? CategoryId { get; set; }
         PaymentMethodEmployee PaymentMethod { get; set; }
         IList<IEmployeePaymentTemplateLineBase> Lines { get; set; }
         IList<IEmployeePaymentTemplateAllocation> EmployeePaymentTemplateAllocations { get; set; }

@@ -1,8 +1,11 @@
 // Stand-in for the platform's entity interfaces and enums (VALNEVIK.Huxley.API.Entities).
 using System;
+using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.ValueObjects;
+using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.BusinessLayer.API;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
@@ -16,6 +19,8 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface IBusinessEventBase : IAggregateRoot
     {
         DateTime DateOccurred { get; set; }
+        int? CategoryId { get; set; }
+        bool IsReversal { get; set; }
     }
 
     public enum CardType
@@ -30,11 +35,13 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         int? CardId { get; set; }
         bool IsHistorical { get; set; }
+        IList<ISaleEventLineBase> Lines { get; set; }
     }
 
     public interface IPurchaseEvent : IBusinessEventBase
     {
         bool IsHistorical { get; set; }
+        IList<IPurchaseEventLineBase> Lines { get; set; }
     }
 
     public interface ISaleOrder : IBusinessEventBase
@@ -61,6 +68,12 @@ namespace VALNEVIK.Huxley.API.Entities
         int BusinessEventId { get; set; }
         DateTime DateOccurred { get; set; }
         int AccountId { get; set; }
+        IList<IJournalLine> JournalLines { get; set; }
+    }
+
+    public interface IJournalLine : IBusinessObject
+    {
+        DateTime? ReconciledDate { get; set; }
     }
 
     /// <summary>An event that moves money to or from an account.</summary>
@@ -303,5 +316,127 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         SaleQuoteLineTemplateType TemplateType { get; set; }
         int? AccountId { get; set; }
+    }
+
+    public interface IForeignCurrencyDetails
+    {
+        int? ForeignCurrencyId { get; set; }
+    }
+
+    /// <summary>A general journal: balanced debit and credit lines.</summary>
+    public interface IGeneralAccountingEvent : IBusinessEventBase, IForeignCurrencyDetails
+    {
+        string EventId { get; set; }
+        string Memo { get; set; }
+        bool IsForeignGeneralJournal { get; set; }
+        IList<IGeneralAccountingEventLine> Lines { get; set; }
+    }
+
+    public interface IGeneralAccountingEventLine : IBusinessObject, IFinanceLine, ITaxableLine
+    {
+        string Description { get; set; }
+        bool IsCredit { get; set; }
+    }
+
+    /// <summary>The tax a line carries under one tax code, split into components.</summary>
+    public interface ITaxTransaction : IBusinessObject
+    {
+        int TaxCodeId { get; set; }
+        bool IsCollected { get; set; }
+        IList<ITaxTransactionComponent> Component { get; set; }
+        IMutableAmount EffectiveTaxAmount { get; set; }
+        decimal? EffectiveTaxAmountForeign { get; set; }
+    }
+
+    public interface ITaxTransactionComponent : IBusinessObject
+    {
+        int TaxCodeId { get; set; }
+    }
+
+    /// <summary>A tax component that posts to an account.</summary>
+    public interface IPostableComponent : ITaxTransactionComponent
+    {
+        int? AccountId { get; set; }
+    }
+
+    public enum TaxCodeType
+    {
+        BuyingOnly,
+        Composite,
+        CompoundTax,
+        ExemptTax,
+        LuxuryCarTax,
+        OutOfScopeTax,
+        RegistrationReportable,
+        SellingOnly,
+        SpecialItem,
+        TaxGroup,
+        TaxKind,
+    }
+
+    /// <summary>How a tax code treats the tax in one direction (collected or paid).</summary>
+    public enum TransactionType
+    {
+        None,
+        Exclusive,
+        Inclusive,
+    }
+
+    public interface ICashPaymentEvent : IBusinessEventBase
+    {
+        IList<ICashPaymentEventLineBase> Lines { get; set; }
+    }
+
+    public interface ICashReceiptEvent : IBusinessEventBase
+    {
+        IList<ICashReceiptEventLineBase> Lines { get; set; }
+    }
+
+    public interface IReceivePaymentEvent : IBusinessEventBase
+    {
+    }
+
+    public interface IPayRefundEvent : IBusinessEventBase
+    {
+    }
+
+    public interface ISettleSaleReturnEvent : IBusinessEventBase
+    {
+    }
+
+    public interface IPayBillEvent : IBusinessEventBase
+    {
+    }
+
+    public interface IReceiveRefundEvent : IBusinessEventBase
+    {
+    }
+
+    public interface ISettlePurchaseReturnEvent : IBusinessEventBase
+    {
+    }
+
+    public interface IPayLiabilityEvent : IBusinessEventBase
+    {
+    }
+
+    public enum VoucherOrigin
+    {
+        Entered,
+    }
+
+    public interface IEventVoucher : IBusinessEventBase
+    {
+        VoucherOrigin Origin { get; set; }
+    }
+
+    public enum PreferencesUseCategoryTrackingAction
+    {
+        RequireCategoryForIndividualLine,
+    }
+
+    /// <summary>Named only by a using alias (Rules/ForeignCurrencyRule.cs); nothing is called on it.</summary>
+    public class BusinessEventEntity
+    {
     }
 }

@@ -86,4 +86,22 @@ namespace VALNEVIK.Huxley.API.Enums
         Unregistered,
         RegisteredButNoBankInformationProvided
     }
+
+    /// <summary>The kind of event a business-event line belongs to (stored as its number).</summary>
+    public enum BusinessEventLineTypes
+    {
+        Spend,
+        CashReceipt,
+        CashPayment,
+        Sale,
+        Purchase,
+        GeneralAccounting,
+        BuildItem,
+        InventoryAdjustment,
+        ReceivePayment,
+        PayRefundLine,
+        PayBillLine,
+        ReceiveRefundLine,
+        TransferMoneyLine,
+    }
 }

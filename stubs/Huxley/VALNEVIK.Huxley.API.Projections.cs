@@ -39,6 +39,10 @@ namespace VALNEVIK.Huxley.API.Projections
         bool WarnTransactionNoJobAssigned { get; }
         bool WarnDuplicateCheque { get; }
         bool UseAlphaAccountIdentifier { get; }
+        bool TrackCategories { get; }
+        PreferencesUseCategoryTrackingAction RequireCategory { get; }
+        bool ChangeableTransactions { get; }
+        bool UseMultiCurrency { get; }
     }
 
     public interface IAccountingPropertiesValidationProjection : IProjection
@@ -68,6 +72,7 @@ namespace VALNEVIK.Huxley.API.Projections
     {
         int? CollectedAccountId { get; }
         int? PaidAccountId { get; }
+        string CalculationMethod { get; }
     }
 
     public interface IItemProjection : IProjection
@@ -90,9 +95,12 @@ namespace VALNEVIK.Huxley.API.Projections
         IList<IBusinessEventLineProjection> EventLines { get; }
     }
 
+    /// <summary>One line of a business event, with the event it was copied from.</summary>
     public interface IBusinessEventLineProjection : IProjection
     {
         int? AccountId { get; }
+        int Type { get; }
+        int? OriginalEventId { get; }
     }
 
     /// <summary>One entitlement row of a role the current login holds.</summary>
@@ -152,24 +160,69 @@ namespace VALNEVIK.Huxley.API.Projections
         string SuperProductId { get; }
         SuperannuationContributionBasis PayrollContributionsBasis { get; }
     }
+
+    public interface ICategoryValidationProjection : IProjection
+    {
+    }
+
+    public interface IJobValidationProjection : IProjection
+    {
+        bool IsHeader { get; }
+    }
+
+    /// <summary>The account a company links to one purpose (receivables, payables, ...).</summary>
+    public interface ITaxCodeValidationProjection : IProjection
+    {
+        TaxCodeType CodeType { get; }
+        IList<int> Children { get; }
+        TransactionType CollectedBehaviour { get; }
+        TransactionType PayedBehaviour { get; }
+    }
+
+    /// <summary>A stored PAYG withholding table.</summary>
+    public interface ITaxTableProjection : IProjection
+    {
+        string Description { get; }
+        DateTime RevisionDate { get; }
+        IList<ITaxTableLineProjection> Lines { get; }
+    }
+
+    public interface ITaxTableLineProjection
+    {
+        decimal LowEnd { get; }
+        decimal HighEnd { get; }
+        decimal TaxRate { get; }
+        decimal TaxAmount { get; }
+    }
+
+    /// <summary>The signed tax-table data the stored tables were loaded from.</summary>
+    public interface ITaxTableDataProjection : IProjection
+    {
+        string Data { get; }
+    }
 }
 
 namespace VALNEVIK.Huxley.API.Projections
 {
+    /// <summary>What a company links a default account to.</summary>
     public enum DefaultAccountSettingType
     {
         RetainedEarnings,
         HistoricalBalancing,
         AustralianDollar,
         NonRepresentableCurrency,
+        ATO,
         AccountOpeningBalanceCurrentEarnings,
         AccountOpeningBalanceHistoricalBalancing,
         Bill,
         BillPaySendingAccount,
         DefaultCityCouncilAccountItem,
+        ElectronicPayment,
         GSTReportingMethodAccount,
         Invoice,
         InvoicePaySendingAccount,
+        Payables,
+        Receivables,
         Tax,
     }
 

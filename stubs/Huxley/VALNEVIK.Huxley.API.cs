@@ -1,5 +1,5 @@
-// Stand-in for the platform's validation and exception code enums and its exceptions (VALNEVIK.Huxley.API):
-// the codes this layer names.
+// Stand-in for the platform's codes (VALNEVIK.Huxley.API): the validation and exception codes this layer names,
+// its data exceptions and the service exception.
 using System;
 
 namespace VALNEVIK.Huxley.API
@@ -349,6 +349,7 @@ namespace VALNEVIK.Huxley.API
         PayDirectOnlineServiceBadRequest,
         PayDirectOnlineServiceOtherHTTPStatusCodes,
         PayDirectOnlineServiceGeneralException,
+        UnknownDigitalSignature,
     }
 
     /// <summary>A fault in the data a request works on, with the code that names it.</summary>
@@ -384,5 +385,16 @@ namespace VALNEVIK.Huxley.API
         public ExceptionCodes Code { get; }
 
         public int CurrentRegistrationStatus { get; }
+    }
+
+    /// <summary>A service refused a request; <see cref="ExceptionCode"/> says why.</summary>
+    public class HuxleyServiceException : System.Exception
+    {
+        public HuxleyServiceException(ExceptionCodes exceptionCode, string message) : base(message)
+        {
+            ExceptionCode = exceptionCode;
+        }
+
+        public ExceptionCodes ExceptionCode { get; }
     }
 }

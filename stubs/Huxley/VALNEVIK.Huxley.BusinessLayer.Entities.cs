@@ -1,5 +1,6 @@
 // Stand-in for the platform's concrete entity classes (VALNEVIK.Huxley.BusinessLayer.Entities): an
-// account over its stored columns, its bank file detail and its balance row.
+// account over its stored columns, its bank file detail and its balance row; and the concrete line
+// classes that the rules tell apart with `is`: template, quote and freight lines.
 using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
@@ -132,5 +133,45 @@ namespace VALNEVIK.Huxley.BusinessLayer.Entities
         public decimal CurrentBalance { get; set; }
         public decimal CurrentBalanceForeign { get; set; }
         public int? ForeignCurrencyId { get; set; }
+    }
+
+    public class CashReceiptEventLineTemplate
+    {
+    }
+
+    public class CashReceiptEventFinanceChargeLineTemplate
+    {
+    }
+
+    public class CashPaymentEventLineTemplate
+    {
+    }
+
+    public class CashPaymentEventFinanceChargeLineTemplate
+    {
+    }
+
+    public class GeneralAccountingEventLineTemplate
+    {
+    }
+
+    public class PurchaseQuoteLine
+    {
+    }
+
+    public class SaleQuoteLine
+    {
+    }
+
+    public class PurchaseQuoteFreightLine
+    {
+    }
+
+    public class PurchaseEventFreightLine
+    {
+    }
+
+    public class SaleQuoteFreightLine
+    {
     }
 }

@@ -75,4 +75,9 @@ namespace VALNEVIK.Huxley.Utilities.API
             return stored == null ? default(TValue) : (TValue)stored;
         }
     }
+
+    /// <summary>Named only by a using alias (Rules/TransactionLinesBalancedRule.cs); nothing is called on it.</summary>
+    public static class Guard
+    {
+    }
 }

@@ -17,7 +17,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
             {
                 // The financial-year date check is not given a severity, while the transaction,
                 // deletability and lock-period checks are passed Severity.Error.
-                return new[]
+                return new IValidationOperation<IGeneralAccountingEvent>[]
                        {
                            MakePropertyRule(new DateBeforeFinancialYearRule(), a => a.DateOccurred),
                            MakeObjectRule(new BusinessEventDeleteCanTransactionsBeChangedRule<IGeneralAccountingEvent>(), a => a, severity: Severity.Error),

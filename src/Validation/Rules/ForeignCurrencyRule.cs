@@ -12,8 +12,8 @@ using BusinessEventEntity = VALNEVIK.Huxley.API.Entities.BusinessEventEntity;
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 {
     /// <summary>
-    /// The failure code comes from _DefaultFailureCode, which is never assigned here, so it stays
-    /// at the enum's default value.
+    /// An event in a foreign currency needs multi-currency turned on in the company preferences.
+    /// The failure code is set when the rule fails.
     /// </summary>
     public class ForeignCurrencyRule<TEntity> : ObjectRule<TEntity>
         where TEntity : IBusinessEventBase
@@ -23,6 +23,15 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
         public override ValidationCodes DefaultFailureCode
         {
             get { return _DefaultFailureCode; }
+        }
+
+        public override bool Evaluate(IScopedDictionary context, TEntity value)
+        {
+            if (!(value is IForeignCurrencyDetails details) || !details.ForeignCurrencyId.HasValue || context.GetCompanyPreferences().UseMultiCurrency)
+                return true;
+
+            _DefaultFailureCode = ValidationCodes.InvalidCurrencySettingWarning;
+            return false;
         }
     }
 }

@@ -47,6 +47,31 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
             return context.GetById<T>(id);
         }
 
+        public static T GetCategoryById<T>(this IScopedDictionary context, int? id) where T : class, IProjection
+        {
+            return context.GetById<T>(id);
+        }
+
+        public static T GetJobById<T>(this IScopedDictionary context, int? id) where T : class, IProjection
+        {
+            return context.GetById<T>(id);
+        }
+
+        public static T GetTaxCodeById<T>(this IScopedDictionary context, int? id) where T : class, IProjection
+        {
+            return context.GetById<T>(id);
+        }
+
+        public static IDictionary<int, ITaxTableProjection> GetTaxTables(this IScopedDictionary context)
+        {
+            return context.Query<ITaxTableProjection>().ToDictionary(a => a.Id);
+        }
+
+        public static IDictionary<int, ITaxTableDataProjection> GetTaxTablesData(this IScopedDictionary context)
+        {
+            return context.Query<ITaxTableDataProjection>().ToDictionary(a => a.Id);
+        }
+
         public static T GetCompanyPreferences<T>(this IScopedDictionary context) where T : class
         {
             return context.Query<T>().FirstOrDefault();
