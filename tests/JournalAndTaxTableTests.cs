@@ -40,6 +40,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             var path = Path.Combine(Path.GetTempPath(), $"tax-tables-{Guid.NewGuid():N}.cer");
             File.WriteAllBytes(path, Trusted.Export(X509ContentType.Cert));
             LocalisationHelper.TaxTableDataVerificationCertPath = path;
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(path);
         }
 
         private static T Record<T>(object values) where T : class
