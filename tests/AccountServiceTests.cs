@@ -498,7 +498,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             var payment = New<ISAPICashPaymentEvent>();
             payment.CardId = cardId;
             payment.EventId = "7";
-            payment.Amount = 100;
+            payment.Amount = New<VALNEVIK.Huxley.API.Core.IAmount>();
+            ((dynamic)payment.Amount).Value = 100m;
             payment.EffectiveTaxAmount = 10;
 
             payment.AddContactLog(root);

@@ -30,3 +30,5 @@ namespace VALNEVIK.Huxley.API.Entities.Events { internal static class NamespaceM
 namespace VALNEVIK.Huxley.API.Outputs.Projections { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Utilities.API.Security { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.ValidationFramework.API.Binders { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.ApplicationServices.Container.Validation { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Extensions { internal static class NamespaceMarker { } }

@@ -6,6 +6,8 @@ namespace VALNEVIK.Huxley.API.Configuration
     {
         Australia,
         NewZealand,
+        /// <summary>The short name some code uses for <see cref="Australia"/>.</summary>
+        AU = Australia,
     }
 
     /// <summary>The product edition a company file is licensed for.</summary>

@@ -2,9 +2,9 @@
 using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.ValueObjects;
-using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.BusinessLayer.API;
 
 namespace VALNEVIK.Huxley.API.Entities
@@ -21,6 +21,9 @@ namespace VALNEVIK.Huxley.API.Entities
         DateTime DateOccurred { get; set; }
         int? CategoryId { get; set; }
         bool IsReversal { get; set; }
+        BusinessEventOfType BusinessEventType { get; set; }
+        int? ConnectedBusinessEventId { get; set; }
+        int? ReversalBusinessEventId { get; set; }
     }
 
     public enum CardType
@@ -29,6 +32,7 @@ namespace VALNEVIK.Huxley.API.Entities
         Supplier,
         Employee,
         Personal,
+        Contractor,
     }
 
     public interface ISaleEvent : IBusinessEventBase
@@ -40,6 +44,7 @@ namespace VALNEVIK.Huxley.API.Entities
 
     public interface IPurchaseEvent : IBusinessEventBase
     {
+        int? CardId { get; set; }
         bool IsHistorical { get; set; }
         IList<IPurchaseEventLineBase> Lines { get; set; }
     }

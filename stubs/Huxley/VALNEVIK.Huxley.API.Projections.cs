@@ -299,4 +299,17 @@ namespace VALNEVIK.Huxley.API.Projections
     public interface ILocationProjection : IProjection
     {
     }
+
+    /// <summary>The bank account a supplier card is paid into.</summary>
+    public interface ISupplierBankingProjection : IProjection
+    {
+        int CardId { get; }
+        string BankNumber { get; }
+        string AccountNumber { get; }
+    }
+
+    /// <summary>A way a customer can pay (cash, cheque, card, ...).</summary>
+    public interface IPaymentMethodProjection : IProjection
+    {
+    }
 }

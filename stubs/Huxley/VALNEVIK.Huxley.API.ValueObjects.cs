@@ -14,4 +14,26 @@ namespace VALNEVIK.Huxley.API.ValueObjects
         string Detail2 { get; set; }
         string Detail3 { get; set; }
     }
+
+    /// <summary>How a receipt was paid.</summary>
+    public interface IPaymentDetails
+    {
+        int PaymentMethodId { get; set; }
+        string Notes { get; set; }
+    }
+
+    public interface ICardPaymentDetails : IPaymentDetails
+    {
+        string CardNumber { get; set; }
+        string CardName { get; set; }
+        string AuthorisationCode { get; set; }
+    }
+
+    public interface IBankPaymentDetails : IPaymentDetails
+    {
+        string BankNumber { get; set; }
+        string AccountNumber { get; set; }
+        string ChequeNumber { get; set; }
+        string AccountName { get; set; }
+    }
 }

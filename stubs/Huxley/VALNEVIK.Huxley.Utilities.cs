@@ -83,4 +83,22 @@ namespace VALNEVIK.Huxley.Utilities
             }
         }
     }
+
+    /// <summary>
+    /// The Australian Taxation Office's bank account for direct credits (Reserve Bank of Australia,
+    /// BSB 093 003, account 316 385) and the payment reference numbers (EFT codes) it takes.
+    /// </summary>
+    public static class ATOUtility
+    {
+        /// <summary>Whether the BSB and account, spaces and hyphens aside, are the ATO's.</summary>
+        public static bool IsValidATOTrustAccount(string bankNumber, string accountNumber) =>
+            Digits(bankNumber) == "093003" && Digits(accountNumber) == "316385";
+
+        /// <summary>An EFT code (payment reference number) is made of digits only.</summary>
+        public static bool IsValidATOEFTCode(string eftCode) =>
+            !string.IsNullOrWhiteSpace(eftCode) && eftCode.Trim().All(char.IsDigit);
+
+        private static string Digits(string value) =>
+            new string((value ?? string.Empty).Where(a => a != ' ' && a != '-').ToArray());
+    }
 }

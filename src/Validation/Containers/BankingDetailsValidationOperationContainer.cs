@@ -42,8 +42,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
 
             MakePropertyRule(
               rule: new RegularExpressionMatchRule(),
-              propertyGetter: obj => obj.AccountNumber,
-              pattern: "^([A-Z0-9\\s]*)$"
+              propertyExpression: obj => obj.AccountNumber,
+              parameter: "^([A-Z0-9\\s]*)$"
             ),
             #endregion
 
@@ -64,8 +64,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
 
             MakePropertyRule(
               rule: new RegularExpressionMatchRule(),
-              propertyGetter: obj => obj.AccountName,
-              pattern: "^([A-Z0-9-/&*.\\s]*)$"
+              propertyExpression: obj => obj.AccountName,
+              parameter: "^([A-Z0-9-/&*.\\s]*)$"
             ),
 
             MakePropertyRule(
@@ -79,8 +79,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
 
             MakePropertyRule(
               rule: new RegularExpressionMatchRule(),
-              propertyGetter: obj => obj.Detail1,
-              pattern: "^([A-Z0-9-/&*.\\s]*)$"
+              propertyExpression: obj => obj.Detail1,
+              parameter: "^([A-Z0-9-/&*.\\s]*)$"
             ),
 
             MakePropertyRule(
@@ -93,8 +93,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
 
             MakePropertyRule(
               rule: new RegularExpressionMatchRule(),
-              propertyGetter: obj => obj.Detail2,
-              pattern: "^([A-Z0-9-/&*.\\s]*)$"
+              propertyExpression: obj => obj.Detail2,
+              parameter: "^([A-Z0-9-/&*.\\s]*)$"
             ),
 
             MakePropertyRule(
@@ -107,8 +107,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
 
             MakePropertyRule(
               rule: new RegularExpressionMatchRule(),
-              propertyGetter: obj => obj.Detail3,
-              pattern: "^([A-Z0-9-/&*.\\s]*)$"
+              propertyExpression: obj => obj.Detail3,
+              parameter: "^([A-Z0-9-/&*.\\s]*)$"
             ),
 
             MakePropertyRule(

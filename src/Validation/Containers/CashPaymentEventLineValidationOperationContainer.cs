@@ -29,63 +29,63 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
         {
           MakePropertyRule(
             rule: new AccountExistsRule(),
-            propertyGetter: @_ => @_.AccountId,
+            propertyExpression: @_ => @_.AccountId,
             validationCode: ValidationCodes.AccountDoesNotExist),
 
           // FinanceLineAmountButNoAccountRule must be executed although AccountId is not input, 
           // so it cannot be a PropertyRule, and must be an ObjectRule.
           MakeObjectRule(
             rule: new FinanceLineAmountButNoAccountRule<ISAPICashPaymentEventLineBase>(),
-            propertyGetter: @_ => @_.AccountId),
+            propertyExpression: @_ => @_.AccountId),
 
           MakePropertyRule(
             rule: new FinanceLineNotHeaderAccountRule(),
-            propertyGetter: @_ => @_.AccountId),
+            propertyExpression: @_ => @_.AccountId),
 
           MakePropertyRule(
             rule: new FinanceLinePostableAccountRule(),
-            propertyGetter: @_ => @_.AccountId),
+            propertyExpression: @_ => @_.AccountId),
 
           MakePropertyRule(
             rule: new FinanceLineReceivableLinkAccountUsedRule(),
-            propertyGetter: @_ => @_.AccountId,
+            propertyExpression: @_ => @_.AccountId,
             severity: Severity.Warning),
 
           MakePropertyRule(
             rule: new FinanceLinePayableLinkAccountUsedRule(),
-            propertyGetter: @_ => @_.AccountId,
+            propertyExpression: @_ => @_.AccountId,
             severity: Severity.Warning),
 
           MakePropertyRule(
             rule: new AmountPrecisionRule(),
-            propertyGetter: @_ => @_.Amount,
-            value: 2),
+            propertyExpression: @_ => @_.Amount,
+            parameter: 2),
 
           MakePropertyRule(
             rule: new StringMaxLengthRule(),
-            propertyGetter: @_ => @_.Description,
-            value: 1000),
+            propertyExpression: @_ => @_.Description,
+            parameter: 1000),
 
           MakePropertyRule(
             rule: new JobExistsRule(),
-            propertyGetter: @_ => @_.JobId,
+            propertyExpression: @_ => @_.JobId,
             validationCode: ValidationCodes.JobDoesNotExist),
 
           MakePropertyRule(
             rule: new FinanceLineNotHeaderJobRule(),
-            propertyGetter: @_ => @_.JobId),
+            propertyExpression: @_ => @_.JobId),
 
           MakeObjectRule(
             rule: new FinanceLineJobRequiredRule<ISAPICashPaymentEventLineBase>(),
-            propertyGetter: @_ => @_.JobId),
+            propertyExpression: @_ => @_.JobId),
 
           MakeObjectRule(
             rule: new TaxableLinePurchaseTaxCodeTypeRule<ISAPICashPaymentEventLineBase>(),
-            propertyGetter: @_ => @_.TaxTransaction.TaxCodeId),
+            propertyExpression: @_ => @_.TaxTransaction.TaxCodeId),
 
           MakeObjectRule(
             rule: new TaxableLineTaxCodeExistsRule<ISAPICashPaymentEventLineBase>(),
-            propertyGetter: @_ => @_.TaxTransaction.TaxCodeId),
+            propertyExpression: @_ => @_.TaxTransaction.TaxCodeId),
         };
       }
     }

@@ -3,10 +3,12 @@ using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Rules;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Initialization;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core.Validation;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Operations;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.Services.API.Events;
 using VALNEVIK.Huxley.Utilities.API;
+using VALNEVIK.JalviBex.QueryRepository.Utilities;
 
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 {
@@ -59,6 +61,17 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
         {
             yield return new IsSupplierInPurchaseInitializationOperation<TEntity>(instance,
                                                                                   () => SetKey(instance.Id, instance.AccountId));
+        }
+
+        /// <summary>
+        /// Warns when the event's card is a supplier that purchases already refer to.
+        /// </summary>
+        public override bool Evaluate(IScopedDictionary context, TEntity transferEvent)
+        {
+            if (transferEvent?.CardId == null || context.GetCardById<ICardValidationProjection>(transferEvent.CardId)?.Type != CardType.Supplier)
+                return true;
+
+            return !context.GetScopedValue(Key, true);
         }
 
         #endregion

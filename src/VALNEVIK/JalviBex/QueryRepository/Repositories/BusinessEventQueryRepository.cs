@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.Services.API.Events;
@@ -26,6 +27,24 @@ namespace VALNEVIK.JalviBex.QueryRepository.Repositories
             return executionContext.CompanyFile.Query<IBusinessEventProjection>()
                 .Where(a => businessEventTypes.Contains(a.BusinessEventType))
                 .Any(a => a.AccountId == accountId || a.EventLines.Any(l => l.AccountId == accountId));
+        }
+
+        /// <summary>Whether any event is connected to the event.</summary>
+        public bool HasConnectedEvents(IExecutionContext executionContext, int businessEventId)
+        {
+            return executionContext.CompanyFile.Query<IBusinessEventBase>().Any(a => a.ConnectedBusinessEventId == businessEventId);
+        }
+
+        /// <summary>Whether any event reverses the event.</summary>
+        public bool HasReversalsApplied(IExecutionContext executionContext, int businessEventId)
+        {
+            return executionContext.CompanyFile.Query<IBusinessEventBase>().Any(a => a.ReversalBusinessEventId == businessEventId);
+        }
+
+        public bool IsBusinessEventOfType(IExecutionContext executionContext, int businessEventId, BusinessEventOfType businessEventType)
+        {
+            return executionContext.CompanyFile.Query<IBusinessEventBase>()
+                .Any(a => a.Id == businessEventId && a.BusinessEventType == businessEventType);
         }
     }
 }

@@ -72,6 +72,21 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
             return context.Query<ITaxTableDataProjection>().ToDictionary(a => a.Id);
         }
 
+        /// <summary>
+        /// The records kept in the scope under <paramref name="key"/>; the payment methods are read from
+        /// the company file on first use.
+        /// </summary>
+        public static IEnumerable<IProjection> GetScopedValue(this IScopedDictionary context, ScopedValues key)
+        {
+            Func<IEnumerable<IProjection>> load = null;
+            if (key == ScopedValues.PaymentMethods)
+            {
+                load = () => context.Query<IPaymentMethodProjection>().ToList();
+            }
+
+            return context.GetScopedValue(key, false, null, load);
+        }
+
         public static T GetCompanyPreferences<T>(this IScopedDictionary context) where T : class
         {
             return context.Query<T>().FirstOrDefault();
