@@ -2,6 +2,7 @@
 // validators and services on input it makes, printing what comes back.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Operations;
 using VALNEVIK.Huxley.API.Security.Licensing;
@@ -77,4 +78,8 @@ using (var services = new LoopbackWebServices())
     var check = (PaymentValidationResultBusinessOperation)new PaymentValidationService()
         .ProcessRequest(new PaymentValidationRequestBusinessOperation(settings, items, file, "Invoices", "Send"));
     Console.WriteLine($"Payment information in '{items[0].ValidationContent}': {check.Status} ({string.Join("; ", check.Reasons.ConvertAll(a => a.Message))})");
+
+    var superClearing = new MSuperService(services.SuperClearingUrl, new Version(2024, 3, 0, 1));
+    Console.WriteLine($"Super clearing service: {superClearing.GetSuperServiceAvailabilityStatus().LiveSuperServiceAvailabilityStatus}, " +
+        $"{superClearing.GetSuperannuationProductList().SuperannuationProductList.Count()} fund products");
 }

@@ -1,5 +1,6 @@
 // Stand-in for the company-file database (a SQL server that can't be had here): an in-memory store
 // of entity objects that the host fills and the program's query repositories read with LINQ.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
@@ -28,5 +29,13 @@ namespace VALNEVIK.Huxley.CompanyFile
         public IHuxleyConfigurationSettings Configuration { get; set; }
 
         public ICompanyFileLicence Licence { get; set; }
+
+        public Version ApplicationVersion { get; set; }
+
+        public string CurrentUserName { get; set; }
+
+        public Guid LoginSessionId { get; set; }
+
+        public Guid AuthenticationUserId { get; set; }
     }
 }

@@ -32,3 +32,10 @@ namespace VALNEVIK.Huxley.Utilities.API.Security { internal static class Namespa
 namespace VALNEVIK.Huxley.ValidationFramework.API.Binders { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Validation { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Extensions { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Projections.PayrollAU { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Match { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.MatchTo { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.ServiceModel.API { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Services.API.Entities.PayrollAU { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Services.Domain.Incomes.Payments { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Utilities.AccountRight.Growth.Common { internal static class NamespaceMarker { } }

@@ -1,5 +1,6 @@
 // Stand-in for the platform's core entity and execution-context interfaces and its tracked values
 // (VALNEVIK.Huxley.API.Core).
+using System;
 using VALNEVIK.Huxley.API.Security.Licensing;
 using VALNEVIK.Huxley.CompanyFile;
 using VALNEVIK.Huxley.Utilities.JalviBex.WebServices;
@@ -24,6 +25,16 @@ namespace VALNEVIK.Huxley.API.Core
         IHuxleyConfigurationSettings Configuration { get; }
 
         ICompanyFileLicence Licence { get; }
+
+        /// <summary>The version of the program the request comes from.</summary>
+        Version ApplicationVersion { get; }
+
+        string CurrentUserName { get; }
+
+        Guid LoginSessionId { get; }
+
+        /// <summary>The signed-in user's id at the sign-in service.</summary>
+        Guid AuthenticationUserId { get; }
     }
 
     /// <summary>The host's settings: outside services' URLs, credentials and rules.</summary>
@@ -37,6 +48,7 @@ namespace VALNEVIK.Huxley.API.Core
         IWebServiceClientSettings WebServiceClientSettings { get; set; }
         string PaymentInformationIdentificationRules { get; set; }
         string PaymentInformationIgnoreRules { get; set; }
+        string LiveSuperApiUrl { get; set; }
     }
 
     /// <summary>The sign-in service and this program's client credential.</summary>

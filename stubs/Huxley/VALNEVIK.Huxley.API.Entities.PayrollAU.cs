@@ -1,6 +1,7 @@
 // Stand-in for the platform's payroll entity interfaces (VALNEVIK.Huxley.API.Entities.PayrollAU).
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.AuditHistory;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Services.API.PayrollAU.Entities;
@@ -68,6 +69,8 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         int SuperannuationFundId { get; set; }
         bool IsReversal { get; set; }
         IAmount Amount { get; set; }
+        DateTime PayPeriodStart { get; set; }
+        DateTime PayPeriodEnd { get; set; }
     }
 
     /// <summary>
@@ -75,8 +78,14 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     /// </summary>
     public static class SuperannuationFundType
     {
+        /// <summary>A fund regulated by APRA, known to the super clearing service by its product (USI).</summary>
+        public const int APRA = 0;
+
         /// <summary>A self-managed fund: it has its own ABN, electronic service address and bank account.</summary>
         public const int Fund = 1;
+
+        /// <summary>The same number as <see cref="Fund"/>, as the super clearing service's registrations name it.</summary>
+        public const int SMSF = Fund;
     }
 
     public interface ISuperannuationFund : IAggregateRoot
@@ -87,15 +96,48 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         string Website { get; set; }
         int FundType { get; set; }
         bool IsPaySuperFund { get; set; }
+        string SuperProductId { get; set; }
+        string SuperProductName { get; set; }
+
+        [Auditable]
         string SuperProductAbn { get; set; }
+
+        [Auditable]
         string ElectronicServiceAddress { get; set; }
+
+        [Auditable]
         string BankNumber { get; set; }
+
+        [Auditable]
         string AccountNumber { get; set; }
+    }
+
+    /// <summary>A fund product the super clearing service pays into.</summary>
+    public interface ISuperannuationProduct
+    {
+        string SuperFundIdentifier { get; set; }
+        string SuperannuationProductId { get; set; }
+        string SuperannuationProductName { get; set; }
+        string SuperannuationProductAbn { get; set; }
+    }
+
+    /// <summary>An electronic service address (the message gateway a self-managed fund receives through).</summary>
+    public interface IElectronicServiceAddress
+    {
+        string Alias { get; set; }
     }
 
     public enum PayrollCategoryType
     {
         Wage,
+        DeductionCategory,
+        EntitlementCategory,
+        ExpenseCategory,
+        HourlyWagesCategory,
+        SuperannuationDeductionAfterTaxCategory,
+        SuperannuationDeductionBeforeTaxCategory,
+        SuperannuationExpenseCategory,
+        TaxCategory,
         P_SuperannuationMandatoryEmployerContribution,
         P_SuperannuationVoluntaryEmployerContribution,
         P_SuperannuationVoluntaryEmployeeContribution,
@@ -128,6 +170,42 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     public interface IEmployeePaymentEventHourlyWagesLine : IEmployeePaymentEventHourlyLine
     {
         int? EntitlementPayrollCategoryId { get; set; }
+        int HourlyWagesPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventLine : IEmployeePaymentEventFinancialLine
+    {
+        int PayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventDeductionLine : IEmployeePaymentEventFinancialLine
+    {
+        int DeductionPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventExpenseLine : IEmployeePaymentEventFinancialLine
+    {
+        int ExpensePayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventTaxLine : IEmployeePaymentEventFinancialLine
+    {
+        int TaxPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventSuperannuationDeductionBeforeTaxLine : IEmployeePaymentEventFinancialLine
+    {
+        int SuperannuationDeductionBeforeTaxPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventSuperannuationDeductionAfterTaxLine : IEmployeePaymentEventFinancialLine
+    {
+        int SuperannuationDeductionAfterTaxPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventSuperannuationExpenseLine : IEmployeePaymentEventFinancialLine
+    {
+        int SuperannuationExpensePayrollCategoryId { get; set; }
     }
 
     public interface IEmployeePaymentEventEntitlementLine : IEmployeePaymentEventLineBase

@@ -444,4 +444,12 @@ namespace VALNEVIK.Huxley.API.Entities
     public class BusinessEventEntity
     {
     }
+
+    public enum Gender
+    {
+        NotStated,
+        Female,
+        Male,
+        Indeterminate,
+    }
 }

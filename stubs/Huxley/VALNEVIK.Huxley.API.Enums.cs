@@ -104,4 +104,25 @@ namespace VALNEVIK.Huxley.API.Enums
         ReceiveRefundLine,
         TransferMoneyLine,
     }
+
+    /// <summary>The live service whose status is asked for.</summary>
+    public enum ServiceRegistrationForService
+    {
+        SuperChange,
+        Stp,
+    }
+
+    public enum LiveSuperServiceAvailabilityStatus
+    {
+        Unavailable,
+        RegistrationOnly,
+        FullyAvailable,
+    }
+
+    public enum LiveSuperServiceRegisterStatus
+    {
+        InProgress,
+        Registered,
+        NotRegistered,
+    }
 }

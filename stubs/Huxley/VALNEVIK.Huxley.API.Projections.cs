@@ -159,6 +159,44 @@ namespace VALNEVIK.Huxley.API.Projections
         IAddress Address { get; }
         string SuperProductId { get; }
         SuperannuationContributionBasis PayrollContributionsBasis { get; }
+        ILiveCardRegistrationProjection LiveCardRegistrationProjection { get; }
+    }
+
+    /// <summary>The employees behind a super payment's lines, keyed by the employee payment event line's id.</summary>
+    public interface IPaySuperBatchReferenceData
+    {
+        IDictionary<int, IPaySuperEmployeeProjection> PaySuperEmployees { get; set; }
+    }
+
+    /// <summary>
+    /// An employee's registration with the super clearing service: the id it gave and the hash of the details sent.
+    /// </summary>
+    public interface ILiveCardRegistrationProjection
+    {
+        int CardId { get; }
+        int RegistrationId { get; }
+        int CardInfoHash { get; }
+    }
+
+    /// <summary>An employee with the super fund details the super clearing service registers.</summary>
+    public interface IPaySuperEmployeeRegistrationProjection
+    {
+        int CardId { get; set; }
+        string CardIdentifier { get; set; }
+        string FirstName { get; set; }
+        string LastName { get; set; }
+        Gender Gender { get; set; }
+        DateTime? DateOfBirth { get; set; }
+        string TaxFileNumber { get; set; }
+        IAddress Address { get; set; }
+        int FundType { get; set; }
+        string SuperProductId { get; set; }
+        string SuperProductName { get; set; }
+        string SuperProductAbn { get; set; }
+        string SuperFundIdentifier { get; set; }
+        string EmployerMemberNumber { get; set; }
+        string EmployeeMemberNumber { get; set; }
+        ILiveCardRegistrationProjection LiveCardRegistrationProjection { get; set; }
     }
 
     public interface ICategoryValidationProjection : IProjection

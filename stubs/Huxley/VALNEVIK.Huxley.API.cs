@@ -1,6 +1,9 @@
 // Stand-in for the platform's codes (VALNEVIK.Huxley.API): the validation and exception codes this layer names,
 // its data exceptions and the service exception.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using VALNEVIK.Huxley.API.Core.Validation;
 
 namespace VALNEVIK.Huxley.API
 {
@@ -350,6 +353,28 @@ namespace VALNEVIK.Huxley.API
         PayDirectOnlineServiceOtherHTTPStatusCodes,
         PayDirectOnlineServiceGeneralException,
         UnknownDigitalSignature,
+        InvalidVerificationCode,
+        MaxInvalidVerificationCode,
+        MPoweredServicesAuthFailed,
+        MPoweredServicesDuplicateAuthorisation,
+        MPoweredServicesErrorInBackendVerificationCode,
+        MPoweredServicesExceededAttemptLimit,
+        MPoweredServicesExceededPaymentLimit,
+        MPoweredServicesExpiredSmsCode,
+        MPoweredServicesGeneralException,
+        MPoweredServicesIncorrectSmsCode,
+        MPoweredServicesInvalidAuthorisation,
+        MPoweredServicesInvalidAuthoriser,
+        MPoweredServicesInvalidBatch,
+        MPoweredServicesMobileNumberNotVerified,
+        MPoweredServicesNoSuccessfulStpLodgementsFound,
+        MPoweredServicesNotAuthoriser,
+        MPoweredServicesNotCreator,
+        MPoweredServicesRedirectionEncountered,
+        MPoweredServicesSerializationError,
+        MPoweredServicesSmsFailed,
+        MPoweredServicesUnexpectedException,
+        MPoweredServicesValidationError,
     }
 
     /// <summary>A fault in the data a request works on, with the code that names it.</summary>
@@ -396,5 +421,29 @@ namespace VALNEVIK.Huxley.API
         }
 
         public ExceptionCodes ExceptionCode { get; }
+    }
+
+    /// <summary>A failed call to the super clearing service, with the code that names the failure.</summary>
+    public class HuxleyMPoweredServicesException : Exception
+    {
+        public HuxleyMPoweredServicesException(ExceptionCodes code, Exception innerException, string message)
+            : base(message, innerException)
+        {
+            Code = code;
+        }
+
+        public ExceptionCodes Code { get; }
+    }
+
+    /// <summary>Validation failures found outside the rules (e.g. by an outside service), as results.</summary>
+    public class HuxleyValidationException : Exception
+    {
+        public HuxleyValidationException(IEnumerable<IValidationResult> validationResults, string message)
+            : base(message)
+        {
+            ValidationResults = validationResults.ToList();
+        }
+
+        public IList<IValidationResult> ValidationResults { get; }
     }
 }

@@ -1,8 +1,9 @@
 // Stand-in for the platform's concrete entity classes (VALNEVIK.Huxley.BusinessLayer.Entities): an
-// account over its stored columns, its bank file detail and its balance row; and the concrete line
-// classes that the rules tell apart with `is`: template, quote and freight lines.
+// account over its stored columns, its bank file detail and its balance row; an audit history row; and the
+// concrete line classes that the rules tell apart with `is`: template, quote and freight lines.
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.AuditHistory;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.Services.API.Entities;
@@ -172,6 +173,28 @@ namespace VALNEVIK.Huxley.BusinessLayer.Entities
     }
 
     public class SaleQuoteFreightLine
+    {
+    }
+
+    public class AuditHistory : IAuditHistory
+    {
+        public Guid CorrelationId { get; set; }
+        public DateTime DateCreated { get; set; }
+        public int ResourceId { get; set; }
+        public string ResourceName { get; set; }
+        public string ResourceType { get; set; }
+        public string EntityType { get; set; }
+        public string Operation { get; set; }
+        public string Metadata { get; set; }
+        public string FileLevelUserName { get; set; }
+        public Guid SessionId { get; set; }
+        public Guid AuthenticationUserId { get; set; }
+        public string OldValue { get; set; }
+        public string NewValue { get; set; }
+    }
+
+    /// <summary>The super fund record class; the code names it only as the audited entity type.</summary>
+    public class SuperannuationFund
     {
     }
 }

@@ -46,5 +46,9 @@ namespace VALNEVIK.Huxley.Core.Utilities
 
         /// <summary>Whether the text names a state or territory of Australia, by name ("Victoria") or code ("VIC").</summary>
         public static bool IsStateValid(string state) => state != null && Codes.ContainsKey(state.Trim());
+
+        /// <summary>The code of a state or territory given by name or code ("Victoria" gives "VIC"), or null.</summary>
+        public static string GetStatesOfAustraliaCode(string state) =>
+            state != null && Codes.TryGetValue(state.Trim(), out var code) ? code : null;
     }
 }

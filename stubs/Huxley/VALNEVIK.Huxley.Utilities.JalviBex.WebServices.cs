@@ -1,10 +1,12 @@
 // Stand-in for the platform's web-service client (VALNEVIK.Huxley.Utilities.JalviBex.WebServices): JSON over
-// HTTP with headers kept for every later call; an HTTP error status becomes a WebServiceException.
+// HTTP with headers kept for every later call; an HTTP error status becomes a WebServiceException that keeps the
+// answer's body.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
@@ -13,6 +15,10 @@ namespace VALNEVIK.Huxley.Utilities.JalviBex.WebServices
     public interface IWebServiceClient
     {
         T Get<T>(string url);
+
+        T Post<T>(string url, object body);
+
+        T Put<T>(string url, object body);
 
         void SetHeader(string name, string value);
     }
@@ -37,13 +43,23 @@ namespace VALNEVIK.Huxley.Utilities.JalviBex.WebServices
 
     public interface IWebDataSerializer
     {
+        string Serialize(object value);
+
         T Deserialize<T>(string content);
     }
 
-    /// <summary>Newtonsoft JSON; enums travel as their names or <c>EnumMember</c> values.</summary>
+    /// <summary>
+    /// Newtonsoft JSON; enums travel as their names or <c>EnumMember</c> values, <c>DataMember</c> names are the
+    /// JSON names.
+    /// </summary>
     public class JsonWebDataSerializer : IWebDataSerializer
     {
         private readonly JsonSerializerSettings _settings;
+
+        public JsonWebDataSerializer()
+            : this(false)
+        {
+        }
 
         public JsonWebDataSerializer(bool includeNullProperties)
         {
@@ -53,6 +69,8 @@ namespace VALNEVIK.Huxley.Utilities.JalviBex.WebServices
                 Converters = { new StringEnumConverter() }
             };
         }
+
+        public string Serialize(object value) => JsonConvert.SerializeObject(value, _settings);
 
         public T Deserialize<T>(string content) => JsonConvert.DeserializeObject<T>(content, _settings);
     }
@@ -65,7 +83,16 @@ namespace VALNEVIK.Huxley.Utilities.JalviBex.WebServices
             StatusCode = statusCode;
         }
 
+        public WebServiceException(int statusCode, string message, string contentBody)
+            : this(statusCode, message)
+        {
+            ContentBody = contentBody;
+        }
+
         public int StatusCode { get; }
+
+        /// <summary>The body of the error answer.</summary>
+        public string ContentBody { get; }
     }
 
     public class WebServiceClient : IWebServiceClient
@@ -93,13 +120,25 @@ namespace VALNEVIK.Huxley.Utilities.JalviBex.WebServices
 
         public void SetHeader(string name, string value) => _headers[name] = value;
 
-        public T Get<T>(string url)
+        public T Get<T>(string url) => Send<T>(HttpMethod.Get, url, null);
+
+        /// <summary>A null body sends no content.</summary>
+        public T Post<T>(string url, object body) => Send<T>(HttpMethod.Post, url, body);
+
+        public T Put<T>(string url, object body) => Send<T>(HttpMethod.Put, url, body);
+
+        private T Send<T>(HttpMethod method, string url, object body)
         {
-            var request = new HttpRequestMessage(HttpMethod.Get, url);
+            var request = new HttpRequestMessage(method, url);
             request.Headers.ConnectionClose = !_settings.KeepAlive;
             foreach (var header in _headers)
             {
                 request.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            }
+
+            if (body != null)
+            {
+                request.Content = new StringContent(_settings.Serializer.Serialize(body), Encoding.UTF8, "application/json");
             }
 
             using (var response = _httpClient.Send(request))
@@ -107,7 +146,7 @@ namespace VALNEVIK.Huxley.Utilities.JalviBex.WebServices
                 var content = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                 if (!response.IsSuccessStatusCode)
                 {
-                    throw new WebServiceException((int)response.StatusCode, $"{(int)response.StatusCode} {response.ReasonPhrase}: {content}");
+                    throw new WebServiceException((int)response.StatusCode, $"{(int)response.StatusCode} {response.ReasonPhrase}: {content}", content);
                 }
 
                 return _settings.Serializer.Deserialize<T>(content);

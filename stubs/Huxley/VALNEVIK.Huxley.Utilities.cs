@@ -18,6 +18,9 @@ namespace VALNEVIK.Huxley.Utilities
         /// <summary>The time on the machine the services run on.</summary>
         public static DateTime NowForServices() => DateTime.Now;
 
+        /// <summary>The same date and time, marked as <paramref name="kind"/> (the clock value is not converted).</summary>
+        public static DateTime ToKind(DateTime date, DateTimeKind kind) => DateTime.SpecifyKind(date, kind);
+
         /// <summary>Whole years from <paramref name="dateOfBirth"/> to <paramref name="asOf"/>.</summary>
         public static int GetAge(DateTime dateOfBirth, DateTime asOf)
         {
@@ -39,6 +42,12 @@ namespace VALNEVIK.Huxley.Utilities
             financialYear = date.Month > lastFiscalMonth ? date.Year + 1 : date.Year;
             period = (date.Month - lastFiscalMonth + 11) % 12 + 1;
         }
+    }
+
+    public static class RoundingUtility
+    {
+        /// <summary>Rounded to <paramref name="decimals"/> places, halves away from zero.</summary>
+        public static decimal Round(decimal value, int decimals) => Math.Round(value, decimals, MidpointRounding.AwayFromZero);
     }
 
     public static class EmailUtility

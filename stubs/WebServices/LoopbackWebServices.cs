@@ -28,6 +28,7 @@ namespace VALNEVIK.Stubs.WebServices
             MapMerchantConfig();
             MapPayDirect();
             MapFeatureSwitch();
+            MapSuperClearing();
             new Thread(Serve) { IsBackground = true }.Start();
         }
 

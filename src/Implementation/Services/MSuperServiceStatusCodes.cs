@@ -29,6 +29,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
     /// </summary>
     public enum ValidationErrorCode
     {
+        Unknown = 0,
         ResourceNotFound = 10000,
         AuthFailed = 10001,
         NotAuthoriser = 10002,

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using VALNEVIK.Huxley.API.AuditHistory;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
