@@ -13,7 +13,6 @@ namespace VALNEVIK.Huxley.API.Services { internal static class NamespaceMarker {
 namespace VALNEVIK.Huxley.API.Core.Mathematics { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Core.Exceptions { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Core.Exceptions { internal static class NamespaceMarker { } }
-namespace VALNEVIK.Huxley.BusinessLayer.Utilities { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Client { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Database.Utilities { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Services.Core { internal static class NamespaceMarker { } }
@@ -32,3 +31,11 @@ namespace VALNEVIK.Huxley.Utilities.API.Security { internal static class Namespa
 namespace VALNEVIK.Huxley.ValidationFramework.API.Binders { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.ApplicationServices.Container.Validation { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Extensions { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Core.Validation.Operations { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Entities.Administration { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Entities.Extensions { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Repository { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.BusinessLayer.Operations.Validation { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.BusinessLayer.Resources { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.BusinessLayer.Validation.Rules { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Utilities.Extension { internal static class NamespaceMarker { } }

@@ -1,5 +1,6 @@
 // Stand-in for the platform's core entity and execution-context interfaces and its tracked values
 // (VALNEVIK.Huxley.API.Core).
+using System;
 using VALNEVIK.Huxley.API.Security.Licensing;
 using VALNEVIK.Huxley.CompanyFile;
 using VALNEVIK.Huxley.Utilities.JalviBex.WebServices;
@@ -47,8 +48,8 @@ namespace VALNEVIK.Huxley.API.Core
         string ClientSecret { get; set; }
     }
 
-    /// <summary>A money amount.</summary>
-    public interface IAmount
+    /// <summary>A money amount; amounts compare by value.</summary>
+    public interface IAmount : IComparable
     {
         decimal Value { get; }
     }
@@ -67,6 +68,7 @@ namespace VALNEVIK.Huxley.API.Core
     /// <summary>A tracked money amount that can also be changed in place as an amount.</summary>
     public class TrackingAmount : TrackingReference<decimal>, IMutableAmount
     {
+        public int CompareTo(object obj) => obj == null ? 1 : Value.CompareTo(((IAmount)obj).Value);
     }
 
     /// <summary>An amount whose value can be changed in place.</summary>

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Services.API.PayrollAU.Entities;
 
 namespace VALNEVIK.Huxley.API.Entities.PayrollAU
@@ -13,13 +14,26 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         int? CategoryId { get; set; }
         PaymentMethodEmployee PaymentMethod { get; set; }
         IList<IEmployeePaymentTemplateLineBase> Lines { get; set; }
-        IList<IEmployeePaymentTemplateAllocation> EmployeePaymentTemplateAllocations { get; set; }
+        IDictionary<int, IEmployeePaymentTemplateAllocation> EmployeePaymentTemplateAllocations { get; set; }
+        IList<IPayRunTimeAllocationData> TimeAllocationData { get; set; }
+        string Address { get; set; }
+        string Memo { get; set; }
+        int DeliveryStatus { get; set; }
+        string TransactionNumber { get; set; }
+        /// <summary>The employment termination payment code (an ATO ETP code letter), when set.</summary>
+        char? EtpReason { get; set; }
     }
 
     public interface IEmployeePaymentTemplateAllocation : IBusinessObject
     {
         AllocationType AllocationType { get; set; }
         decimal AllocationAmount { get; set; }
+        IBankingDetails BankingDetails { get; set; }
+    }
+
+    /// <summary>Hours from a timesheet that a template pays.</summary>
+    public interface IPayRunTimeAllocationData
+    {
     }
 
     public interface IEmployeePaymentTemplateLineBase : IBusinessObject
@@ -28,11 +42,13 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
 
     public interface IEmployeePaymentTemplateFinancialLineJobAllocation : IBusinessObject
     {
+        int JobId { get; set; }
     }
 
     public interface IEmployeePaymentTemplateFinancialLine : IEmployeePaymentTemplateLineBase
     {
-        decimal? Amount { get; set; }
+        int? AccountId { get; set; }
+        IAmount Amount { get; set; }
         IList<IEmployeePaymentTemplateFinancialLineJobAllocation> JobAllocationList { get; set; }
     }
 
@@ -46,6 +62,73 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     {
         DateTime? StartDate { get; set; }
         DateTime? EndDate { get; set; }
+    }
+
+    /// <summary>A salary (wages) line.</summary>
+    public interface IEmployeePaymentTemplateLine : IEmployeePaymentTemplateFinancialLine
+    {
+        int PayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentTemplateHourlyWagesLine : IEmployeePaymentTemplateFinancialAndHourlyLine
+    {
+        int HourlyWagesPayrollCategoryId { get; set; }
+        int? EntitlementPayrollCategoryId { get; set; }
+        decimal Hours { get; set; }
+        string Notes { get; set; }
+    }
+
+    public interface IEmployeePaymentTemplateEntitlementLine : IEmployeePaymentTemplateHourlyLine
+    {
+        int EntitlementPayrollCategoryId { get; set; }
+        decimal Hours { get; set; }
+    }
+
+    public interface IEmployeePaymentTemplateDeductionLine : IEmployeePaymentTemplateFinancialLine
+    {
+        int DeductionPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentTemplateExpenseLine : IEmployeePaymentTemplateFinancialLine
+    {
+        int ExpensePayrollCategoryId { get; set; }
+        int? ExpenseAccountId { get; set; }
+    }
+
+    public interface IEmployeePaymentTemplateSuperannuationDeductionBeforeTaxLine : IEmployeePaymentTemplateFinancialLine
+    {
+        int SuperannuationDeductionBeforeTaxPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentTemplateSuperannuationDeductionAfterTaxLine : IEmployeePaymentTemplateFinancialLine
+    {
+        int SuperannuationDeductionAfterTaxPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentTemplateSuperannuationExpenseLine : IEmployeePaymentTemplateFinancialLine
+    {
+        int SuperannuationExpensePayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentTemplateTaxLine : IEmployeePaymentTemplateFinancialLine
+    {
+        int TaxPayrollCategoryId { get; set; }
+    }
+
+    /// <summary>A pay run being processed.</summary>
+    public interface IPayRun
+    {
+        DateTime PaymentDate { get; set; }
+    }
+
+    /// <summary>How a deduction, expense or superannuation category limits its amount.</summary>
+    public enum PayrollCategoryLimitType
+    {
+        NoLimit,
+        /// <summary>A percentage of the gross wages of the pay.</summary>
+        Percentage,
+        /// <summary>An amount per limit period.</summary>
+        Amount,
     }
 
     /// <summary>A payment of employees' super liabilities out of a cash account.</summary>
@@ -99,6 +182,11 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         P_SuperannuationMandatoryEmployerContribution,
         P_SuperannuationVoluntaryEmployerContribution,
         P_SuperannuationVoluntaryEmployeeContribution,
+        Deduction,
+        Expense,
+        SuperannuationDeductionBeforeTax,
+        SuperannuationDeductionAfterTax,
+        SuperannuationExpense,
     }
 }
 
@@ -115,9 +203,21 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     {
     }
 
+    public interface IEmployeePaymentEventAllocation : IBusinessObject
+    {
+        AllocationType AllocationType { get; set; }
+        decimal AllocationAmount { get; set; }
+    }
+
+    public interface IEmployeePaymentEventLineJobAllocation : IBusinessObject
+    {
+        int JobId { get; set; }
+    }
+
     public interface IEmployeePaymentEventFinancialLine : IEmployeePaymentEventLineBase
     {
         decimal? Amount { get; set; }
+        IList<IEmployeePaymentEventLineJobAllocation> JobAllocationList { get; set; }
     }
 
     public interface IEmployeePaymentEventHourlyLine : IEmployeePaymentEventLineBase
@@ -125,10 +225,49 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         decimal Hours { get; set; }
     }
 
-    public interface IEmployeePaymentEventHourlyWagesLine : IEmployeePaymentEventHourlyLine
+    /// <summary>Hourly wages: paid money for hours worked.</summary>
+    public interface IEmployeePaymentEventHourlyWagesLine : IEmployeePaymentEventHourlyLine, IEmployeePaymentEventFinancialLine
     {
+        int HourlyWagesPayrollCategoryId { get; set; }
         int? EntitlementPayrollCategoryId { get; set; }
     }
+
+    /// <summary>A salary (wages) line.</summary>
+    public interface IEmployeePaymentEventLine : IEmployeePaymentEventFinancialLine
+    {
+        int PayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventDeductionLine : IEmployeePaymentEventFinancialLine
+    {
+        int DeductionPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventExpenseLine : IEmployeePaymentEventFinancialLine
+    {
+        int ExpensePayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventSuperannuationDeductionBeforeTaxLine : IEmployeePaymentEventFinancialLine
+    {
+        int SuperannuationDeductionBeforeTaxPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventSuperannuationDeductionAfterTaxLine : IEmployeePaymentEventFinancialLine
+    {
+        int SuperannuationDeductionAfterTaxPayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventSuperannuationExpenseLine : IEmployeePaymentEventFinancialLine
+    {
+        int SuperannuationExpensePayrollCategoryId { get; set; }
+    }
+
+    public interface IEmployeePaymentEventTaxLine : IEmployeePaymentEventFinancialLine
+    {
+        int TaxPayrollCategoryId { get; set; }
+    }
+
 
     public interface IEmployeePaymentEventEntitlementLine : IEmployeePaymentEventLineBase
     {

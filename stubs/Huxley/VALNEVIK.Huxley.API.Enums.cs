@@ -104,4 +104,15 @@ namespace VALNEVIK.Huxley.API.Enums
         ReceiveRefundLine,
         TransferMoneyLine,
     }
+
+    /// <summary>How a payroll category is reported to the ATO through Single Touch Payroll.</summary>
+    public enum STPCategory
+    {
+        /// <summary>Not reported (the default).</summary>
+        NOT_REPORTABLE,
+        ETP_INTERNATIONAL,
+        ETP_INTERNATIONAL_UNMATCHED,
+        ETP_OTHER,
+        US_LUMP_SUM_E,
+    }
 }

@@ -1,9 +1,11 @@
 // Stand-in for the platform's expression helpers (VALNEVIK.Huxley.API.Extensions).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.Core.Utilities;
 
@@ -62,5 +64,33 @@ namespace VALNEVIK.Huxley.API.Extensions
             string.IsNullOrWhiteSpace(address.Country)
                 ? complianceRegion == ComplianceRegion.Australia
                 : CountryResourceHelper.GetCountryCode(address.Country) == "AU";
+    }
+
+    public static class EmployeePaymentTemplateExtensions
+    {
+        /// <summary>
+        /// What the employee is paid: the wages (salary and hourly lines) less the deductions, the
+        /// superannuation deductions and the tax. Expenses, entitlements and employer
+        /// superannuation are not paid to the employee.
+        /// </summary>
+        public static decimal CalculatedNetAmount(this IEmployeePaymentTemplate template)
+        {
+            return template.Lines.OfType<IEmployeePaymentTemplateFinancialLine>().Sum(line =>
+            {
+                switch (line)
+                {
+                    case IEmployeePaymentTemplateLine _:
+                    case IEmployeePaymentTemplateHourlyWagesLine _:
+                        return line.Amount.Value;
+                    case IEmployeePaymentTemplateDeductionLine _:
+                    case IEmployeePaymentTemplateSuperannuationDeductionBeforeTaxLine _:
+                    case IEmployeePaymentTemplateSuperannuationDeductionAfterTaxLine _:
+                    case IEmployeePaymentTemplateTaxLine _:
+                        return -line.Amount.Value;
+                    default:
+                        return decimal.Zero;
+                }
+            });
+        }
     }
 }

@@ -26,6 +26,8 @@ namespace VALNEVIK.Huxley.API.Projections
     public interface ICardValidationProjection : IProjection
     {
         CardType Type { get; }
+        /// <summary>False for an inactive card.</summary>
+        bool IsVisible { get; }
     }
 
     public interface IPayrollCategoryValidationProjection : IProjection
@@ -86,6 +88,49 @@ namespace VALNEVIK.Huxley.API.Projections
     public interface IEmployeePayrollDetailProjection : IProjection
     {
         int? WagesExpenseAccountId { get; }
+        int EmployeeId { get; }
+    }
+
+    /// <summary>An employee's payroll details (the employee is the card <c>EmployeeId</c>).</summary>
+    public interface IEmployeePayrollDetailValidationProjection : IProjection
+    {
+        int EmployeeId { get; }
+        /// <summary>Set once the employee is terminated.</summary>
+        int? TerminationDetailsId { get; }
+    }
+
+    /// <summary>What an employee was paid in one payroll category this payroll year.</summary>
+    public interface IEmployeePayrollCategoryRegistersProjection
+    {
+        int EmployeePayrollDetailsId { get; }
+        int PayrollCategoryId { get; }
+        /// <summary>One register a month, July first.</summary>
+        IList<IEmployeePayrollCategoryRegisterProjection> Registers { get; }
+    }
+
+    public interface IEmployeePayrollCategoryRegisterProjection
+    {
+        decimal Amount { get; }
+    }
+
+    /// <summary>The company's payroll settings; <c>CurrentYear</c> is the payroll year being paid.</summary>
+    public interface IPayrollSettingsValidationProjection : IProjection
+    {
+        int CurrentYear { get; }
+    }
+
+    public interface IPayrollSettingsProjection : IProjection
+    {
+        int CurrentYear { get; }
+        int DefaultSalaryWagesPayrollCategoryId { get; }
+    }
+
+    public interface ICustomListValueValidationProjection : IProjection
+    {
+    }
+
+    public interface IEmploymentClassificationValidationProjection : IProjection
+    {
     }
 
     public interface IBusinessEventProjection : IProjection
@@ -122,6 +167,15 @@ namespace VALNEVIK.Huxley.API.Projections
         PayrollCategoryType Type { get; }
         int? AccountId { get; }
         int? ExpenseAccountId { get; }
+        STPCategory StpCategory { get; }
+        STPCategory Stp2Category { get; }
+        /// <summary>For an entitlement: the hourly wages categories that accrue it.</summary>
+        IList<int> LinkedHourlyWagesPayrollCategoryIds { get; }
+        PayrollCategoryLimitType LimitType { get; }
+        /// <summary>The period of an amount limit, numbered as the category's type numbers its periods.</summary>
+        int? LimitBasisPeriod { get; }
+        decimal? LimitAmount { get; }
+        decimal? LimitPercentage { get; }
     }
 
     public interface IInventoryPoolProjection : IProjection
@@ -224,6 +278,9 @@ namespace VALNEVIK.Huxley.API.Projections
         Payables,
         Receivables,
         Tax,
+        PayrollCashClearingAccount,
+        PayrollChequeClearingAccount,
+        PayrollETransferClearingAccount,
     }
 
     public interface IDefaultAccountSettingProjection
@@ -283,6 +340,10 @@ namespace VALNEVIK.Huxley.API.Projections
         bool AutoLogForCheques { get; }
         bool AutoLogForDeposits { get; }
         bool UseMultiCurrency { get; }
+        /// <summary>Whether the business reports pays to the ATO through Single Touch Payroll.</summary>
+        bool IsStpRegistered { get; }
+        /// <summary>Whether it reports in the second phase of Single Touch Payroll.</summary>
+        bool IsStpPhase2 { get; }
     }
 
     public interface ICompanySettingsProjection : IProjection

@@ -319,8 +319,6 @@ namespace VALNEVIK.Huxley.API
         ValueCannotBeGreaterThanMaximumValue,
         ValueCannotBeLessThanMinimumValue,
         ValueDoesNotMatchRegularExpression,
-        WagesLineAccountMustBePostable,
-        WagesLineAccountMustExistInCompany,
         WagesLineHourlyWagesPayrollCategoryMustExist,
         Weighted_Earnings_Forbidden_Cant_Calculate,
         AccountMustBePostable,
@@ -340,6 +338,16 @@ namespace VALNEVIK.Huxley.API
         EventDateIsNotInConversionPeriod,
         MaximumPercentageAmount,
         StringMustBeAtLeastMinLengthCharacters,
+
+        // Codes the payroll line containers also pass by number; each is named after the code the
+        // sibling containers pass in the same place.
+        SuperannuationDeductionAfterTaxLineSuperannuationDeductionAfterTaxPayrollCategoryMustExist = 4845,
+        SuperannuationExpenseLineSuperannuationExpensePayrollCategoryMustExist = 4847,
+        EntitlementLineEntitlementPayrollCategoryMustExist = 4850,
+        ExpenseLineExpensePayrollCategoryMustExist = 4851,
+        LinePayrollCategoryMustExist = 4854,
+        WagesLineAccountMustBePostable = 4876,
+        WagesLineAccountMustExistInCompany = 4877,
     }
 
     public enum ExceptionCodes

@@ -1,5 +1,9 @@
 // Stand-in for the platform's payroll service enums and entities (VALNEVIK.Huxley.Services.API.PayrollAU.Entities).
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.Services.API.Events;
 
 namespace VALNEVIK.Huxley.Services.API.PayrollAU.Entities
 {
@@ -14,9 +18,16 @@ namespace VALNEVIK.Huxley.Services.API.PayrollAU.Entities
     {
     }
 
-    public interface ISAPIEmployeePaymentEvent : IEmployeePaymentEvent
+    /// <summary>A pay-run payment to one employee, paid from <c>AccountId</c> to the employee card <c>CardId</c>.</summary>
+    public interface ISAPIEmployeePaymentEvent : IEmployeePaymentEvent, ISAPIBaseTransferEvent, IBaseTransferEvent
     {
-        int? CardId { get; set; }
-        decimal? Amount { get; set; }
+        new int? AccountId { get; set; }
+        new string EventId { get; set; }
+        string Address { get; set; }
+        string Memo { get; set; }
+        PaymentMethodEmployee PaymentMethod { get; set; }
+        DateTime? PayPeriodStart { get; set; }
+        DateTime? PayPeriodEnd { get; set; }
+        IDictionary<int, IEmployeePaymentEventAllocation> EmployeePaymentEventAllocations { get; set; }
     }
 }

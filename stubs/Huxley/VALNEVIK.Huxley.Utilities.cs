@@ -13,10 +13,44 @@ namespace VALNEVIK.Huxley.Utilities
             value == null || value.Length <= length ? value : value.Substring(0, length);
     }
 
+    /// <summary>
+    /// Dates, and the Australian financial (and payroll) year, 1 July to 30 June. A payroll year is
+    /// named after the calendar year it ends in: payroll year 2025 runs from 1 July 2024 to 30 June 2025.
+    /// </summary>
     public static class DateUtility
     {
         /// <summary>The time on the machine the services run on.</summary>
         public static DateTime NowForServices() => DateTime.Now;
+
+        /// <summary>The current time of the client (the user's machine).</summary>
+        public static Func<DateTime> NowForClient { get; set; } = () => DateTime.Now;
+
+        /// <summary>The first day of payroll year <paramref name="currentYear"/>, in the calendar year before it.</summary>
+        public static DateTime PayrollPreviousYearStartDate(int currentYear) => new DateTime(currentYear - 1, 7, 1);
+
+        /// <summary>The last day of payroll year <paramref name="currentYear"/>.</summary>
+        public static DateTime PayrollYearEndDate(int currentYear) => new DateTime(currentYear, 6, 30);
+
+        /// <summary>The last day of the financial year the client's today falls in.</summary>
+        public static DateTime GetCurrentClientEndOfFinancialYearDayAU()
+        {
+            var today = NowForClient().Date;
+            return new DateTime(today.Month > 6 ? today.Year + 1 : today.Year, 6, 30);
+        }
+
+        /// <summary>Whether <paramref name="date"/> is before the client's today but in the same financial year.</summary>
+        public static bool IsPastDateInCurrentFinancialYearAU(DateTime date, DateTime clientTime)
+        {
+            var startOfFinancialYear = new DateTime(clientTime.Month > 6 ? clientTime.Year : clientTime.Year - 1, 7, 1);
+            return date.Date < clientTime.Date && date.Date >= startOfFinancialYear;
+        }
+
+        /// <summary>
+        /// The first day of financial year <paramref name="year"/> whose last month is
+        /// <paramref name="lastMonth"/>: (2026, 6) is 1 July 2025.
+        /// </summary>
+        public static DateTime GetStartOfFinancialYear(int year, int lastMonth) =>
+            lastMonth == 12 ? new DateTime(year, 1, 1) : new DateTime(year - 1, lastMonth + 1, 1);
 
         /// <summary>Whole years from <paramref name="dateOfBirth"/> to <paramref name="asOf"/>.</summary>
         public static int GetAge(DateTime dateOfBirth, DateTime asOf)

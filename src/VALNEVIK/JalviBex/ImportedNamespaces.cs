@@ -28,3 +28,5 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.PaymentSplit.Migrated
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.PaymentSplit.SharedRules { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Terms { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Timesheet { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.PayrollAU { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Framework { internal static class NamespaceMarker { } }

@@ -40,7 +40,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
                 // Hours bounds are symmetric at 13 integer digits and three decimal places, so
                 // negative hours pass down to -9999999999999.999; the null arguments leave message
                 // and code to the rule's defaults.
-                return new[]
+                return new IValidationOperation<IEmployeePaymentTemplateEntitlementLine>[]
                 {
                     MakeObjectRule(new EndDateWithoutStartDateRule<IEmployeePaymentTemplateEntitlementLine>(), _ => _.StartDate),
                     MakeObjectRule(new EndDateBeforeStartDateRule<IEmployeePaymentTemplateEntitlementLine>(), _ => _.StartDate),

@@ -40,7 +40,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Containers
                 // Existence is checked before postability; both report on AccountId under separate
                 // codes, 4877 and 4876, so a missing account can be told apart from one that
                 // cannot be posted to.
-                return new[]
+                return new IValidationOperation<IEmployeePaymentTemplateSuperannuationExpenseLine>[]
                 {
                     MakePropertyRule(new AccountExistsRule(), _ => _.AccountId, (ValidationCodes)4877, null),
                     MakePropertyRule(new AccountIsPostableRule(), _ => _.AccountId, (ValidationCodes)4876, null),

@@ -19,6 +19,13 @@ namespace VALNEVIK.JalviBex.QueryRepository.Repositories
                 .Any(a => a.Id != recordId && a.AccountId.GetValueOrDefault() == accountId && a.EventId == eventId);
         }
 
+        /// <summary>Whether an event paid from the account already uses the transaction number as its event id.</summary>
+        public bool HasDuplicatedTransactionNumber(IExecutionContext executionContext, int accountId, string transactionNumber)
+        {
+            return executionContext.CompanyFile.Query<ISAPIBaseTransferEvent>()
+                .Any(a => a.AccountId == accountId && a.EventId == transactionNumber);
+        }
+
         /// <summary>
         /// Whether an event of one of the given types uses the account, on the event or on a line.
         /// </summary>

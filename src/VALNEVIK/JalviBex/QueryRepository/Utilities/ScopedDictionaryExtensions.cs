@@ -4,7 +4,10 @@ using System.Linq;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Projections;
+using VALNEVIK.Huxley.Services.API.PayrollAU.Entities;
+using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.API;
 
 namespace VALNEVIK.JalviBex.QueryRepository.Utilities
@@ -45,6 +48,105 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         public static T GetPayrollCategoryById<T>(this IScopedDictionary context, int? id) where T : class, IProjection
         {
             return context.GetById<T>(id);
+        }
+
+        /// <summary>
+        /// Every payroll category by id, read once per scope (<see cref="ScopedValues.PayrollCategory"/>).
+        /// </summary>
+        public static IDictionary<int, IPayrollCategoryProjection> GetPayrollCategories(this IScopedDictionary context)
+        {
+            return context.GetScopedValue<ScopedValues, IDictionary<int, IPayrollCategoryProjection>>(ScopedValues.PayrollCategory, true, null,
+                () => context.Query<IPayrollCategoryProjection>().ToDictionary(a => a.Id));
+        }
+
+        public static T GetPayrollSettings<T>(this IScopedDictionary context) where T : class
+        {
+            return context.Query<T>().FirstOrDefault();
+        }
+
+        public static IPayrollSettingsProjection GetPayrollSettings(this IScopedDictionary context)
+        {
+            return context.GetPayrollSettings<IPayrollSettingsProjection>();
+        }
+
+        /// <summary>
+        /// The employees' payroll details by the employee's card id.
+        /// </summary>
+        public static IDictionary<int, T> GetEmployeePayrollDetailsByEmployeeId<T>(this IScopedDictionary context) where T : class, IEmployeePayrollDetailValidationProjection
+        {
+            return context.Query<T>().ToDictionary(a => a.EmployeeId);
+        }
+
+        public static IDictionary<int, IEmployeePayrollDetailProjection> GetEmployeePayrollDetailsByEmployeeId(this IScopedDictionary context)
+        {
+            return context.Query<IEmployeePayrollDetailProjection>().ToDictionary(a => a.EmployeeId);
+        }
+
+        public static IList<IEmployeePayrollCategoryRegistersProjection> GetEmployeePayrollCategoryRegisters(this IScopedDictionary context)
+        {
+            return context.Query<IEmployeePayrollCategoryRegistersProjection>().ToList();
+        }
+
+        /// <summary>
+        /// The account a template's pay is paid from: the payroll clearing account of its payment
+        /// method, when one is set.
+        /// </summary>
+        public static int? GetAccountIdForEmployeePaymentTemplate(this IScopedDictionary context, IEmployeePaymentTemplate employeePaymentTemplate)
+        {
+            DefaultAccountSettingType settingType;
+            switch (employeePaymentTemplate.PaymentMethod)
+            {
+                case PaymentMethodEmployee.Cash:
+                    settingType = DefaultAccountSettingType.PayrollCashClearingAccount;
+                    break;
+                case PaymentMethodEmployee.Cheque:
+                    settingType = DefaultAccountSettingType.PayrollChequeClearingAccount;
+                    break;
+                case PaymentMethodEmployee.EFT:
+                    settingType = DefaultAccountSettingType.PayrollETransferClearingAccount;
+                    break;
+                default:
+                    return null;
+            }
+
+            return context.GetDefaultAccountSettingByType<IDefaultAccountSettingProjection>(settingType)?.AccountId;
+        }
+
+        /// <summary>
+        /// The pay run being built, held in the scope (<see cref="ScopedValues.PayRun"/>).
+        /// </summary>
+        public static IPayRun GetPayRun(this IScopedDictionary context)
+        {
+            return context.GetScopedValue<ScopedValues, IPayRun>(ScopedValues.PayRun);
+        }
+
+        /// <summary>
+        /// Whether the scope is an automatic zero pay run (<see cref="ScopedValues.IsAutoSendingZeroPayRun"/>), which
+        /// also pays inactive and terminated employees.
+        /// </summary>
+        public static bool IsAutoSendingZeroPayRun(this IScopedDictionary context)
+        {
+            return context.GetScopedValue(ScopedValues.IsAutoSendingZeroPayRun, false);
+        }
+
+        public static bool GetIsStpRegistered(this IScopedDictionary context)
+        {
+            return context.GetCompanyPreferences<ICompanyPreferencesProjection>()?.IsStpRegistered == true;
+        }
+
+        public static bool GetIsStpPhase2(this IScopedDictionary context)
+        {
+            return context.GetCompanyPreferences<ICompanyPreferencesProjection>()?.IsStpPhase2 == true;
+        }
+
+        /// <summary>
+        /// Every <typeparamref name="TProjection"/> by id, read once per scope under <paramref name="scopedValue"/>.
+        /// </summary>
+        public static IDictionary<TKey, TValue> GetAll<TKey, TProjection, TValue>(this IScopedDictionary context, ScopedValues scopedValue)
+            where TProjection : class, IProjection, TValue
+        {
+            return context.GetScopedValue<ScopedValues, IDictionary<TKey, TValue>>(scopedValue, true, null,
+                () => context.Query<TProjection>().ToDictionary(a => (TKey)(object)a.Id, a => (TValue)a));
         }
 
         public static T GetCategoryById<T>(this IScopedDictionary context, int? id) where T : class, IProjection
@@ -166,7 +268,7 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         /// </summary>
         public static DateTime GetClientTime(this IScopedDictionary context)
         {
-            return DateTime.Now;
+            return DateUtility.NowForClient();
         }
 
         public static IEnumerable<IInventoryPoolProjection> GetInventoryPoolsByType(this IScopedDictionary context, InventoryPoolType poolType)

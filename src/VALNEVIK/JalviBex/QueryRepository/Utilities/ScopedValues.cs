@@ -20,6 +20,7 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         CustomListValueProjection,
         ExistingTransactionsKey,
         IsAdjustment,
+        IsAutoSendingZeroPayRun,
         IsReadyForReconciliationFromEventEnabled,
         IsTestMode,
         Job,
