@@ -59,8 +59,8 @@ namespace VALNEVIK.Huxley.API.Core
         string ClientSecret { get; set; }
     }
 
-    /// <summary>A money amount.</summary>
-    public interface IAmount
+    /// <summary>A money amount; amounts compare by value.</summary>
+    public interface IAmount : IComparable
     {
         decimal Value { get; }
     }
@@ -79,6 +79,7 @@ namespace VALNEVIK.Huxley.API.Core
     /// <summary>A tracked money amount that can also be changed in place as an amount.</summary>
     public class TrackingAmount : TrackingReference<decimal>, IMutableAmount
     {
+        public int CompareTo(object obj) => obj == null ? 1 : Value.CompareTo(((IAmount)obj).Value);
     }
 
     /// <summary>An amount whose value can be changed in place.</summary>

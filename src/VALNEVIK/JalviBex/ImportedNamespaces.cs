@@ -30,3 +30,5 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Terms { internal stat
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Timesheet { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.API.Dynamic.Exceptions { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.API.Entities.Payroll { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.PayrollAU { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Framework { internal static class NamespaceMarker { } }
