@@ -36,6 +36,11 @@ namespace VALNEVIK.JalviBex.QueryRepository.Repositories
                 .Any(a => a.AccountId == accountId || a.EventLines.Any(l => l.AccountId == accountId));
         }
 
+        public bool DoesEventExist(IExecutionContext executionContext, int businessEventId)
+        {
+            return executionContext.CompanyFile.Query<IBusinessEventBase>().Any(a => a.Id == businessEventId);
+        }
+
         /// <summary>Whether any event is connected to the event.</summary>
         public bool HasConnectedEvents(IExecutionContext executionContext, int businessEventId)
         {
