@@ -15,6 +15,7 @@ using VALNEVIK.Huxley.Services.API.PayrollAU.Entities;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Validators;
 using Xunit;
 using static VALNEVIK.JalviBex.BusinessLayer.Tests.CompanyFileContext;
+using IEmailMessage = VALNEVIK.Huxley.API.ApplicationServices.Notification.IEmailMessage;
 
 namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 {

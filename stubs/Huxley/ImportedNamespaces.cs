@@ -46,3 +46,5 @@ namespace VALNEVIK.Huxley.BusinessLayer.Operations.Validation { internal static 
 namespace VALNEVIK.Huxley.BusinessLayer.Resources { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.BusinessLayer.Validation.Rules { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Utilities.Extension { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Context { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Reports.Output { internal static class NamespaceMarker { } }

@@ -1,6 +1,9 @@
-// Stand-in for the platform's outgoing message types (VALNEVIK.Huxley.API.ApplicationServices.Notification).
+// Stand-in for the platform's outgoing message types (VALNEVIK.Huxley.API.ApplicationServices.Notification):
+// what the host asks to send (e-mail with attachments, SMS) and the attachment upload credential.
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities.Notification;
+using VALNEVIK.Huxley.API.Entities.SendEmail;
 
 namespace VALNEVIK.Huxley.API.ApplicationServices.Notification
 {
@@ -9,7 +12,9 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.Notification
         string FromEmail { get; set; }
         string FromName { get; set; }
         string Subject { get; set; }
+        string MessageBody { get; set; }
         IList<IEmailMessageTo> To { get; set; }
+        IList<IEmailMessageTo> CcToEmail { get; set; }
         IList<IEmailMessageContent> Content { get; set; }
     }
 
@@ -27,7 +32,20 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.Notification
 
     public interface IEmailAttachment
     {
+        string Name { get; set; }
+        AttachmentContentType ContentType { get; set; }
         byte[] Content { get; set; }
+
+        /// <summary>Where the file was uploaded beforehand (see <see cref="IFileUploadCredentialResult"/>).</summary>
+        IS3AttachmentReference S3AttachmentReference { get; set; }
+    }
+
+    public interface IS3AttachmentReference
+    {
+        string Filename { get; set; }
+        string KeyName { get; set; }
+        string UploadPassword { get; set; }
+        string MimeType { get; set; }
     }
 
     public interface ISmsMessage
@@ -48,5 +66,30 @@ namespace VALNEVIK.Huxley.API.ApplicationServices.Notification
     public interface INotificationDetails
     {
         Guid CustomerId { get; set; }
+        string CompanyName { get; set; }
+        IEmailMessage EmailMessage { get; set; }
+        ISmsMessage SmsMessage { get; set; }
+        Guid Uid { get; set; }
+        EmailResourceType ResourceType { get; set; }
+        string DocumentNumber { get; set; }
+        string FormTemplateName { get; set; }
+        bool AppendPaymentDetailsFooter { get; set; }
+        ContentDelivery ContentDelivery { get; set; }
+        LayoutType LayoutType { get; set; }
+        string AttachmentFileName { get; set; }
+        Dictionary<string, string> EmailProperties { get; set; }
+    }
+
+    /// <summary>Temporary storage credentials for uploading a company file's attachments.</summary>
+    public interface IFileUploadCredentialResult
+    {
+        string AccessKeyId { get; set; }
+        string SecretAccessKey { get; set; }
+        string SessionToken { get; set; }
+        string Region { get; set; }
+        string Bucket { get; set; }
+        string Path { get; set; }
+        DateTime Expires { get; set; }
+        string UploadPassword { get; set; }
     }
 }

@@ -37,7 +37,7 @@ namespace VALNEVIK.Huxley.API.Core
         Guid AuthenticationUserId { get; }
     }
 
-    /// <summary>The host's settings: outside services' URLs, credentials and rules.</summary>
+    /// <summary>The host's settings: outside services' URLs, credentials, queues and rules.</summary>
     public interface IHuxleyConfigurationSettings
     {
         IIdamConfigurationSettings IdamConfigurationSettings { get; set; }
@@ -49,6 +49,18 @@ namespace VALNEVIK.Huxley.API.Core
         string PaymentInformationIdentificationRules { get; set; }
         string PaymentInformationIgnoreRules { get; set; }
         string LiveSuperApiUrl { get; set; }
+        string PopeyeApiDeveloperKey { get; set; }
+        string PopeyeApiUrl { get; set; }
+        ITrinityConfigurationSettings TrinityConfigurationSettings { get; set; }
+        string AuditNotificationServiceBusQueueName { get; set; }
+        string AuditNotificationServiceBusQueueConnectionString { get; set; }
+    }
+
+    /// <summary>The cloud-document service's key and URL.</summary>
+    public interface ITrinityConfigurationSettings
+    {
+        string TrinityApiDeveloperKey { get; set; }
+        string TrinityApiUrl { get; set; }
     }
 
     /// <summary>The sign-in service and this program's client credential.</summary>

@@ -6,6 +6,7 @@ using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.BusinessLayer.API;
+using VALNEVIK.Huxley.API.Entities.Notification;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
@@ -143,7 +144,9 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         string FromName { get; set; }
         string ReplyToEmail { get; set; }
+        bool Ccme { get; set; }
         string CctoEmail { get; set; }
+        ContentDelivery SendEmailOption { get; set; }
     }
 
     public interface IIntCompanyPreferences : IAggregateRoot
@@ -451,5 +454,13 @@ namespace VALNEVIK.Huxley.API.Entities
         Female,
         Male,
         Indeterminate,
+    }
+}
+
+namespace VALNEVIK.Huxley.API.Entities
+{
+    /// <summary>A cloud document (a bill's source document) linked to a record of the company file.</summary>
+    public interface ILinkedDocument : IAggregateRoot
+    {
     }
 }

@@ -6,6 +6,7 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Enums.Payroll;
+using VALNEVIK.Huxley.API.Entities.Notification;
 
 namespace VALNEVIK.Huxley.API.Projections
 {
@@ -410,5 +411,29 @@ namespace VALNEVIK.Huxley.API.Projections
     /// <summary>A way a customer can pay (cash, cheque, card, ...).</summary>
     public interface IPaymentMethodProjection : IProjection
     {
+    }
+
+    /// <summary>A stored send-e-mail profile; the option is the stored number of a <see cref="ContentDelivery"/>.</summary>
+    public interface ICompanySendEmailProfileProjection : IProjection
+    {
+        string FromName { get; }
+        string ReplyToEmail { get; }
+        bool CCMe { get; }
+        string CctoEmail { get; }
+        int SendEmailOption { get; }
+    }
+
+    /// <summary>One e-mail of the sent-e-mail log, as the product shows it.</summary>
+    public interface ISentEmailLogProjection
+    {
+        DateTime DeliverDate { get; set; }
+        string Subject { get; set; }
+        List<Recipient> Recipients { get; set; }
+        string ViewUrl { get; set; }
+        bool IsDrillDownEnable { get; set; }
+        Guid Uid { get; set; }
+        EmailResourceType EmailType { get; set; }
+        string EventIdentifier { get; set; }
+        List<EmailDeliveryInfo> DeliveryInfos { get; set; }
     }
 }

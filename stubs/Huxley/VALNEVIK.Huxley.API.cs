@@ -1,5 +1,5 @@
 // Stand-in for the platform's codes (VALNEVIK.Huxley.API): the validation and exception codes this layer names,
-// its data exceptions and the service exception.
+// its data exceptions, the service exception and the live-service and mail-service exceptions.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -383,6 +383,17 @@ namespace VALNEVIK.Huxley.API
         MPoweredServicesSmsFailed,
         MPoweredServicesUnexpectedException,
         MPoweredServicesValidationError,
+        EmailFailedToSend,
+        EmailInvalidConfiguration,
+        EmailWithSeveralAttemptsFailed,
+        FailedToConfigureCloudStorageQueue,
+        CloudStorageQueueGenericException,
+        CloudStorageQueueAccessException,
+        CloudStorageBlobAccessException,
+        GetSentEmailLogFailed,
+        GetSentEmailLogFailedCannotFindEmail,
+        GetSentEmailLogFailedUnknown,
+        GetOnlineInvoiceFailedCannotFindInvoice,
     }
 
     /// <summary>A fault in the data a request works on, with the code that names it.</summary>
@@ -453,5 +464,39 @@ namespace VALNEVIK.Huxley.API
         }
 
         public IList<IValidationResult> ValidationResults { get; }
+    }
+
+    /// <summary>A failure of an online (live) service: e-mail, queues.</summary>
+    public class HuxleyLiveServicesException : Exception
+    {
+        public HuxleyLiveServicesException(ExceptionCodes code, Exception innerException)
+            : this(code, code.ToString(), innerException)
+        {
+        }
+
+        public HuxleyLiveServicesException(ExceptionCodes code, string message)
+            : this(code, message, null)
+        {
+        }
+
+        public HuxleyLiveServicesException(ExceptionCodes code, string message, Exception innerException)
+            : base(message, innerException)
+        {
+            Code = code;
+        }
+
+        public ExceptionCodes Code { get; }
+    }
+
+    /// <summary>A failed call to the mail/document service.</summary>
+    public class HuxleyPopeyeServiceException : Exception
+    {
+        public HuxleyPopeyeServiceException(ExceptionCodes code, string message)
+            : base(message)
+        {
+            Code = code;
+        }
+
+        public ExceptionCodes Code { get; }
     }
 }

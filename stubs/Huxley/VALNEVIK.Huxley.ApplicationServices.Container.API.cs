@@ -22,4 +22,14 @@ namespace VALNEVIK.Huxley.ApplicationServices.Container.API
         string ResourceId { get; set; }
         string Message { get; set; }
     }
+
+    /// <summary>An e-mail to send straight through the mail service.</summary>
+    public interface IEmailContainer
+    {
+        IEmailMessage EmailMessage { get; set; }
+    }
+
+    public interface IEmailMessage : VALNEVIK.Huxley.API.ApplicationServices.Notification.IEmailMessage
+    {
+    }
 }

@@ -143,4 +143,16 @@ namespace VALNEVIK.Huxley.Utilities
         private static string Digits(string value) =>
             new string((value ?? string.Empty).Where(a => a != ' ' && a != '-').ToArray());
     }
+
+    public static class EnumerableExtensions
+    {
+        /// <summary>Runs <paramref name="action"/> on each element in turn.</summary>
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var item in source)
+            {
+                action(item);
+            }
+        }
+    }
 }

@@ -6,8 +6,17 @@ using System.Runtime.CompilerServices;
 
 namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
 {
+    public enum LogLevel
+    {
+        Debug,
+        Information,
+        Error,
+    }
+
     public interface ILogger
     {
+        void Log(LogLevel level, string message);
+
         void Debug(string message);
 
         void Information(string message);
@@ -15,6 +24,8 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
         void Error(string message);
 
         void ErrorException(string message, Exception exception);
+
+        void InformationException(string message, Exception exception);
     }
 
     public static class LogManager
@@ -39,6 +50,10 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
             public void Error(string message) => Write("Error", message);
 
             public void ErrorException(string message, Exception exception) => Write("Error", message + Environment.NewLine + exception);
+
+            public void InformationException(string message, Exception exception) => Write("Information", message + Environment.NewLine + exception);
+
+            public void Log(LogLevel level, string message) => Write(level.ToString(), message);
 
             private void Write(string level, string message) => Trace.WriteLine($"{level} {_name}: {message}");
         }

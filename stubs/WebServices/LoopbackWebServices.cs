@@ -29,6 +29,7 @@ namespace VALNEVIK.Stubs.WebServices
             MapPayDirect();
             MapFeatureSwitch();
             MapSuperClearing();
+            MapPopeye();
             new Thread(Serve) { IsBackground = true }.Start();
         }
 

@@ -32,3 +32,4 @@ namespace VALNEVIK.JalviBex.API.Dynamic.Exceptions { internal static class Names
 namespace VALNEVIK.JalviBex.API.Entities.Payroll { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.BusinessLayer.PayrollAU { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules.Framework { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.API.Command.Services { internal static class NamespaceMarker { } }

@@ -4,6 +4,7 @@ using System.Linq;
 using VALNEVIK.Huxley.Utilities.JalviBex.WebServices;
 using VALNEVIK.JalviBex.BusinessLayer.API.Services;
 using VALNEVIK.JalviBex.BusinessOperations;
+using VALNEVIK.JalviBex.BusinessOperations.Services;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.ApplicationServices.Notification;
 using VALNEVIK.Huxley.API.Entities.Notification;

@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.Storage.Queue;
 using VALNEVIK.JalviBex.BusinessLayer.API.Services;
+using VALNEVIK.JalviBex.BusinessOperations.Services;
 using VALNEVIK.JalviBex.Dynamic;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.ApplicationServices.Container;

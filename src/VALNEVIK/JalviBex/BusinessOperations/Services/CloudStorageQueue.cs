@@ -6,6 +6,8 @@ using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
 using Newtonsoft.Json;
 using VALNEVIK.Huxley.Utilities;
+using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services;
+using LogLevel = VALNEVIK.Huxley.VersionIndependent.Utilities.Logging.LogLevel;
 
 namespace VALNEVIK.JalviBex.BusinessOperations.Services
 {

@@ -339,5 +339,13 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
             context.SetScopedValue(ScopedValues.BuildCompanyPreferencesMap,
                 new Lazy<ICompanyPreferencesProjection>(() => context.GetCompanyPreferences<ICompanyPreferencesProjection>()));
         }
+
+        /// <summary>
+        /// The send-e-mail profile that the company's default e-mail sender id names.
+        /// </summary>
+        public static ICompanySendEmailProfileProjection GetCompanySendEmailProfileByDefaultEmailSenderId(this IScopedDictionary context, int defaultEmailSenderId)
+        {
+            return context.GetById<ICompanySendEmailProfileProjection>(defaultEmailSenderId);
+        }
     }
 }
