@@ -14,6 +14,7 @@ using VALNEVIK.JalviBex.API.Implementation;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.OnlinePayments;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.PaymentValidation;
+using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.Popeye;
 using VALNEVIK.JalviBex.BusinessOperations;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Validators;
 using VALNEVIK.JalviBex.Dynamic;
@@ -53,7 +54,8 @@ new CategoryService().InsertItem(root, Category(0, "WHS"));
 Console.WriteLine("Insert category 'WHS':");
 Print(root);
 
-// Online payments against the loopback stand-in of the outside services, and a payment-information check.
+// Online payments, super clearing and the mail service against the loopback stand-in of the outside services,
+// and a payment-information check.
 using (var services = new LoopbackWebServices())
 {
     var settings = JalviBexDynamicType<IHuxleyConfigurationSettings>.NewInstance();
@@ -82,4 +84,9 @@ using (var services = new LoopbackWebServices())
     var superClearing = new MSuperService(services.SuperClearingUrl, new Version(2024, 3, 0, 1));
     Console.WriteLine($"Super clearing service: {superClearing.GetSuperServiceAvailabilityStatus().LiveSuperServiceAvailabilityStatus}, " +
         $"{superClearing.GetSuperannuationProductList().SuperannuationProductList.Count()} fund products");
+
+    settings.PopeyeApiDeveloperKey = LoopbackWebServices.PopeyeApiDeveloperKey;
+    settings.PopeyeApiUrl = services.PopeyeUrl;
+    var credential = new PopeyeEmailService().GetFileUploadCredential(new ExecutionContext { Configuration = settings }, file);
+    Console.WriteLine($"Attachment upload credential of file {file}: bucket {credential.Bucket}, path {credential.Path}, expires {credential.Expires:u}");
 }
