@@ -10,6 +10,7 @@ using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.BusinessLayer.Entities;
 using VALNEVIK.Huxley.Services.API.Entities;
 using VALNEVIK.Huxley.Utilities.API;
+using VALNEVIK.JalviBex.API.Entities;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Validators;
 using VALNEVIK.JalviBex.QueryRepository.Utilities;
 using Xunit;
@@ -59,7 +60,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             With<ISavedAccount>(a => { a.Id = id; a.Identifier = identifier; a.AccountType = type; a.IsHeader = isHeader; a.IsVisible = true; });
 
         private static IJournalTransaction JournalOn(int accountId) =>
-            With<IJournalTransaction>(t => t.AccountId = accountId);
+            With<IJournalTransaction>(t => t.JournalLines.Add(With<IJournalLine>(l => l.AccountId = accountId)));
 
         private static ISAPIAccountBalance Balance(int accountId, decimal balance) =>
             With<ISAPIAccountBalance>(b => { b.AccountId = accountId; b.CurrentBalance = balance; });

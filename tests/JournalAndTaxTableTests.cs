@@ -17,6 +17,7 @@ using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.BusinessLayer.Framework.Utilities;
 using VALNEVIK.Huxley.Services.API.Events;
 using VALNEVIK.Huxley.Utilities.API;
+using VALNEVIK.JalviBex.API.Entities;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Validators;
 using VALNEVIK.JalviBex.QueryRepository.Utilities;

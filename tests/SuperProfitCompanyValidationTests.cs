@@ -12,6 +12,7 @@ using VALNEVIK.Huxley.API.Entities.ProfitSplit;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.ApplicationServices.Container.API;
 using VALNEVIK.Huxley.Services.API.PayrollAU.Entities;
+using VALNEVIK.JalviBex.API.Entities;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Validators;
 using Xunit;
 using static VALNEVIK.JalviBex.BusinessLayer.Tests.CompanyFileContext;
@@ -362,7 +363,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         public void An_allocations_current_earnings_account_must_be_equity_and_unused(AccountType type, int journalTransactions, ValidationCodes expected)
         {
             var records = new List<object> { Account(11, type, identifier: "3-8100", name: "Partner A Current"), Account(21, AccountType.Equity) };
-            records.AddRange(Enumerable.Range(0, journalTransactions).Select(a => Make<IJournalTransaction>(new { AccountId = 11 })));
+            records.AddRange(Enumerable.Range(0, journalTransactions).Select(a => Make<IJournalTransaction>(new { JournalLines = (IList<IJournalLine>)new List<IJournalLine> { Make<IJournalLine>(new { AccountId = (int?)11 }) } })));
 
             var failure = new ProfitSplitAllocationValidator().Validate(Scope(records.ToArray()), Allocation(0, 11, 21, 100m)).Single(a => a.Code != ValidationCodes.Success);
 

@@ -2,6 +2,7 @@
 // of entity objects that the host fills and the program's query repositories read with LINQ.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Security.Licensing;
@@ -28,7 +29,7 @@ namespace VALNEVIK.Huxley.CompanyFile
 
         public IHuxleyConfigurationSettings Configuration { get; set; }
 
-        public ICompanyFileLicence Licence { get; set; }
+        public ICompanyFileLicence Licence { get; set; } = new CompanyFileLicence();
 
         public Version ApplicationVersion { get; set; }
 
@@ -37,5 +38,22 @@ namespace VALNEVIK.Huxley.CompanyFile
         public Guid LoginSessionId { get; set; }
 
         public Guid AuthenticationUserId { get; set; }
+
+        public int CurrentUserId { get; set; } = 1;
+
+        public ICulture Culture { get; set; } = new Culture();
+    }
+
+    public class Culture : ICulture
+    {
+        public CultureInfo CultureInfo { get; set; } = CultureInfo.GetCultureInfo("en-AU");
+    }
+
+    /// <summary>The licence the host opened the company file with.</summary>
+    public class CompanyFileLicence : ICompanyFileLicence
+    {
+        public IProductProfile ProductProfile { get; set; }
+
+        public Guid? DataFileGuid { get; set; } = Guid.NewGuid();
     }
 }

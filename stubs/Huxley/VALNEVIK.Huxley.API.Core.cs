@@ -1,6 +1,7 @@
 // Stand-in for the platform's core entity and execution-context interfaces and its tracked values
 // (VALNEVIK.Huxley.API.Core).
 using System;
+using System.Globalization;
 using VALNEVIK.Huxley.API.Security.Licensing;
 using VALNEVIK.Huxley.CompanyFile;
 using VALNEVIK.Huxley.Utilities.JalviBex.WebServices;
@@ -23,6 +24,10 @@ namespace VALNEVIK.Huxley.API.Core
         InMemoryCompanyFile CompanyFile { get; }
 
         IHuxleyConfigurationSettings Configuration { get; }
+
+        int CurrentUserId { get; }
+
+        ICulture Culture { get; }
 
         ICompanyFileLicence Licence { get; }
 
@@ -71,6 +76,12 @@ namespace VALNEVIK.Huxley.API.Core
         string ClientSecret { get; set; }
     }
 
+    /// <summary>The culture a request formats dates and numbers in.</summary>
+    public interface ICulture
+    {
+        CultureInfo CultureInfo { get; }
+    }
+
     /// <summary>A money amount; amounts compare by value.</summary>
     public interface IAmount : IComparable
     {
@@ -91,12 +102,16 @@ namespace VALNEVIK.Huxley.API.Core
     /// <summary>A tracked money amount that can also be changed in place as an amount.</summary>
     public class TrackingAmount : TrackingReference<decimal>, IMutableAmount
     {
+        public decimal ValueInLocalCurrency => Value;
+
         public int CompareTo(object obj) => obj == null ? 1 : Value.CompareTo(((IAmount)obj).Value);
     }
 
-    /// <summary>An amount whose value can be changed in place.</summary>
+    /// <summary>An amount whose value can be changed in place (a line's amount).</summary>
     public interface IMutableAmount : IAmount
     {
         new decimal Value { get; set; }
+
+        decimal ValueInLocalCurrency { get; }
     }
 }

@@ -7,16 +7,20 @@ namespace VALNEVIK.Huxley.API.Entities.Lines
     {
     }
 
+    /// <summary>A line of an electronic payment: it pays out the given spend money event.</summary>
     public interface ICashPaymentEventElectronicPaymentLine : ICashPaymentEventLineBase
     {
+        int BusinessEventId { get; set; }
     }
 
     public interface ICashReceiptEventLineBase : ITaxableLine
     {
     }
 
+    /// <summary>A line of a bank deposit: it takes the given receipt to the bank.</summary>
     public interface ICashReceiptEventBankDepositLine : ICashReceiptEventLineBase
     {
+        int BusinessEventId { get; set; }
     }
 
     public interface ISaleEventLineBase

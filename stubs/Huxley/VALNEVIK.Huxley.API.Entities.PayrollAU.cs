@@ -135,11 +135,8 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     /// <summary>A payment of employees' super liabilities out of a cash account.</summary>
     public interface IPaySuperannuationEvent : IBaseTransferEvent
     {
-        int? AccountId { get; set; }
-        string EventId { get; set; }
         DateTime DatedFrom { get; set; }
         DateTime DatedTo { get; set; }
-        string Memo { get; set; }
         IList<IPaySuperannuationEventLine> Lines { get; set; }
     }
 

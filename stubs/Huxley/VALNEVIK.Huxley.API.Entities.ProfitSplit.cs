@@ -20,6 +20,8 @@ namespace VALNEVIK.Huxley.API.Entities.ProfitSplit
     public interface IProfitSplit : IAggregateRoot
     {
         ProfitSplitCompanyType CompanyType { get; set; }
+        int FiscalYear { get; set; }
+        int LastFiscalMonth { get; set; }
         IList<IProfitSplitAllocation> ProfitSplitAllocations { get; set; }
     }
 
@@ -31,5 +33,24 @@ namespace VALNEVIK.Huxley.API.Entities.ProfitSplit
         int? RetainedEarningsAccountRecordId { get; set; }
         ProfitSplitAllocationType AllocationType { get; set; }
         decimal AllocationValue { get; set; }
+    }
+
+    /// <summary>What a profit split run does besides splitting current earnings.</summary>
+    [System.Flags]
+    public enum ProfitSplitOptions
+    {
+        None = 0,
+        DeleteNonPartnerAccounts = 1,
+        All = 2,
+    }
+
+    /// <summary>An account balance a profit split moves earnings into or out of.</summary>
+    public interface IHaveProfitSplit
+    {
+        int AccountRecordId { get; set; }
+        int? ParentAccountRecordId { get; set; }
+        decimal CurrentBalance { get; set; }
+        bool IsCurrentEarnings { get; set; }
+        bool IsRetainedEarnings { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the platform's entity interfaces and enums (VALNEVIK.Huxley.API.Entities).
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities.Lines;
@@ -69,23 +70,93 @@ namespace VALNEVIK.Huxley.API.Entities
 
 namespace VALNEVIK.Huxley.API.Entities
 {
-    public interface IJournalTransaction : IBusinessObject
-    {
-        int BusinessEventId { get; set; }
-        DateTime DateOccurred { get; set; }
-        int AccountId { get; set; }
-        IList<IJournalLine> JournalLines { get; set; }
-    }
-
-    public interface IJournalLine : IBusinessObject
-    {
-        DateTime? ReconciledDate { get; set; }
-    }
-
     /// <summary>An event that moves money to or from an account.</summary>
-    public interface IBaseTransferEvent : IBusinessEventBase
+    public interface IBaseTransferEvent : IBusinessEventBase, IForeignCurrencyDetails
     {
+        int? AccountId { get; set; }
+        string EventId { get; set; }
+        string Memo { get; set; }
         IAmount Amount { get; set; }
+        decimal? AmountForeign { get; set; }
+        string ForeignCurrencyCode { get; set; }
+    }
+
+    /// <summary>An event whose financial content may or may not still be changed or deleted.</summary>
+    public interface IFinanciallyChangeableEvent
+    {
+        bool IsFinanciallyEditable { get; set; }
+        bool IsFinanciallyDeletable { get; set; }
+    }
+
+    /// <summary>An event whose date the user enters.</summary>
+    public interface IOccurredEvent
+    {
+    }
+
+    /// <summary>An entity with lines.</summary>
+    public interface ILineCollection
+    {
+        IEnumerable Lines { get; }
+    }
+
+    public interface IOrderedLine
+    {
+        int LineNumber { get; set; }
+    }
+
+    public interface IOrderedItem
+    {
+        int LineNumber { get; set; }
+    }
+
+    /// <summary>An entity kept with a unique id and a modification time.</summary>
+    public interface IEntityUidSupport
+    {
+        Guid UID { get; set; }
+        DateTime LastModified { get; set; }
+    }
+
+    /// <summary>The audit kinds of an entry of the books.</summary>
+    public interface IBTEntityBase
+    {
+        public enum AuditOperationTypes
+        {
+            Insert = 1,
+            Update = 2,
+            Delete = 3,
+            SystemDelete = 4,
+            ReversalDelete = 5,
+        }
+    }
+
+    /// <summary>Tax posted to its own account after the event (such as tax collected).</summary>
+    public interface IPostEventComponent : ITaxTransactionComponent
+    {
+        int AccountId { get; set; }
+    }
+
+    /// <summary>Tax that is part of the cost, posted with the line.</summary>
+    public interface IExpensedComponent : ITaxTransactionComponent
+    {
+    }
+
+    /// <summary>Tax withheld from the amount paid.</summary>
+    public interface IWithheldComponent : ITaxTransactionComponent
+    {
+        int AccountId { get; set; }
+    }
+
+    /// <summary>Tax that can be claimed back.</summary>
+    public interface IClaimableComponent : ITaxTransactionComponent
+    {
+        int AccountId { get; set; }
+    }
+
+    /// <summary>A bank-feed transaction matched (approved) to a journal line.</summary>
+    public interface IBankFeedJournalLine
+    {
+        int BankFeedTransactionId { get; set; }
+        int MatchingType { get; set; }
     }
 
     /// <summary>The account type; its number is the first digit of a numeric account identifier ("1-1100").</summary>
@@ -100,6 +171,8 @@ namespace VALNEVIK.Huxley.API.Entities
         Expense = 6,
         OtherIncome = 8,
         OtherExpense = 9,
+        Revenue = 10,
+        COS = CostOfSales,
     }
 
     public enum SubAccountType
@@ -342,8 +415,8 @@ namespace VALNEVIK.Huxley.API.Entities
 
     public interface IGeneralAccountingEventLine : IBusinessObject, IFinanceLine, ITaxableLine
     {
-        string Description { get; set; }
         bool IsCredit { get; set; }
+        decimal? UnitCount { get; set; }
     }
 
     /// <summary>The tax a line carries under one tax code, split into components.</summary>
@@ -351,6 +424,7 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         int TaxCodeId { get; set; }
         bool IsCollected { get; set; }
+        DateTime Date { get; set; }
         IList<ITaxTransactionComponent> Component { get; set; }
         IMutableAmount EffectiveTaxAmount { get; set; }
         decimal? EffectiveTaxAmountForeign { get; set; }
@@ -359,6 +433,8 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface ITaxTransactionComponent : IBusinessObject
     {
         int TaxCodeId { get; set; }
+        IMutableAmount Amount { get; set; }
+        decimal AmountForeign { get; set; }
     }
 
     /// <summary>A tax component that posts to an account.</summary>
@@ -380,6 +456,13 @@ namespace VALNEVIK.Huxley.API.Entities
         SpecialItem,
         TaxGroup,
         TaxKind,
+        Goods,
+        Import,
+        PurchaseService,
+        Consolidated,
+        ExpatriateWithholding,
+        OtherExempt,
+        LuxuryCar = LuxuryCarTax,
     }
 
     /// <summary>How a tax code treats the tax in one direction (collected or paid).</summary>
@@ -390,12 +473,14 @@ namespace VALNEVIK.Huxley.API.Entities
         Inclusive,
     }
 
-    public interface ICashPaymentEvent : IBusinessEventBase
+    /// <summary>Spend money: a payment out of a cash account, split over lines.</summary>
+    public interface ICashPaymentEvent : IBaseTransferEvent
     {
         IList<ICashPaymentEventLineBase> Lines { get; set; }
     }
 
-    public interface ICashReceiptEvent : IBusinessEventBase
+    /// <summary>Receive money: a receipt into a cash account, split over lines.</summary>
+    public interface ICashReceiptEvent : IBaseTransferEvent
     {
         IList<ICashReceiptEventLineBase> Lines { get; set; }
     }

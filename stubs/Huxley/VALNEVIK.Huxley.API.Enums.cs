@@ -2,15 +2,36 @@
 // merchant-config service's answers; this code names none of their members.
 namespace VALNEVIK.Huxley.API.Enums
 {
-    /// <summary>The kind of event an identifier sequence numbers.</summary>
+    /// <summary>
+    /// The kind of event an identifier sequence numbers. General journals and the system's general
+    /// accounting events share one sequence.
+    /// </summary>
     public enum IdentifierSequenceEventType
     {
+        GeneralJournal = 1,
+        GeneralAccountingEvent = GeneralJournal,
+        ClientPayment = 2,
+        ClientReceipt = 3,
+        CashReceipt = 4,
+        Sale = 5,
+        MiscSale = 6,
+        ServiceSale = 7,
+        Purchases = 8,
+        PurchasesForExpense = 9,
+    }
+
+    /// <summary>Where a cash transaction was entered.</summary>
+    public enum TransactionSourceOption
+    {
+        NotSpecified,
+        JalviBex,
     }
 
     public enum BusinessEventOfType
     {
         Purchase,
         Sale,
+        Accrual,
     }
 
     public enum BusinessEventTemplateType

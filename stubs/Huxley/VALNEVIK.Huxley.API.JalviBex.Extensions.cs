@@ -1,5 +1,7 @@
-// Stand-in for the platform's payroll line helpers (VALNEVIK.Huxley.API.JalviBex.Extensions).
+// Stand-in for the platform's JalviBex entity extensions (VALNEVIK.Huxley.API.JalviBex.Extensions): payroll
+// line helpers and the journal parent link.
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.JalviBex.API.Entities;
 
 namespace VALNEVIK.Huxley.API.JalviBex.Extensions
 {
@@ -38,6 +40,18 @@ namespace VALNEVIK.Huxley.API.JalviBex.Extensions
                 case IEmployeePaymentEventSuperannuationExpenseLine a: return a.SuperannuationExpensePayrollCategoryId;
                 case IEmployeePaymentEventTaxLine a: return a.TaxPayrollCategoryId;
                 default: return null;
+            }
+        }
+    }
+
+    public static class JournalTransactionExtensions
+    {
+        /// <summary>Points each line of the transaction at the transaction.</summary>
+        public static void UpdateJournalParent(this IJournalTransaction journalTransaction)
+        {
+            foreach (var line in journalTransaction.JournalLines)
+            {
+                line.JournalParent = journalTransaction;
             }
         }
     }

@@ -8,6 +8,7 @@ namespace VALNEVIK.Huxley.API.JalviBex.Projections
     /// <summary>When a recurring transaction is next due and how it repeats.</summary>
     public interface IScheduleProjection : IProjection
     {
+        int TemplateId { get; }
         ScheduleFrequency Frequency { get; }
         DateTime StartDate { get; }
         DateTime NextDue { get; }

@@ -48,22 +48,22 @@ namespace VALNEVIK.Huxley.API.Projections
         bool UseMultiCurrency { get; }
     }
 
-    public interface IAccountingPropertiesValidationProjection : IProjection
-    {
-        DateTime ConvertDate { get; }
-        DateTime StartOfFinancialYear { get; }
-        int CurrentFiscalYear { get; }
-        int LastFiscalMonth { get; }
-        DateTime? LastRolloverDate { get; }
-        DateTime? RolloverReversalDate { get; }
-    }
-
+    /// <summary>
+    /// The company's financial year: its conversion date, the first day of the current year, and
+    /// that year and its last month (which the year end moves on).
+    /// </summary>
     public interface IAccountingPropertiesProjection : IProjection
     {
         DateTime ConvertDate { get; }
         DateTime StartOfFinancialYear { get; }
-        int LastFiscalMonth { get; }
-        int CurrentFiscalYear { get; }
+        int CurrentFiscalYear { get; set; }
+        int LastFiscalMonth { get; set; }
+    }
+
+    public interface IAccountingPropertiesValidationProjection : IAccountingPropertiesProjection
+    {
+        DateTime? LastRolloverDate { get; }
+        DateTime? RolloverReversalDate { get; }
     }
 
     /// <summary>Which account is the default for a purpose (a setting type), as the rules read it.</summary>
@@ -73,9 +73,14 @@ namespace VALNEVIK.Huxley.API.Projections
 
     public interface ITaxCodeProjection : IProjection
     {
+        TaxCodeType CodeType { get; }
+        double Rate { get; }
+        decimal Threshold { get; }
+        string RoundingMethod { get; }
         int? CollectedAccountId { get; }
         int? PaidAccountId { get; }
         string CalculationMethod { get; }
+        IList<int> Children { get; }
     }
 
     public interface IItemProjection : IProjection
@@ -137,7 +142,10 @@ namespace VALNEVIK.Huxley.API.Projections
     public interface IBusinessEventProjection : IProjection
     {
         BusinessEventOfType BusinessEventType { get; }
+        DateTime DateOccurred { get; }
+        string EventId { get; }
         int? AccountId { get; }
+        int? ReversalBusinessEventId { get; }
         IList<IBusinessEventLineProjection> EventLines { get; }
     }
 
@@ -147,6 +155,7 @@ namespace VALNEVIK.Huxley.API.Projections
         int? AccountId { get; }
         int Type { get; }
         int? OriginalEventId { get; }
+        int? TaxTransactionId { get; }
     }
 
     /// <summary>One entitlement row of a role the current login holds.</summary>
@@ -300,6 +309,7 @@ namespace VALNEVIK.Huxley.API.Projections
     /// <summary>What a company links a default account to.</summary>
     public enum DefaultAccountSettingType
     {
+        CurrentEarnings,
         RetainedEarnings,
         HistoricalBalancing,
         AustralianDollar,
@@ -435,5 +445,24 @@ namespace VALNEVIK.Huxley.API.Projections
         EmailResourceType EmailType { get; set; }
         string EventIdentifier { get; set; }
         List<EmailDeliveryInfo> DeliveryInfos { get; set; }
+    }
+
+    /// <summary>A job (project) that postings can be tagged with; a header job sums its children.</summary>
+    public interface IJobProjection : IProjection
+    {
+        bool IsHeader { get; }
+        int? ParentJobId { get; }
+    }
+
+    /// <summary>The total an account's register holds over a period.</summary>
+    public interface IAccountRegisterSummaryProjection : IProjection
+    {
+        decimal Amount { get; }
+    }
+
+    /// <summary>A transaction a bank feed brought in.</summary>
+    public interface IBankFeedTransactionProjection : IProjection
+    {
+        DateTime Date { get; }
     }
 }

@@ -394,6 +394,29 @@ namespace VALNEVIK.Huxley.API
         GetSentEmailLogFailedCannotFindEmail,
         GetSentEmailLogFailedUnknown,
         GetOnlineInvoiceFailedCannotFindInvoice,
+        AccountNotSetOnTransaction,
+        BusinessEventNotCreatedForTransaction,
+        DefaultAccountNotSet,
+        EntityNotFound,
+        ItemNotFound,
+        ValueCanNotBeIdentified,
+    }
+
+    /// <summary>A value an exception message names.</summary>
+    public class ExceptionParameter
+    {
+    }
+
+    /// <summary>The journal (source of entry) a journal transaction belongs to.</summary>
+    public enum SourceJournalType
+    {
+        GeneralJournal,
+        CashExpense,
+        CashReceipt,
+        Sale,
+        Purchases,
+        SupplierInvoice,
+        SupplierPayment,
     }
 
     /// <summary>A fault in the data a request works on, with the code that names it.</summary>
@@ -401,6 +424,23 @@ namespace VALNEVIK.Huxley.API
     {
         public HuxleyDataException(ExceptionCodes code, string message, object data = null)
             : base(message)
+        {
+            Code = code;
+        }
+
+        public HuxleyDataException(ExceptionCodes code)
+            : this(code, code.ToString())
+        {
+        }
+
+        public ExceptionCodes Code { get; }
+    }
+
+    /// <summary>A fault in what a request asks the application to do, with the code that names it.</summary>
+    public class HuxleyApplicationException : Exception
+    {
+        public HuxleyApplicationException(ExceptionCodes code, string message = null)
+            : base(message ?? code.ToString())
         {
             Code = code;
         }

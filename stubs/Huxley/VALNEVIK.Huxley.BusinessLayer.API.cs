@@ -9,6 +9,7 @@ namespace VALNEVIK.Huxley.BusinessLayer.API
     {
         int? AccountId { get; set; }
         int? JobId { get; set; }
+        string Description { get; set; }
         IMutableAmount Amount { get; set; }
         decimal? AmountForeign { get; set; }
     }

@@ -1,12 +1,15 @@
 // Stand-in for the platform's concrete entity classes (VALNEVIK.Huxley.BusinessLayer.Entities): an
-// account over its stored columns, its bank file detail and its balance row; an audit history row; and the
-// concrete line classes that the rules tell apart with `is`: template, quote and freight lines.
+// account over its stored columns, its bank file detail and its balance row; an audit history row; a
+// general journal record and its lines; and the concrete line classes that the rules tell apart with
+// `is`: template, quote and freight lines.
 using System;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.AuditHistory;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.Services.API.Entities;
+using VALNEVIK.Huxley.Services.API.Events;
 
 namespace VALNEVIK.Huxley.BusinessLayer.Entities
 {
@@ -196,5 +199,47 @@ namespace VALNEVIK.Huxley.BusinessLayer.Entities
     /// <summary>The super fund record class; the code names it only as the audited entity type.</summary>
     public class SuperannuationFund
     {
+    }
+
+    /// <summary>A general journal record, with its lines as stored.</summary>
+    public class GeneralAccountingEvent : IGeneralAccountingEvent
+    {
+        public int RecordID { get; set; }
+        public bool IsNew { get; set; }
+        public string EventId { get; set; }
+        public string Memo { get; set; }
+        public DateTime DateOccurred { get; set; }
+        public int? CategoryId { get; set; }
+        public BusinessEventOfType BusinessEventType { get; set; }
+        public int? ConnectedBusinessEventId { get; set; }
+        public bool IsReversal { get; set; }
+        public int? ReversalBusinessEventId { get; set; }
+        public int? ForeignCurrencyId { get; set; }
+        public bool IsForeignGeneralJournal { get; set; }
+        public IList<IGeneralAccountingEventLine> Lines { get; set; } = new List<IGeneralAccountingEventLine>();
+        public ICollection<GeneralAccountingEventLine> BusinessEventLine { get; } = new List<GeneralAccountingEventLine>();
+
+        public int Id
+        {
+            get => RecordID;
+            set => RecordID = value;
+        }
+    }
+
+    /// <summary>A stored general journal line, with the id of its tax transaction.</summary>
+    public class GeneralAccountingEventLine : ISAPIGeneralAccountingEventLine
+    {
+        public int Id { get; set; }
+        public bool IsNew { get; set; }
+        public int LineNumber { get; set; }
+        public int? AccountId { get; set; }
+        public int? JobId { get; set; }
+        public string Description { get; set; }
+        public IMutableAmount Amount { get; set; }
+        public decimal? AmountForeign { get; set; }
+        public bool IsCredit { get; set; }
+        public decimal? UnitCount { get; set; }
+        public ITaxTransaction TaxTransaction { get; set; }
+        public int? TaxTransactionId { get; set; }
     }
 }

@@ -2,6 +2,7 @@
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.JalviBex.API.Entities;
 
 namespace VALNEVIK.Huxley.Services.API.Entities
 {
@@ -64,5 +65,27 @@ namespace VALNEVIK.Huxley.Services.API.Entities
     public interface ISAPIAccountIdentifierSequence : ISAPIIdentifierSequence, IAggregateRoot
     {
         int AccountId { get; set; }
+    }
+
+    /// <summary>An approval: a bank-feed transaction matched to a journal line.</summary>
+    public interface ISAPIBankFeedJournalLine : IBankFeedJournalLine, IAggregateRoot
+    {
+        IJournalLine JournalLine { get; set; }
+    }
+
+    public interface ISAPIBankFeedTransaction : IAggregateRoot
+    {
+    }
+
+    public interface ISAPITaxTransactionComponent : ITaxTransactionComponent
+    {
+    }
+
+    public interface ISAPIWithheldComponent : ISAPITaxTransactionComponent, IWithheldComponent
+    {
+    }
+
+    public interface ISAPIPostEventComponent : ISAPITaxTransactionComponent, IPostEventComponent
+    {
     }
 }

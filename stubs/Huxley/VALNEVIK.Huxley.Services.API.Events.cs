@@ -1,42 +1,66 @@
-// Stand-in for the platform's service event interfaces (VALNEVIK.Huxley.Services.API.Events).
+// Stand-in for the platform's service event interfaces (VALNEVIK.Huxley.Services.API.Events): the
+// events as the services edit them, and the concrete line classes whose remainders are spread.
+using System;
+using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.Lines;
+using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.BusinessLayer.API;
 
 namespace VALNEVIK.Huxley.Services.API.Events
 {
-    public interface ISAPIBaseTransferEvent : IBaseTransferEvent, IForeignCurrencyDetails
+    public interface ISAPIBaseTransferEvent : IBaseTransferEvent
     {
         int? CardId { get; set; }
-        int? AccountId { get; set; }
-        string EventId { get; set; }
-        string Memo { get; set; }
     }
 
+    /// <summary>A business event as stored; it may have been taken to the bank in a deposit.</summary>
     public interface ISAPIBusinessEvent : IBusinessEventBase
     {
+        bool IsDeposited { get; set; }
     }
 
-    public interface ISAPIGeneralAccountingEvent : IGeneralAccountingEvent, ISAPIBusinessEvent
+    public interface ISAPIGeneralAccountingEvent : IGeneralAccountingEvent, ISAPIBusinessEvent, IFinanciallyChangeableEvent, ILineCollection, IOccurredEvent
     {
-        bool IsFinanciallyEditable { get; set; }
+        new IList<IGeneralAccountingEventLine> Lines { get; set; }
+        bool IsSystem { get; set; }
+        bool DateOccurredIs13Period { get; set; }
+        string ForeignCurrencyCode { get; set; }
+        int? SourceTemplateId { get; set; }
+        int? ReversedGeneralAccountingEventId { get; set; }
+    }
+
+    public interface ISAPIGeneralAccountingEventLine : IGeneralAccountingEventLine, IOrderedLine
+    {
     }
 
     /// <summary>Spend money: a payment from a cash account, split over lines.</summary>
-    public interface ISAPICashPaymentEvent : ICashPaymentEvent, ISAPIBaseTransferEvent, ISAPIBusinessEvent
+    public interface ISAPICashPaymentEvent : ICashPaymentEvent, ISAPIBaseTransferEvent, ISAPIBusinessEvent, IFinanciallyChangeableEvent, ILineCollection, IOccurredEvent
     {
+        new IList<ICashPaymentEventLineBase> Lines { get; set; }
         decimal? EffectiveTaxAmount { get; set; }
         string Address { get; set; }
         string Text01 { get; set; }
         string Text02 { get; set; }
         string Text03 { get; set; }
         bool? TaxablePaymentsReporting { get; set; }
+        TransactionSourceOption? CashPaymentEventSource { get; set; }
+        bool DateOccurredIs13Period { get; set; }
+        bool? IsElectronicallyProcessed { get; set; }
+        Guid? LifecycleUID { get; set; }
+        int? ReversedCashPaymentEventId { get; set; }
     }
 
     public interface ISAPICashPaymentEventLineBase : ICashPaymentEventLineBase, IFinanceLine
     {
-        string Description { get; set; }
+    }
+
+    /// <summary>A line of spend money: an amount (with its tax) paid out to an account.</summary>
+    public interface ISAPICashPaymentEventLine : ISAPICashPaymentEventLineBase, IOrderedLine, IBusinessObject
+    {
+        decimal? UnitCount { get; set; }
     }
 
     public interface ISAPICashPaymentEventElectronicPaymentLine : ISAPICashPaymentEventLineBase, ICashPaymentEventElectronicPaymentLine
@@ -44,15 +68,25 @@ namespace VALNEVIK.Huxley.Services.API.Events
     }
 
     /// <summary>Receive money: a receipt into a cash account, split over lines.</summary>
-    public interface ISAPICashReceiptEvent : ICashReceiptEvent, ISAPIBaseTransferEvent, ISAPIBusinessEvent
+    public interface ISAPICashReceiptEvent : ICashReceiptEvent, ISAPIBaseTransferEvent, ISAPIBusinessEvent, IFinanciallyChangeableEvent, ILineCollection, IOccurredEvent
     {
+        new IList<ICashReceiptEventLineBase> Lines { get; set; }
         decimal? EffectiveTaxAmount { get; set; }
         IPaymentDetails PaymentBankingDetails { get; set; }
+        TransactionSourceOption? CashReceiptEventSource { get; set; }
+        bool DateOccurredIs13Period { get; set; }
+        bool IsBankDeposit { get; set; }
+        int? ReversedCashReceiptEventId { get; set; }
     }
 
     public interface ISAPICashReceiptEventLineBase : ICashReceiptEventLineBase, IFinanceLine
     {
-        string Description { get; set; }
+    }
+
+    /// <summary>A line of receive money: an amount (with its tax) received from an account.</summary>
+    public interface ISAPICashReceiptEventLine : ISAPICashReceiptEventLineBase, IOrderedLine, IBusinessObject
+    {
+        decimal? UnitCount { get; set; }
     }
 
     public interface ISAPISaleEvent : ISAPIBusinessEvent
@@ -89,5 +123,35 @@ namespace VALNEVIK.Huxley.Services.API.Events
 
     public interface ISAPITransferMoneyEvent : ISAPIBusinessEvent
     {
+    }
+
+    /// <summary>A stored spend money line.</summary>
+    public class CashPaymentEventLineBase : ISAPICashPaymentEventLine
+    {
+        public int Id { get; set; }
+        public bool IsNew { get; set; }
+        public int LineNumber { get; set; }
+        public int? AccountId { get; set; }
+        public int? JobId { get; set; }
+        public string Description { get; set; }
+        public IMutableAmount Amount { get; set; }
+        public decimal? AmountForeign { get; set; }
+        public decimal? UnitCount { get; set; }
+        public ITaxTransaction TaxTransaction { get; set; }
+    }
+
+    /// <summary>A stored receive money line.</summary>
+    public class CashReceiptEventLineBase : ISAPICashReceiptEventLine
+    {
+        public int Id { get; set; }
+        public bool IsNew { get; set; }
+        public int LineNumber { get; set; }
+        public int? AccountId { get; set; }
+        public int? JobId { get; set; }
+        public string Description { get; set; }
+        public IMutableAmount Amount { get; set; }
+        public decimal? AmountForeign { get; set; }
+        public decimal? UnitCount { get; set; }
+        public ITaxTransaction TaxTransaction { get; set; }
     }
 }

@@ -24,7 +24,6 @@ namespace VALNEVIK.Huxley.Services.API.PayrollAU.Entities
         new int? AccountId { get; set; }
         new string EventId { get; set; }
         string Address { get; set; }
-        string Memo { get; set; }
         PaymentMethodEmployee PaymentMethod { get; set; }
         DateTime? PayPeriodStart { get; set; }
         DateTime? PayPeriodEnd { get; set; }

@@ -25,7 +25,8 @@ namespace VALNEVIK.Huxley.Utilities.API
     }
 
     /// <summary>
-    /// A flat scope: values stored as <see cref="Lazy{T}"/> are unwrapped when read.
+    /// A flat scope: values stored as <see cref="Lazy{T}"/> are unwrapped when read; a key that holds
+    /// nothing reads as the default the caller gives.
     /// </summary>
     public class ScopedDictionary : IScopedDictionary
     {
@@ -59,12 +60,7 @@ namespace VALNEVIK.Huxley.Utilities.API
                     return value;
                 }
 
-                if (notFoundReturnsNull)
-                {
-                    return defaultVal;
-                }
-
-                throw new KeyNotFoundException($"No scoped value under '{key}'.");
+                return defaultVal;
             }
 
             if (!(stored is TValue) && stored != null && stored.GetType().IsGenericType && stored.GetType().GetGenericTypeDefinition() == typeof(Lazy<>))

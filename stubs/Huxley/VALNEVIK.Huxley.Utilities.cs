@@ -51,8 +51,18 @@ namespace VALNEVIK.Huxley.Utilities
         /// The first day of financial year <paramref name="year"/> whose last month is
         /// <paramref name="lastMonth"/>: (2026, 6) is 1 July 2025.
         /// </summary>
-        public static DateTime GetStartOfFinancialYear(int year, int lastMonth) =>
+        public static DateTime GetStartOfFinancialYear(this int year, int lastMonth) =>
             lastMonth == 12 ? new DateTime(year, 1, 1) : new DateTime(year - 1, lastMonth + 1, 1);
+
+        /// <summary>The date on the machine the services run on (a function, so a host can fix it).</summary>
+        public static Func<DateTime> TodayForServices { get; set; } = () => DateTime.Today;
+
+        /// <summary>Whether the date falls in the financial year that ends in the given month of the given year.</summary>
+        public static bool IsInFinancialYear(this DateTime date, int financialYear, int lastFiscalMonth)
+        {
+            var start = financialYear.GetStartOfFinancialYear(lastFiscalMonth);
+            return date >= start && date < start.AddYears(1);
+        }
 
         /// <summary>Whole years from <paramref name="dateOfBirth"/> to <paramref name="asOf"/>.</summary>
         public static int GetAge(DateTime dateOfBirth, DateTime asOf)
@@ -81,6 +91,13 @@ namespace VALNEVIK.Huxley.Utilities
     {
         /// <summary>Rounded to <paramref name="decimals"/> places, halves away from zero.</summary>
         public static decimal Round(decimal value, int decimals) => Math.Round(value, decimals, MidpointRounding.AwayFromZero);
+
+        /// <summary>Drops the digits after <paramref name="decimals"/> places.</summary>
+        public static decimal Truncate(decimal value, int decimals)
+        {
+            var factor = (decimal)Math.Pow(10, decimals);
+            return Math.Truncate(value * factor) / factor;
+        }
     }
 
     public static class EmailUtility
@@ -152,6 +169,15 @@ namespace VALNEVIK.Huxley.Utilities
             foreach (var item in source)
             {
                 action(item);
+            }
+        }
+
+        /// <summary>Adds each of <paramref name="items"/> to the list.</summary>
+        public static void AddRange<T>(this IList<T> list, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                list.Add(item);
             }
         }
     }

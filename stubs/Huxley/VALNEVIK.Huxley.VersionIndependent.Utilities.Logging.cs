@@ -30,9 +30,9 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
 
     public static class LogManager
     {
-        /// <summary>A logger named after the calling method's class.</summary>
+        /// <summary>A logger named after the given type, or else after the calling method's class.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static ILogger GetCurrentClassLogger() => new TraceLogger(new StackFrame(1).GetMethod()?.DeclaringType?.FullName);
+        public static ILogger GetCurrentClassLogger(Type type = null) => new TraceLogger(type?.FullName ?? new StackFrame(1).GetMethod()?.DeclaringType?.FullName);
 
         private class TraceLogger : ILogger
         {

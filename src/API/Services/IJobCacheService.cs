@@ -7,7 +7,6 @@ using VALNEVIK.Huxley.Core.Exceptions;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Operations.MasterVoucher;
 using VALNEVIK.Huxley.API.Services.Costing;
-using VALNEVIK.JalviBex.BusinessLayer.Implementation.BusinessOperations;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.DBAccess;
 using VALNEVIK.JalviBex.BusinessOperations;
 

@@ -7,7 +7,6 @@ using VALNEVIK.Huxley.Utilities.Core;
 using VALNEVIK.Huxley.API.Services;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Operations.Jobs;
-using VALNEVIK.JalviBex.BusinessLayer.Implementation.BusinessOperations;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.DBAccess;
 using VALNEVIK.JalviBex.BusinessOperations;
 

@@ -88,7 +88,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             {
                 // The Where is deferred and runs only when the event step enumerates it. The id
                 // array is also rebuilt for each projection tested.
-                bankFeedTransactionsPreUnapprove = context.GetScopedValue(ScopedValues.BankFeedTransactionProjections, true).Where(
+                bankFeedTransactionsPreUnapprove = context.GetScopedValue<ScopedValues, IEnumerable<IBankFeedTransactionProjection>>(ScopedValues.BankFeedTransactionProjections, true).Where(
                     x => bankFeedJournalLinePreUnapprove.Select(a => a.BankFeedTransactionId).ToArray().Contains(x.Id));
             }
 

@@ -429,12 +429,12 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                         }
                         else
                         {
-                            journalLines.Add(JournalServiceInstance.GetNewJournalLine(eventAccountId.GetValueOrDefault(), taxTransactionComponent.Amount.Value, !isCredit, taxLineAmountForeign: taxTransactionComponent.AmountForeign));
+                            journalLines.Add(JournalServiceInstance.GetNewJournalLine(eventAccountId.GetValueOrDefault(), taxTransactionComponent.Amount.Value, !isCredit, null, string.Empty, taxTransactionComponent.AmountForeign));
                         }
 
                         // This moves the tax amount onto the finance line's account on the
                         // opposite side, so the pair nets to zero.
-                        journalLines.Add(this.CreateNewJournalLine(financeLine.AccountId, financeLine.JobId, financeLine.Description, taxTransactionComponent.Amount.Value, isCredit, lineForeignAmount: taxTransactionComponent.AmountForeign));
+                        journalLines.Add(this.CreateNewJournalLine(financeLine.AccountId, financeLine.JobId, financeLine.Description, taxTransactionComponent.Amount.Value, isCredit, amountForeign: taxTransactionComponent.AmountForeign));
                         JournalServiceInstance.ConsolidateLinesIntoTransaction(journalTransaction, journalLines, true);
                     }
                 }

@@ -325,7 +325,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                     this.JournalServiceInstance.GetTransactionsByEvent(context, reversalOfId);
 
                 this.JournalServiceInstance.AuditJournalTransactionReversalDelete(context, journalTransaction,
-                                                                                  reversedJournals.FirstOrDefault());
+                                                                                  reversedJournals.FirstOrDefault(), false);
             }
             else if (accountingEvent.IsNew)
             {

@@ -56,6 +56,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         {
             // There is no updated version on delete, so the updated root passed to the shared hook
             // is null.
+            OnBeforeItemDelete(context, aggregateRoot);
             var deleted = OnDeleteOrUpdateItem(context, default(TAggregateRoot), aggregateRoot);
             OnDeleteItem(deleted, aggregateRoot);
             return deleted;

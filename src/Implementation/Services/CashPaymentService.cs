@@ -10,12 +10,14 @@ using VALNEVIK.JalviBex.QueryRepository.Utilities;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Core.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Operations;
 using VALNEVIK.Huxley.API.Services;
 using VALNEVIK.Huxley.BusinessLayer.API.Validators;
 using VALNEVIK.Huxley.BusinessLayer.Operations.Validation;
+using VALNEVIK.Huxley.BusinessLayer.API;
 using VALNEVIK.Huxley.BusinessLayer.Utilities;
 using VALNEVIK.Huxley.Core.Utilities;
 using VALNEVIK.Huxley.Services.API.Events;
@@ -190,7 +192,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         {
             // Cash payments post to the CashExpense source journal with all finance lines of the
             // event.
-            var journalTransaction = CreateJournalTransaction(context, accountingEvent, SourceJournalType.CashExpense, accountingEvent.Lines.OfType<IFinanceLine>().ToList());
+            var journalTransaction = CreateJournalTransaction(context, accountingEvent, SourceJournalType.CashExpense, accountingEvent.Lines.OfType<IFinanceLine>().ToList(), true);
 
             journalTransaction.Is13Period = accountingEvent.DateOccurredIs13Period;
 

@@ -157,7 +157,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 
         protected override IJournalTransaction CreateJournalTransaction(Tree<IBusinessOperation> context, ISAPICashReceiptEvent accountingEvent)
         {
-            var journalTransaction = CreateJournalTransaction(context, accountingEvent, SourceJournalType.CashReceipt, accountingEvent.Lines.OfType<IFinanceLine>().ToList());
+            var journalTransaction = CreateJournalTransaction(context, accountingEvent, SourceJournalType.CashReceipt, accountingEvent.Lines.OfType<IFinanceLine>().ToList(), false);
             journalTransaction.Is13Period = accountingEvent.DateOccurredIs13Period;
             // Journal lines are cleared for reconciliation readiness after the 13-period flag is
             // set on the new transaction.

@@ -20,6 +20,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 	using VALNEVIK.JalviBex.QueryRepository.Utilities;
 	using VALNEVIK.JalviBex.ValidationRules;
 	using VALNEVIK.Huxley.API;
+	using VALNEVIK.Huxley.API.Core;
 	using VALNEVIK.Huxley.API.JalviBex.Messages;
 	using VALNEVIK.Huxley.API.JalviBex.Messages.DataContracts;
 	using VALNEVIK.Huxley.API.Entities;

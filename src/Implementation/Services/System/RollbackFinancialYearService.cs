@@ -12,7 +12,7 @@ using VALNEVIK.Huxley.Utilities.API;
 using VALNEVIK.JalviBex.QueryRepository.Utilities;
 using VALNEVIK.JalviBex.BusinessOperations;
 
-namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.System
+namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SystemServices
 {
     public class RollbackFinancialYearService : IBusinessObjectService
     {

@@ -1,4 +1,4 @@
-namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.System
+namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SystemServices
 {
     using global::System;
     using global::System.Collections.Generic;
@@ -39,7 +39,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.System
         {
             var accountingProperties = context.GetAccountingProperties();
             var conversionYear = accountingProperties.ConvertDate.Date;
-            var startOfFinancialYear = accountingProperties.StartOfFinancialYear();
+            var startOfFinancialYear = accountingProperties.StartOfFinancialYear;
             var newFirstDayFinancialYear = NewFirstDayFinancialYear(accountingProperties, lastMonth);
             var profitSplit = context.GetCurrentProfitSplit();
             // The total is taken before any balance is reverted, because the reversal below clears
@@ -238,7 +238,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.System
                 ((dynamic)account).AccountRecordId = a.CurrentEarningsAccountRecordId.GetValueOrDefault();
                 return account;
             }).ToList();
-            var profitSplitter = new ProfitSplitter<IHaveProfitSplit>(context, accounts);
+            var profitSplitter = new ProfitSplitter<IHaveProfitSplit>(context, accounts, ProfitSplitOptions.None);
             profitSplitter.Apply(amount, asOfDate);
             return accounts;
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities.ProfitSplit;
+using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.API;
 using VALNEVIK.JalviBex.QueryRepository.Utilities;

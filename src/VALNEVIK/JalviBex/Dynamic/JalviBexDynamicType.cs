@@ -26,8 +26,9 @@ namespace VALNEVIK.JalviBex.Dynamic
         /// <summary>
         /// Returns a new instance of a generated class that implements <typeparamref name="T"/>. Every interface property
         /// becomes a public auto-property with a getter and a setter (also usable through <c>dynamic</c>), collection
-        /// properties start as empty <see cref="List{T}"/> or <see cref="Dictionary{TKey,TValue}"/> instances, and
-        /// interface methods throw <see cref="NotSupportedException"/>.
+        /// properties start as empty <see cref="List{T}"/> or <see cref="Dictionary{TKey,TValue}"/> instances, owned
+        /// values (an amount) start as new instances, a read-only property that only widens another's type reads that
+        /// property, and interface methods throw <see cref="NotSupportedException"/>.
         /// </summary>
         /// <returns>A new instance implementing <typeparamref name="T"/>.</returns>
         public static T NewInstance()
@@ -53,6 +54,17 @@ namespace VALNEVIK.JalviBex.Dynamic
                 var fields = new List<FieldBuilder>();
                 var publicProperties = new Dictionary<string, (Type Type, FieldBuilder Field, MethodBuilder Getter, MethodBuilder Setter)>();
 
+                // Settable properties are laid out first, so that a read-only property of the same name
+                // that only widens the type (IEnumerable Lines over IList<TLine> Lines) reads their field.
+                foreach (PropertyInfo property in interfaces.SelectMany(a => a.GetProperties())
+                    .Where(p => p.SetMethod != null && !p.SetMethod.IsStatic && p.GetIndexParameters().Length == 0))
+                {
+                    if (!publicProperties.ContainsKey(property.Name))
+                    {
+                        publicProperties.Add(property.Name, DefineProperty(typeBuilder, fields, property.Name, property.PropertyType, null));
+                    }
+                }
+
                 foreach (Type iface in interfaces)
                 {
                     typeBuilder.AddInterfaceImplementation(iface);
@@ -68,6 +80,18 @@ namespace VALNEVIK.JalviBex.Dynamic
                         {
                             implementation = DefineProperty(typeBuilder, fields, property.Name, property.PropertyType, null);
                             publicProperties.Add(property.Name, implementation);
+                        }
+                        else if (implementation.Type != property.PropertyType && property.SetMethod == null
+                            && property.PropertyType.IsAssignableFrom(implementation.Type))
+                        {
+                            FieldBuilder field = implementation.Field;
+                            DefineExplicitMethod(typeBuilder, iface, property.GetMethod, il =>
+                            {
+                                il.Emit(OpCodes.Ldarg_0);
+                                il.Emit(OpCodes.Ldfld, field);
+                                il.Emit(OpCodes.Ret);
+                            });
+                            continue;
                         }
                         else if (implementation.Type != property.PropertyType)
                         {
@@ -205,9 +229,31 @@ namespace VALNEVIK.JalviBex.Dynamic
                     il.Emit(OpCodes.Newobj, collectionType.GetConstructor(Type.EmptyTypes));
                     il.Emit(OpCodes.Stfld, field);
                 }
+                else if (IsOwnedValue(field.FieldType))
+                {
+                    il.Emit(OpCodes.Ldarg_0);
+                    il.Emit(OpCodes.Call, typeof(JalviBexDynamicType<>).MakeGenericType(field.FieldType).GetMethod(nameof(NewInstance)));
+                    il.Emit(OpCodes.Stfld, field);
+                }
             }
 
             il.Emit(OpCodes.Ret);
+        }
+
+        /// <summary>
+        /// A value the entity owns, such as an amount: an interface whose properties are all of value
+        /// types, at least one of them settable, and that has no Id (so it is not an entity of its
+        /// own, as a referenced business event is). It starts as a new instance, as a list does.
+        /// </summary>
+        private static bool IsOwnedValue(Type type)
+        {
+            if (!type.IsInterface)
+            {
+                return false;
+            }
+
+            var properties = new[] { type }.Concat(type.GetInterfaces()).SelectMany(a => a.GetProperties()).ToList();
+            return properties.Any(p => p.SetMethod != null) && properties.All(p => p.PropertyType.IsValueType && p.Name != "Id");
         }
 
         private static Type GetCollectionType(Type type)

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
-using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.JalviBex.API.Entities;
 
 namespace VALNEVIK.JalviBex.QueryRepository.Repositories
 {
@@ -15,7 +15,20 @@ namespace VALNEVIK.JalviBex.QueryRepository.Repositories
 
         public bool AreThereAnyJournalTransactionsForAccount(IExecutionContext executionContext, int accountId)
         {
-            return executionContext.CompanyFile.Query<IJournalTransaction>().Any(a => a.AccountId == accountId);
+            return executionContext.CompanyFile.Query<IJournalTransaction>()
+                .Any(a => a.JournalLines.Any(l => l.AccountId == accountId));
+        }
+
+        /// <summary>
+        /// The latest date the account was reconciled to before <paramref name="currentReconciledDate"/>,
+        /// read from its reconciled journal lines; null when there is none.
+        /// </summary>
+        public DateTime? GetPreviousReconciledDate(IExecutionContext executionContext, int accountId, DateTime currentReconciledDate)
+        {
+            return executionContext.CompanyFile.Query<IJournalTransaction>()
+                .SelectMany(a => a.JournalLines)
+                .Where(l => l.AccountId == accountId && l.ReconciledDate < currentReconciledDate)
+                .Max(l => l.ReconciledDate);
         }
     }
 }

@@ -5,7 +5,11 @@ using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Entities.ProfitSplit;
+using VALNEVIK.Huxley.API.JalviBex.Projections;
 using VALNEVIK.Huxley.API.Projections;
+using VALNEVIK.Huxley.Services.API.Entities;
+using VALNEVIK.Huxley.Services.API.Events;
 using VALNEVIK.Huxley.Services.API.PayrollAU.Entities;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.API;
@@ -346,6 +350,65 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         public static ICompanySendEmailProfileProjection GetCompanySendEmailProfileByDefaultEmailSenderId(this IScopedDictionary context, int defaultEmailSenderId)
         {
             return context.GetById<ICompanySendEmailProfileProjection>(defaultEmailSenderId);
+        }
+
+        public static IDictionary<int, IJobProjection> GetJobs(this IScopedDictionary context)
+        {
+            return context.Query<IJobProjection>().ToDictionary(a => a.Id);
+        }
+
+        /// <summary>
+        /// The schedules of the recurring transactions, by the template they are made from.
+        /// </summary>
+        public static IDictionary<int, IEnumerable<IScheduleProjection>> GetScheduleDictionary(this IScopedDictionary context)
+        {
+            return context.Query<IScheduleProjection>().GroupBy(a => a.TemplateId)
+                .ToDictionary(a => a.Key, a => (IEnumerable<IScheduleProjection>)a.ToList());
+        }
+
+        /// <summary>
+        /// Every approval (bank-feed transaction matched to a journal line), with its journal line.
+        /// </summary>
+        public static IEnumerable<ISAPIBankFeedJournalLine> GetAllBankFeedJournalLinesAndRelatedTables(this IScopedDictionary context)
+        {
+            return context.Query<ISAPIBankFeedJournalLine>();
+        }
+
+        public static IDictionary<int, IProfitSplit> GetProfitSplits(this IScopedDictionary context)
+        {
+            return context.Query<IProfitSplit>().ToDictionary(a => a.Id);
+        }
+
+        /// <summary>
+        /// The latest profit split (of the latest financial year), which a new year copies; null when
+        /// the company has none.
+        /// </summary>
+        public static IProfitSplit GetCurrentProfitSplit(this IScopedDictionary context)
+        {
+            return context.Query<IProfitSplit>().OrderBy(a => a.FiscalYear).ThenBy(a => a.LastFiscalMonth).LastOrDefault();
+        }
+
+        /// <summary>
+        /// The general journals the system posted when financial years were started (the year-end
+        /// adjustments and profit distributions).
+        /// </summary>
+        public static IEnumerable<ISAPIGeneralAccountingEvent> GetSanfySystemTransactions(this IScopedDictionary context)
+        {
+            return context.Query<ISAPIGeneralAccountingEvent>().Where(a => a.IsSystem);
+        }
+
+        /// <summary>
+        /// The first day of the financial year before the current one, as the last but one start of a
+        /// new financial year recorded it (its year-end adjustment is dated that day); null when the
+        /// company file has none.
+        /// </summary>
+        public static DateTime? GetPreviousSanfyDate(this IScopedDictionary context)
+        {
+            var startOfFinancialYear = context.GetAccountingProperties().StartOfFinancialYear;
+            return context.GetSanfySystemTransactions()
+                .Where(a => a.Memo == "End of Year Adjustment" && a.DateOccurred < startOfFinancialYear)
+                .Select(a => (DateTime?)a.DateOccurred)
+                .Max();
         }
     }
 }
