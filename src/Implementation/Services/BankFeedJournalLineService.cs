@@ -49,6 +49,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             return _repostory.GetBankFeedJournalLinesByBankFeedTransactionIds(context.GetExecutionContext(), bankFeedTransactionIds);
         }
 
+        protected override IBusinessOperation DeleteItem(Tree<IBusinessOperation> context, ISAPIBankFeedJournalLine itemToDelete, out IEnumerable<IValidationResult> results, bool returnValidationWarnings)
+        {
+            return base.DeleteItem(context, itemToDelete, out results, returnValidationWarnings);
+        }
+
         protected override void OnDeleteItem(Tree<IBusinessOperation> context,
             ISAPIBankFeedJournalLine aggregateRoot)
         {

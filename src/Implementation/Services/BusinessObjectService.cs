@@ -2,6 +2,7 @@ using VALNEVIK.JalviBex.BusinessLayer.API.Services;
 using VALNEVIK.JalviBex.BusinessOperations;
 using VALNEVIK.JalviBex.Dynamic;
 using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.Core.Validation;
 using VALNEVIK.Huxley.API.Operations;
 using VALNEVIK.Huxley.Utilities.Core;
 using System.Collections.Generic;
@@ -60,6 +61,16 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             var deleted = OnDeleteOrUpdateItem(context, default(TAggregateRoot), aggregateRoot);
             OnDeleteItem(deleted, aggregateRoot);
             return deleted;
+        }
+
+        /// <summary>
+        /// The delete as a single operation, for services that override it; no validation runs
+        /// here, so the results are empty.
+        /// </summary>
+        protected virtual IBusinessOperation DeleteItem(Tree<IBusinessOperation> context, TAggregateRoot aggregateRoot, out IEnumerable<IValidationResult> results, bool returnValidationWarnings)
+        {
+            results = new List<IValidationResult>();
+            return DeleteItem(context, aggregateRoot).Item;
         }
 
         /// <summary>

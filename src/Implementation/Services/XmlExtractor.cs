@@ -1,10 +1,10 @@
 namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 {
-    using global::System;
-    using global::System.Linq;
-    using global::System.Net;
-    using global::System.Xml;
-    using global::System.Xml.Linq;
+    using System;
+    using System.Linq;
+    using System.Net;
+    using System.Xml;
+    using System.Xml.Linq;
 
     using VALNEVIK.Huxley.VersionIndependent.Utilities.Logging;
 

@@ -16,9 +16,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.OnlinePayments
     using VALNEVIK.JalviBex.BusinessLayer.API.Services.OnlinePayments;
     using VALNEVIK.JalviBex.BusinessOperations;
     using VALNEVIK.JalviBex.Dynamic;
-    using global::System;
-    using global::System.Collections.Generic;
-    using global::System.Threading.Tasks;
+    using System;
+    using System.Collections.Generic;
+    using System.Threading.Tasks;
 
     /// <summary>
     /// Interacts with the merchant configuration service to retrieve merchant's account settings and configurations.

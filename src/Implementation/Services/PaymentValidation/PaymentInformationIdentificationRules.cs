@@ -57,7 +57,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.PaymentValidat
 
                 return rules;
             }
-            catch (global::System.Exception e)
+            catch (System.Exception e)
             {
                 Logger.Error($"Failed to parse payment information rules: {e.Message}");
                 return rules;

@@ -153,7 +153,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.PaymentValidat
         private static bool IsSpecificValueMatch(string specificValue, string input)
         {
             return !string.IsNullOrWhiteSpace(specificValue) &&
-                   input.IndexOf(specificValue, global::System.StringComparison.OrdinalIgnoreCase) >= 0;
+                   input.IndexOf(specificValue, System.StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         private static (bool isMatch, string matchedValue) TryMatchRegex(Regex regex, string input)
