@@ -70,3 +70,13 @@ namespace VALNEVIK.Huxley.Core.Query { internal static class NamespaceMarker { }
 namespace VALNEVIK.Huxley.Services.API.Contracts { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Services.API.Operations { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Services.API.Validation { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Services.Buying { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Services.Inventory { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.IAPI.BusinessOperations.CoreBusinessOperations { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Repositories { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.BusinessLayer.Implementation.Services { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Automapper.API { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Entities.Tax { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Messages { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Messages.Queries.Item { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Notifications { internal static class NamespaceMarker { } }

@@ -6,6 +6,8 @@ namespace VALNEVIK.Huxley.API.Configuration
     {
         Australia,
         NewZealand,
+        India,
+        Vatix,
         /// <summary>The short name some code uses for <see cref="Australia"/>.</summary>
         AU = Australia,
     }

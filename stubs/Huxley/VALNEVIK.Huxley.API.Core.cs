@@ -18,6 +18,11 @@ namespace VALNEVIK.Huxley.API.Core
     {
     }
 
+    /// <summary>An entity that can be copied as its own type.</summary>
+    public interface ICloneable<T>
+    {
+    }
+
     /// <summary>What a request runs against: here, the in-memory company file.</summary>
     public interface IExecutionContext
     {

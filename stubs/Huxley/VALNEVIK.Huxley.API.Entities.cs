@@ -37,18 +37,59 @@ namespace VALNEVIK.Huxley.API.Entities
         Contractor,
     }
 
-    public interface ISaleEvent : IBusinessEventBase
+    /// <summary>A sale (invoice) to a customer card: item, service, freight and other lines.</summary>
+    public interface ISaleEvent : IEventVoucher<ISaleEventLineBase>, IBaseTransferEvent, IInventoryBasedEvent
     {
-        int? CardId { get; set; }
-        bool IsHistorical { get; set; }
-        IList<ISaleEventLineBase> Lines { get; set; }
     }
 
-    public interface IPurchaseEvent : IBusinessEventBase
+    /// <summary>A purchase (bill) from a supplier card: item, service, freight and other lines.</summary>
+    public interface IPurchaseEvent : IEventVoucher<IPurchaseEventLineBase>, IBaseTransferEvent, IInventoryBasedEvent
     {
-        int? CardId { get; set; }
-        bool IsHistorical { get; set; }
-        IList<IPurchaseEventLineBase> Lines { get; set; }
+    }
+
+    /// <summary>An event that may carry inventory item lines; one that reverses such an event names it.</summary>
+    public interface IBaseInventoryBasedEvent
+    {
+        int? InventoryReversalBusinessEventId { get; }
+    }
+
+    /// <summary>An event with inventory item lines (the lines that move stock).</summary>
+    public interface IInventoryBasedEvent : IBaseInventoryBasedEvent
+    {
+        IEnumerable<IInventoryBasedEventLine> InventoryEventLines { get; }
+    }
+
+    /// <summary>
+    /// Whether an inventory transaction moves stock in (purchase), out (sale) or only changes the
+    /// value of what is held (revalue).
+    /// </summary>
+    public enum InventoryTransactionTypes
+    {
+        Purchase,
+        Sale,
+        Revalue,
+    }
+
+    /// <summary>
+    /// The kind of entry an inventory transaction is. A stock movement is entered as a credit of
+    /// its pool, so <see cref="InventoryTransaction"/> names the same entry as <see cref="Credit"/>;
+    /// an offset of negative stock is a debit, and the system's cost-of-sales corrections have
+    /// their own kind.
+    /// </summary>
+    public enum InventoryEntryType
+    {
+        Credit,
+        Debit,
+        CogsSystemAdjustment,
+        InventoryTransaction = Credit,
+    }
+
+    /// <summary>A quantity of an item moved at a unit amount.</summary>
+    public interface IInventoryTransaction
+    {
+        InventoryTransactionTypes InventoryTransactionType { get; set; }
+        double Quantity { get; set; }
+        decimal UnitAmount { get; set; }
     }
 
     public interface ISaleOrder : IBusinessEventBase
@@ -79,6 +120,7 @@ namespace VALNEVIK.Huxley.API.Entities
         IAmount Amount { get; set; }
         decimal? AmountForeign { get; set; }
         string ForeignCurrencyCode { get; set; }
+        int? CardId { get; set; }
     }
 
     /// <summary>An event whose financial content may or may not still be changed or deleted.</summary>
@@ -184,10 +226,19 @@ namespace VALNEVIK.Huxley.API.Entities
         Credit = CreditCard,
     }
 
+    /// <summary>
+    /// The kind of an inventory pool (a lot of stock held at one cost). A purchase opens an
+    /// average-cost pool, which the inventory code also calls a known-cost pool; stock sold beyond
+    /// what is held goes to a negative pool (negative inventory).
+    /// </summary>
     public enum InventoryPoolType
     {
         EntryFeeVoucherInstances,
         SeedVoucherInstances,
+        AverageCost,
+        Negative,
+        KnownCost = AverageCost,
+        NegativeInventory = Negative,
     }
 
     public interface IAddress
@@ -427,7 +478,7 @@ namespace VALNEVIK.Huxley.API.Entities
         DateTime Date { get; set; }
         IList<ITaxTransactionComponent> Component { get; set; }
         IMutableAmount EffectiveTaxAmount { get; set; }
-        decimal? EffectiveTaxAmountForeign { get; set; }
+        decimal EffectiveTaxAmountForeign { get; set; }
     }
 
     public interface ITaxTransactionComponent : IBusinessObject
@@ -521,6 +572,14 @@ namespace VALNEVIK.Huxley.API.Entities
     public interface IEventVoucher : IBusinessEventBase
     {
         VoucherOrigin Origin { get; set; }
+    }
+
+    /// <summary>A sale or purchase voucher with its lines, for a card (historical ones are opening balances).</summary>
+    public interface IEventVoucher<TLine> : IEventVoucher
+    {
+        bool IsHistorical { get; set; }
+        decimal? CurrencyExchangeRate { get; set; }
+        IList<TLine> Lines { get; set; }
     }
 
     public enum PreferencesUseCategoryTrackingAction

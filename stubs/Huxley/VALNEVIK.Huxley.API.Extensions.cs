@@ -5,6 +5,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using VALNEVIK.Huxley.API.Configuration;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.Core.Utilities;
@@ -52,6 +53,13 @@ namespace VALNEVIK.Huxley.API.Extensions
 
         /// <summary>An account kept in a currency other than the local one.</summary>
         public static bool IsForeignCurrency(this IAccountProjection account) => account.ForeignCurrencyId.HasValue;
+    }
+
+    public static class EventVoucherExtensions
+    {
+        /// <summary>A miscellaneous sale or purchase: one with a miscellaneous line.</summary>
+        public static bool IsMiscellaneousVoucher<TLine>(this IEventVoucher<TLine> eventVoucher) =>
+            eventVoucher.Lines.OfType<IEventVoucherMiscellaneousLine>().Any();
     }
 
     public static class AddressExtensions

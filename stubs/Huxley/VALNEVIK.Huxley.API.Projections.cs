@@ -46,6 +46,8 @@ namespace VALNEVIK.Huxley.API.Projections
         PreferencesUseCategoryTrackingAction RequireCategory { get; }
         bool ChangeableTransactions { get; }
         bool UseMultiCurrency { get; }
+        /// <summary>Whether service sales are numbered apart from item sales.</summary>
+        bool SeparateSalesIdentifiers { get; }
     }
 
     /// <summary>
@@ -192,6 +194,30 @@ namespace VALNEVIK.Huxley.API.Projections
     {
         InventoryPoolType PoolType { get; }
         bool IsClosed { get; }
+        int? ChangeCtr { get; }
+        int ItemId { get; }
+        int LocationId { get; }
+        decimal Quantity { get; }
+        decimal ActualCost { get; }
+    }
+
+    /// <summary>
+    /// An item kept in stock (<see cref="ItemId"/> is the item): what its purchases and adjustments
+    /// left on hand and their value, its last purchase price (with its buying tax code) and
+    /// standard cost, how many items a buying and a selling unit hold, and the accounts it posts to.
+    /// </summary>
+    public interface IInventoryItemProjection : IProjection
+    {
+        int ItemId { get; }
+        decimal QuantityOnHandForPurchasesAndAdjustments { get; set; }
+        decimal CurrentValueOnHandForPurchasesAndAdjustments { get; set; }
+        decimal LastPurchasedPrice { get; }
+        int? BuyTaxCodeId { get; }
+        decimal StandardCost { get; }
+        decimal NumberItemsPerBuyingUnit { get; }
+        decimal NumberItemsPerSellingUnit { get; }
+        int? AssetAccountId { get; }
+        int? CostOfSalesAccountId { get; }
     }
 
     /// <summary>
@@ -330,6 +356,10 @@ namespace VALNEVIK.Huxley.API.Projections
         PayrollCashClearingAccount,
         PayrollChequeClearingAccount,
         PayrollETransferClearingAccount,
+        /// <summary>The receivables account a sale is charged to.</summary>
+        AccountsReceivable = Receivables,
+        /// <summary>The payables account a purchase is owed on.</summary>
+        PurchasesAccountId = Payables,
     }
 
     public interface IDefaultAccountSettingProjection
@@ -388,6 +418,8 @@ namespace VALNEVIK.Huxley.API.Projections
         bool UseAlphaAccountIdentifier { get; }
         bool AutoLogForCheques { get; }
         bool AutoLogForDeposits { get; }
+        bool AutoLogForSales { get; }
+        bool AutoLogForPurchases { get; }
         bool UseMultiCurrency { get; }
         /// <summary>Whether the business reports pays to the ATO through Single Touch Payroll.</summary>
         bool IsStpRegistered { get; }

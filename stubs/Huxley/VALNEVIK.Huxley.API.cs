@@ -400,6 +400,8 @@ namespace VALNEVIK.Huxley.API
         EntityNotFound,
         ItemNotFound,
         ValueCanNotBeIdentified,
+        AccountRequired,
+        JalviBexBusinessLayerNull,
     }
 
     /// <summary>A value an exception message names.</summary>

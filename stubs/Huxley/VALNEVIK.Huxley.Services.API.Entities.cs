@@ -1,4 +1,5 @@
 // Stand-in for the platform's service entity interfaces (VALNEVIK.Huxley.Services.API.Entities).
+using System;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
@@ -46,6 +47,38 @@ namespace VALNEVIK.Huxley.Services.API.Entities
 
     public interface ISAPILocation : IAggregateRoot
     {
+    }
+
+    public interface ISAPIItem : IAggregateRoot
+    {
+    }
+
+    /// <summary>
+    /// A movement of an item's stock as stored: from or to a pool (a lot held at one cost), with
+    /// the inventory and cost-of-sales accounts it posts to.
+    /// </summary>
+    public interface ISAPIInventoryTransaction : IInventoryTransaction, IAggregateRoot
+    {
+        InventoryEntryType EntryType { get; set; }
+        DateTime TransactionDate { get; set; }
+        int ItemId { get; set; }
+        int InventoryPoolId { get; set; }
+        ISAPIInventoryPool TransactionInventoryPool { get; set; }
+        int? AssetAccountId { get; set; }
+        int? CostOfSalesAccountId { get; set; }
+        int? BusinessEventId { get; set; }
+    }
+
+    /// <summary>A lot of an item held at one location at one cost; a negative pool holds stock sold before it was bought.</summary>
+    public interface ISAPIInventoryPool : IAggregateRoot
+    {
+        int? ChangeCtr { get; set; }
+        int ItemId { get; set; }
+        int LocationId { get; set; }
+        InventoryPoolType PoolType { get; set; }
+        double Quantity { get; set; }
+        decimal ActualCost { get; set; }
+        bool IsClosed { get; set; }
     }
 
     public interface ISAPISequenceNumber : IAggregateRoot

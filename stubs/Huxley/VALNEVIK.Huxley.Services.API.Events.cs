@@ -8,12 +8,29 @@ using VALNEVIK.Huxley.API.Entities.Lines;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.BusinessLayer.API;
+using VALNEVIK.JalviBex.API.Core;
 
 namespace VALNEVIK.Huxley.Services.API.Events
 {
-    public interface ISAPIBaseTransferEvent : IBaseTransferEvent
+    public interface ISAPIBaseTransferEvent : IBaseTransferEvent, IFinanciallyChangeableEvent
     {
-        int? CardId { get; set; }
+    }
+
+    /// <summary>
+    /// A sale or purchase as stored: its tax-inclusive total (and freight), what has been paid on
+    /// it, and when it was first entered and closed (paid off).
+    /// </summary>
+    public interface ISAPIEventVoucher : ISAPIBaseTransferEvent
+    {
+        decimal? InclusiveAmount { get; set; }
+        decimal? InclusiveAmountForeign { get; set; }
+        decimal FreightAmount { get; set; }
+        decimal? EffectiveTaxAmount { get; set; }
+        decimal? PaidToDate { get; set; }
+        bool IsOverpaid { get; set; }
+        DateTime? DateClosed { get; set; }
+        DateTime FirstLoadedDateOccurred { get; set; }
+        decimal? FirstLoadedInclusiveAmount { get; set; }
     }
 
     /// <summary>A business event as stored; it may have been taken to the bank in a deposit.</summary>
@@ -89,12 +106,20 @@ namespace VALNEVIK.Huxley.Services.API.Events
         decimal? UnitCount { get; set; }
     }
 
-    public interface ISAPISaleEvent : ISAPIBusinessEvent
+    /// <summary>A sale as the services edit it, with its salesperson and how the customer may pay it online.</summary>
+    public interface ISAPISaleEvent : ISaleEvent, ISAPIEventVoucher, ISAPIBusinessEvent, ICloneable<ISAPISaleEvent>
     {
+        int? SalesPersonId { get; set; }
+        int? OnlinePaymentMethod { get; set; }
+        bool? CanApplySurcharge { get; set; }
+        bool? CanApplyBPay { get; set; }
+        IDictionary<EventPropertyKeys, PropertyObject> Properties { get; set; }
     }
 
-    public interface ISAPIPurchaseEvent : ISAPIBusinessEvent
+    /// <summary>A purchase as the services edit it.</summary>
+    public interface ISAPIPurchaseEvent : IPurchaseEvent, ISAPIEventVoucher, ISAPIBusinessEvent, ICloneable<ISAPIPurchaseEvent>
     {
+        Guid? LifecycleUID { get; set; }
     }
 
     public interface ISAPIBuildItemEvent : ISAPIBusinessEvent
@@ -137,6 +162,32 @@ namespace VALNEVIK.Huxley.Services.API.Events
         public IMutableAmount Amount { get; set; }
         public decimal? AmountForeign { get; set; }
         public decimal? UnitCount { get; set; }
+        public ITaxTransaction TaxTransaction { get; set; }
+    }
+
+    /// <summary>A stored sale account line.</summary>
+    public class SaleEventFinancialLine : ISaleEventFinancialLine
+    {
+        public int Id { get; set; }
+        public bool IsNew { get; set; }
+        public int? AccountId { get; set; }
+        public int? JobId { get; set; }
+        public string Description { get; set; }
+        public IMutableAmount Amount { get; set; }
+        public decimal? AmountForeign { get; set; }
+        public ITaxTransaction TaxTransaction { get; set; }
+    }
+
+    /// <summary>A stored purchase account line.</summary>
+    public class PurchaseEventFinancialLine : IPurchaseEventFinancialLine
+    {
+        public int Id { get; set; }
+        public bool IsNew { get; set; }
+        public int? AccountId { get; set; }
+        public int? JobId { get; set; }
+        public string Description { get; set; }
+        public IMutableAmount Amount { get; set; }
+        public decimal? AmountForeign { get; set; }
         public ITaxTransaction TaxTransaction { get; set; }
     }
 

@@ -11,5 +11,8 @@ namespace VALNEVIK.Huxley.Utilities.General
 
         /// <summary>True when the sequence has an element.</summary>
         public static bool IsNotEmpty<T>(this IEnumerable<T> source) => source.Any();
+
+        /// <summary>The distinct elements of the sequence.</summary>
+        public static ISet<T> ToSet<T>(this IEnumerable<T> source) => new HashSet<T>(source);
     }
 }

@@ -90,7 +90,7 @@ namespace VALNEVIK.Huxley.Utilities
     public static class RoundingUtility
     {
         /// <summary>Rounded to <paramref name="decimals"/> places, halves away from zero.</summary>
-        public static decimal Round(decimal value, int decimals) => Math.Round(value, decimals, MidpointRounding.AwayFromZero);
+        public static decimal Round(this decimal value, int decimals) => Math.Round(value, decimals, MidpointRounding.AwayFromZero);
 
         /// <summary>Drops the digits after <paramref name="decimals"/> places.</summary>
         public static decimal Truncate(decimal value, int decimals)
@@ -179,6 +179,12 @@ namespace VALNEVIK.Huxley.Utilities
             {
                 list.Add(item);
             }
+        }
+
+        /// <summary>The sequence as a list: itself when it already is one, else a new list of its elements.</summary>
+        public static IList<T> ToListWithCheck<T>(this IEnumerable<T> source)
+        {
+            return source as IList<T> ?? source.ToList();
         }
     }
 }

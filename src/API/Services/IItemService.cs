@@ -1,5 +1,6 @@
 using VALNEVIK.Huxley.API.Core.Exceptions;
 using VALNEVIK.Huxley.API.Services.Buying;
+using VALNEVIK.Huxley.API.Operations;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services;
 using VALNEVIK.Huxley.Utilities.Core;
 using VALNEVIK.Huxley.Services.API.Entities;

@@ -21,6 +21,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
     using VALNEVIK.Huxley.Services.API.EntityServices;
     using VALNEVIK.Huxley.Services.API.Events;
 
+    using VALNEVIK.Huxley.Utilities;
     using VALNEVIK.Huxley.Utilities.API;
     using VALNEVIK.Huxley.Utilities.Core;
 

@@ -30,7 +30,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 
             InsertJournals(eventToInsert, context, journalTransactions);
 
-            journalTransactions.ForEach(jt => OnInsertAuditJournalTransaction(context, eventToInsert, jt));
+            journalTransactions.ForEach(jt => OnInsertAuditJournalTransaction(context, eventToInsert, jt, null));
 
             UpdateCardInformation(context, eventToInsert);
 

@@ -31,12 +31,18 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 
 		protected abstract IEnumerable<ISAPIInventoryTransaction> InsertInventoryTransactionsForEvent(Tree context, TEventInterface accountingEvent, IList<IJournalTransaction> journalTransactions);
 
-		protected abstract IEnumerable<ISAPIInventoryTransaction> ReverseInventoryTransactionsForEvent(Tree context, TEventInterface accountingEvent, IList<IJournalTransaction> journalTransactions);
+		protected virtual IEnumerable<ISAPIInventoryTransaction> ReverseInventoryTransactionsForEvent(Tree context, TEventInterface accountingEvent, IList<IJournalTransaction> journalTransactions)
+		{
+			throw new NotImplementedException("InventoryEventLifeCycleVisitor.ReverseInventoryTransactionsForEvent");
+		}
 
-		protected abstract IEnumerable<ISAPIInventoryTransaction> UpdateInventoryTransactionsForEvent(
+		protected virtual IEnumerable<ISAPIInventoryTransaction> UpdateInventoryTransactionsForEvent(
 			Tree context,
 			TEventInterface accountingEvent,
-			IList<IJournalTransaction> journalTransactions);
+			IList<IJournalTransaction> journalTransactions)
+		{
+			throw new NotImplementedException("InventoryEventLifeCycleVisitor.UpdateInventoryTransactionsForEvent");
+		}
 
 		public sealed override void OnInsertEvent(Tree context, TEventInterface eventToInsert, IList<IJournalTransaction> journalTransactions)
 		{
@@ -186,7 +192,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 			journalService.ConsolidateLinesIntoTransaction(journalTransaction, journalLines, true);
 		}
 
-		protected virtual void AddCostOfGoodSoldJournalLinesToJournalTransaction(IJournalTransaction journalTransaction, ISAPIInventoryTransaction inventoryTransaction, int? assestAccountJobId, int? cogsJobId)
+		protected virtual void AddCostOfGoodSoldJournalLinesToJournalTransaction(IJournalTransaction journalTransaction, ISAPIInventoryTransaction inventoryTransaction, int? assestAccountJobId = null, int? cogsJobId = null)
 		{
 			if(!RequireCogsAdjustment(inventoryTransaction))
 			{

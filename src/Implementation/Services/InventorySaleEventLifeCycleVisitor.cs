@@ -54,7 +54,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 
             var inventoryTransacionItemHistoryBalance = eventCreatedInventoryTransactions
                                                        .Where(i => i.ItemId == itemId)
-                                                       .Sum(invTran => invTran.UnitAmount * invTran.Quantity * -1);
+                                                       .Sum(invTran => invTran.UnitAmount * (decimal)invTran.Quantity * -1);
 
             inventoryTransacionItemHistoryBalance = inventoryTransacionItemHistoryBalance.Round(2);
 
@@ -112,7 +112,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                     this.AddCostOfGoodSoldJournalLinesToJournalTransaction(
                         journalTransactions.Single(),
                         newInventoryTransaction,
-                        jobId: eventLine.JobId);
+                        cogsJobId: eventLine.JobId);
                 }
 
                 // The growing list is passed to the next line's call, so later lines see the stock

@@ -9,6 +9,7 @@ using VALNEVIK.Huxley.API.Operations;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.API.Validation;
 using VALNEVIK.Huxley.Services.API.Entities;
+using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.API;
 using VALNEVIK.Huxley.Utilities.Core;
 using VALNEVIK.JalviBex.BusinessLayer.API.Services;

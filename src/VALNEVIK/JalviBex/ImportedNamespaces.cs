@@ -60,3 +60,7 @@ namespace VALNEVIK.JalviBex.QueryRepository.Repository { internal static class N
 namespace VALNEVIK.JalviBex.QueryRepository.Repository.AccountTransactions { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.QueryRepository.Repository.Purchases { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.ValidationRules { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.API.Implementation { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.API.Settings { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.API.Utilities { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.QueryRepository.Queries { internal static class NamespaceMarker { } }

@@ -13,6 +13,7 @@ using VALNEVIK.Huxley.Services.API.Events;
 using VALNEVIK.Huxley.Services.API.PayrollAU.Entities;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.API;
+using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services;
 
 namespace VALNEVIK.JalviBex.QueryRepository.Utilities
 {
@@ -355,6 +356,37 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         public static IDictionary<int, IJobProjection> GetJobs(this IScopedDictionary context)
         {
             return context.Query<IJobProjection>().ToDictionary(a => a.Id);
+        }
+
+        public static IDictionary<int, IItemProjection> GetItems(this IScopedDictionary context)
+        {
+            return context.Query<IItemProjection>().ToDictionary(a => a.Id);
+        }
+
+        /// <summary>
+        /// The items kept in stock, by item id.
+        /// </summary>
+        public static IDictionary<int, IInventoryItemProjection> GetInventoryItems(this IScopedDictionary context)
+        {
+            return context.Query<IInventoryItemProjection>().ToDictionary(a => a.ItemId);
+        }
+
+        /// <summary>
+        /// The inventory pools by id, as the entities the inventory services draw down, read once per
+        /// scope (<see cref="ScopedValues.InventoryPools"/>).
+        /// </summary>
+        public static IDictionary<int, ISAPIInventoryPool> GetInventoryPools(this IScopedDictionary context)
+        {
+            return context.GetScopedValue<ScopedValues, IDictionary<int, ISAPIInventoryPool>>(ScopedValues.InventoryPools, true, null,
+                () => context.Query<IInventoryPoolProjection>().ToDictionary(a => a.Id, InventoryPoolService.Map));
+        }
+
+        /// <summary>
+        /// The date a payment settles a voucher on: today.
+        /// </summary>
+        public static DateTime GetPaymentSettlementDate(this IScopedDictionary context)
+        {
+            return DateUtility.TodayForServices();
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         CurrentDefaultLocation,
         CustomListValueProjection,
         ExistingTransactionsKey,
+        InventoryPools,
         IsAdjustment,
         IsAutoSendingZeroPayRun,
         IsReadyForReconciliationFromEventEnabled,

@@ -25,6 +25,24 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         }
 
         /// <summary>
+        /// Moves the sequence to the number of an id that was entered (its prefix left out), so the
+        /// next id issued follows it; an id that is not the prefix and a number leaves it alone.
+        /// </summary>
+        public void SetSequenceValue(Tree<IBusinessOperation> context, IdentifierSequenceEventType eventType, string eventId)
+        {
+            var sequence = GetItemByEventType(context, eventType);
+            var prefix = sequence.Prefix?.Trim() ?? string.Empty;
+            long number;
+            if (!eventId.StartsWith(prefix) || !long.TryParse(eventId.Substring(prefix.Length), out number))
+            {
+                return;
+            }
+
+            sequence.LastNumber = number;
+            context.AddChild(sequence.MapSequenceNumberToBusinessOperation());
+        }
+
+        /// <summary>
         /// Winds the sequence back one number when <paramref name="eventId"/> is the last number it
         /// issued, so the number of the latest event deleted is issued again.
         /// </summary>
