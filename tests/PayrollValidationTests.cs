@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.DTO;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
+using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.BusinessLayer.Utilities;
 using VALNEVIK.Huxley.Services.API.PayrollAU.Entities;
@@ -144,8 +145,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             payment.DateOccurred = date;
             payment.EventId = "000123";
             payment.Amount = new AmountValue(800);
-            payment.Lines.Add(Make<IEmployeePaymentEventLine>(a => { a.PayrollCategoryId = Salary; a.Amount = 1000m; }));
-            payment.Lines.Add(Make<IEmployeePaymentEventTaxLine>(a => { a.TaxPayrollCategoryId = Tax; a.Amount = 200m; }));
+            payment.Lines.Add(Make<IEmployeePaymentEventLine>(a => { a.PayrollCategoryId = Salary; a.Amount.Value = 1000m; }));
+            payment.Lines.Add(Make<IEmployeePaymentEventTaxLine>(a => { a.TaxPayrollCategoryId = Tax; a.Amount.Value = 200m; }));
             return payment;
         }
 
@@ -516,12 +517,12 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
                     payment.IsReversal = true;
                     payment.EmployeePaymentEventAllocations[1] = PaymentAllocation(AllocationType.ReversalOfBalanceAdjustment, 1);
                     break;
-                case "same category twice": payment.Lines.Add(Make<IEmployeePaymentEventLine>(a => { a.PayrollCategoryId = Salary; a.Amount = 1m; })); break;
+                case "same category twice": payment.Lines.Add(Make<IEmployeePaymentEventLine>(a => { a.PayrollCategoryId = Salary; a.Amount.Value = 1m; })); break;
                 case "unknown category": salary.PayrollCategoryId = 99; break;
-                case "unknown job": salary.JobAllocationList.Add(Make<IEmployeePaymentEventLineJobAllocation>(a => a.JobId = 99)); break;
+                case "unknown job": salary.JobAllocationList.Add(Make<IEmployeePaymentEventFinancialLineJobAllocation>(a => a.JobId = 99)); break;
                 case "no job": preferences = a => a.WarnTransactionNoJobAssigned = true; break;
                 case "hourly wages without their entitlement":
-                    payment.Lines.Add(Make<IEmployeePaymentEventHourlyWagesLine>(a => { a.HourlyWagesPayrollCategoryId = Hourly; a.Amount = 300m; }));
+                    payment.Lines.Add(Make<IEmployeePaymentEventHourlyWagesLine>(a => { a.HourlyWagesPayrollCategoryId = Hourly; a.Amount.Value = 300m; }));
                     payment.Lines.Add(Make<IEmployeePaymentEventEntitlementLine>(a => a.EntitlementPayrollCategoryId = 12));
                     more.Add(Category(12, a => a.LinkedHourlyWagesPayrollCategoryIds = new List<int> { Hourly }));
                     break;

@@ -70,3 +70,11 @@ namespace VALNEVIK.Huxley.Core.Query { internal static class NamespaceMarker { }
 namespace VALNEVIK.Huxley.Services.API.Contracts { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Services.API.Operations { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.Services.API.Validation { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Domain.Security { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Domain.Utilities { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Services.API { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Services.CommandCentre.Service { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Utilities.API.Services { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.BusinessLayer.Implementation.Services { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Services.API.ValueObjects { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Constants { internal static class NamespaceMarker { } }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using VALNEVIK.Huxley.API.AuditHistory;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Services.API.PayrollAU.Entities;
 
@@ -19,7 +20,8 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         IList<IPayRunTimeAllocationData> TimeAllocationData { get; set; }
         string Address { get; set; }
         string Memo { get; set; }
-        int DeliveryStatus { get; set; }
+        DocumentAction DeliveryStatus { get; set; }
+        bool ChequeAlreadyPrinted { get; set; }
         string TransactionNumber { get; set; }
         /// <summary>The employment termination payment code (an ATO ETP code letter), when set.</summary>
         char? EtpReason { get; set; }
@@ -32,9 +34,12 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         IBankingDetails BankingDetails { get; set; }
     }
 
-    /// <summary>Hours from a timesheet that a template pays.</summary>
+    /// <summary>Hours from a timesheet (or an activity slip) that a template pays.</summary>
     public interface IPayRunTimeAllocationData
     {
+        int? TimeSheetId { get; set; }
+        int? ActivitySlipId { get; set; }
+        decimal HoursPaid { get; set; }
     }
 
     public interface IEmployeePaymentTemplateLineBase : IBusinessObject
@@ -44,12 +49,13 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     public interface IEmployeePaymentTemplateFinancialLineJobAllocation : IBusinessObject
     {
         int JobId { get; set; }
+        IMutableAmount Amount { get; set; }
     }
 
     public interface IEmployeePaymentTemplateFinancialLine : IEmployeePaymentTemplateLineBase
     {
         int? AccountId { get; set; }
-        IAmount Amount { get; set; }
+        IMutableAmount Amount { get; set; }
         IList<IEmployeePaymentTemplateFinancialLineJobAllocation> JobAllocationList { get; set; }
     }
 
@@ -69,6 +75,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     public interface IEmployeePaymentTemplateLine : IEmployeePaymentTemplateFinancialLine
     {
         int PayrollCategoryId { get; set; }
+        decimal AmendedAmount { get; set; }
     }
 
     public interface IEmployeePaymentTemplateHourlyWagesLine : IEmployeePaymentTemplateFinancialAndHourlyLine
@@ -77,6 +84,9 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         int? EntitlementPayrollCategoryId { get; set; }
         decimal Hours { get; set; }
         string Notes { get; set; }
+        decimal? Rate { get; set; }
+        decimal AmendedHours { get; set; }
+        decimal AmendedAmount { get; set; }
     }
 
     public interface IEmployeePaymentTemplateEntitlementLine : IEmployeePaymentTemplateHourlyLine
@@ -109,6 +119,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     public interface IEmployeePaymentTemplateSuperannuationExpenseLine : IEmployeePaymentTemplateFinancialLine
     {
         int SuperannuationExpensePayrollCategoryId { get; set; }
+        int? ExpenseAccountId { get; set; }
     }
 
     public interface IEmployeePaymentTemplateTaxLine : IEmployeePaymentTemplateFinancialLine
@@ -120,6 +131,16 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     public interface IPayRun
     {
         DateTime PaymentDate { get; set; }
+        DateTime PayPeriodStart { get; set; }
+        DateTime PayPeriodEnd { get; set; }
+        /// <summary>How many pay periods of standard pay the run pays.</summary>
+        decimal StandardPayPeriod { get; set; }
+        /// <summary>How many further pay periods of leave the run pays in advance.</summary>
+        decimal LeaveInAdvancePeriod { get; set; }
+        EmployeePaymentFrequency PaymentFrequency { get; set; }
+        bool IncludeStandardPay { get; set; }
+        /// <summary>Why the employment ends, for a final pay.</summary>
+        TerminationReason? TerminationReason { get; set; }
     }
 
     /// <summary>How a deduction, expense or superannuation category limits its amount.</summary>
@@ -133,7 +154,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     }
 
     /// <summary>A payment of employees' super liabilities out of a cash account.</summary>
-    public interface IPaySuperannuationEvent : IBaseTransferEvent
+    public interface IPaySuperannuationEvent : IBaseTransferEvent, IFinanciallyChangeableEvent
     {
         DateTime DatedFrom { get; set; }
         DateTime DatedTo { get; set; }
@@ -143,6 +164,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     /// <summary>One paid super liability: a line of an employee's pay.</summary>
     public interface IPaySuperannuationEventLine : IBusinessObject
     {
+        int LineNumber { get; set; }
         int? AccountId { get; set; }
         int EmployeePaymentEventId { get; set; }
         int EmployeePaymentEventLineId { get; set; }
@@ -207,6 +229,10 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         string Alias { get; set; }
     }
 
+    /// <summary>
+    /// The kind of a payroll category, with the names the registers of employees' pays file
+    /// their activity under (<c>...Category</c>) and the other names the code reads.
+    /// </summary>
     public enum PayrollCategoryType
     {
         Wage,
@@ -226,51 +252,195 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         SuperannuationDeductionBeforeTax,
         SuperannuationDeductionAfterTax,
         SuperannuationExpense,
+        Entitlement,
+        Tax,
+        Superannuation,
+        Reimbursement,
+        Allowance,
+        Bonus,
+    }
+
+    /// <summary>An employee's payroll details, to which payroll categories are added as lines.</summary>
+    public interface IEmployeePayrollDetails : IAggregateRoot
+    {
+    }
+
+    /// <summary>A line of an employee's standard pay.</summary>
+    public interface IEmployeePayrollDetailsLineBase
+    {
+    }
+
+    /// <summary>A salary line: its amount is paid each pay period.</summary>
+    public interface IEmployeePayrollDetailsWagesLine : IEmployeePayrollDetailsLineBase
+    {
+        int WagesPayrollCategoryId { get; set; }
+        decimal? Amount { get; set; }
+        int? JobId { get; set; }
+    }
+
+    /// <summary>An hourly wages line: its hours and amount are paid each pay period.</summary>
+    public interface IEmployeePayrollDetailsHourlyWagesLine : IEmployeePayrollDetailsLineBase
+    {
+        int HourlyWagesPayrollCategoryId { get; set; }
+        decimal? Hours { get; set; }
+        decimal? Amount { get; set; }
+        int? JobId { get; set; }
+    }
+
+    /// <summary>A deduction worked out from its payroll category.</summary>
+    public interface IEmployeePayrollDetailsDeductionLine : IEmployeePayrollDetailsLineBase
+    {
+        int DeductionPayrollCategoryId { get; set; }
+        int? JobId { get; set; }
+    }
+
+    /// <summary>A deduction of a fixed amount each pay period.</summary>
+    public interface IEmployeePayrollDetailsUserDefinedDeductionLine : IEmployeePayrollDetailsLineBase
+    {
+        int DeductionPayrollCategoryId { get; set; }
+        decimal? Amount { get; set; }
+        int? JobId { get; set; }
+    }
+
+    public interface IEmployeePayrollDetailsExpenseLine : IEmployeePayrollDetailsLineBase
+    {
+        int ExpensePayrollCategoryId { get; set; }
+        int? JobId { get; set; }
+    }
+
+    public interface IEmployeePayrollDetailsSuperannuationExpenseLine : IEmployeePayrollDetailsLineBase
+    {
+        int SuperannuationExpensePayrollCategoryId { get; set; }
+        int? JobId { get; set; }
+    }
+
+    public interface IEmployeePayrollDetailsUserDefinedSuperannuationExpenseLine : IEmployeePayrollDetailsLineBase
+    {
+        int SuperannuationExpensePayrollCategoryId { get; set; }
+        decimal? Amount { get; set; }
+        int? JobId { get; set; }
+    }
+
+    public interface IEmployeePayrollDetailsSuperannuationDeductionBeforeTaxLine : IEmployeePayrollDetailsLineBase
+    {
+        int SuperannuationDeductionBeforeTaxPayrollCategoryId { get; set; }
+        int? JobId { get; set; }
+    }
+
+    public interface IEmployeePayrollDetailsUserDefinedSuperannuationDeductionBeforeTaxLine : IEmployeePayrollDetailsLineBase
+    {
+        int SuperannuationDeductionBeforeTaxPayrollCategoryId { get; set; }
+        decimal? Amount { get; set; }
+        int? JobId { get; set; }
+    }
+
+    public interface IEmployeePayrollDetailsSuperannuationDeductionAfterTaxLine : IEmployeePayrollDetailsLineBase
+    {
+        int SuperannuationDeductionAfterTaxPayrollCategoryId { get; set; }
+        int? JobId { get; set; }
+    }
+
+    public interface IEmployeePayrollDetailsUserDefinedSuperannuationDeductionAfterTaxLine : IEmployeePayrollDetailsLineBase
+    {
+        int SuperannuationDeductionAfterTaxPayrollCategoryId { get; set; }
+        decimal? Amount { get; set; }
+        int? JobId { get; set; }
+    }
+
+    /// <summary>An entitlement (leave) accrued as its payroll category works it out.</summary>
+    public interface IEmployeePayrollDetailsEntitlementLine : IEmployeePayrollDetailsLineBase
+    {
+        int EntitlementPayrollCategoryId { get; set; }
+    }
+
+    /// <summary>An entitlement accruing fixed hours each pay period.</summary>
+    public interface IEmployeePayrollDetailsUserDefinedEntitlementLine : IEmployeePayrollDetailsLineBase
+    {
+        int EntitlementPayrollCategoryId { get; set; }
+        decimal? Hours { get; set; }
+    }
+
+    public interface IEmployeePayrollDetailsTaxLine : IEmployeePayrollDetailsLineBase
+    {
+        int TaxPayrollCategoryId { get; set; }
+        int? JobId { get; set; }
+    }
+
+    /// <summary>The Single Touch Payroll record of a pay, made when it is recorded.</summary>
+    public interface IEmployeePayEvent
+    {
+        Guid PayrunId { get; set; }
+        DateTime CreationDate { get; set; }
+        DateTime? ProcessDate { get; set; }
+        string EventType { get; set; }
+        bool IsAdjustment { get; set; }
+        decimal? FinalPayNormalGrossPay { get; set; }
     }
 }
 
 namespace VALNEVIK.Huxley.API.Entities.PayrollAU
 {
-    public interface IEmployeePaymentEvent : IAggregateRoot
+    /// <summary>
+    /// A pay to one employee (the card <c>CardId</c>) for a pay period, paid from <c>AccountId</c>
+    /// and split across the employee's bank accounts by its allocations.
+    /// </summary>
+    public interface IEmployeePaymentEvent : IBaseTransferEvent
     {
-        int? AccountId { get; set; }
-        string EventId { get; set; }
+        int? CardId { get; set; }
+        DateTime? PayPeriodStart { get; set; }
+        DateTime? PayPeriodEnd { get; set; }
         IList<IEmployeePaymentEventLineBase> Lines { get; set; }
+        IDictionary<int, IEmployeePaymentEventAllocation> EmployeePaymentEventAllocations { get; set; }
     }
 
-    public interface IEmployeePaymentEventLineBase
+    public interface IEmployeePaymentEventLineBase : IBusinessObject
     {
     }
 
+    /// <summary>A share of a pay paid into one bank account: a percentage or an amount; <c>CalculatedAmount</c> is what it came to.</summary>
     public interface IEmployeePaymentEventAllocation : IBusinessObject
     {
         AllocationType AllocationType { get; set; }
         decimal AllocationAmount { get; set; }
+        decimal CalculatedAmount { get; set; }
+        IBankingDetails BankingDetails { get; set; }
     }
 
-    public interface IEmployeePaymentEventLineJobAllocation : IBusinessObject
+    public interface IEmployeePaymentEventFinancialLineJobAllocation : IBusinessObject
     {
         int JobId { get; set; }
+        IMutableAmount Amount { get; set; }
+        bool IsReimbursed { get; set; }
     }
 
     public interface IEmployeePaymentEventFinancialLine : IEmployeePaymentEventLineBase
     {
-        decimal? Amount { get; set; }
-        IList<IEmployeePaymentEventLineJobAllocation> JobAllocationList { get; set; }
+        int? AccountId { get; set; }
+        IMutableAmount Amount { get; set; }
+        IList<IEmployeePaymentEventFinancialLineJobAllocation> JobAllocationList { get; set; }
     }
 
     public interface IEmployeePaymentEventHourlyLine : IEmployeePaymentEventLineBase
     {
         decimal Hours { get; set; }
+        DateTime? StartDate { get; set; }
+        DateTime? EndDate { get; set; }
+    }
+
+    /// <summary>A line that pays money for hours.</summary>
+    public interface IEmployeePaymentEventFinancialAndHourlyLine : IEmployeePaymentEventFinancialLine, IEmployeePaymentEventHourlyLine
+    {
     }
 
     /// <summary>Hourly wages: paid money for hours worked.</summary>
-    public interface IEmployeePaymentEventHourlyWagesLine : IEmployeePaymentEventHourlyLine, IEmployeePaymentEventFinancialLine
+    public interface IEmployeePaymentEventHourlyWagesLine : IEmployeePaymentEventFinancialAndHourlyLine
     {
         int HourlyWagesPayrollCategoryId { get; set; }
         int? EntitlementPayrollCategoryId { get; set; }
+        string Notes { get; set; }
     }
 
+    /// <summary>A salary (wages) line.</summary>
     public interface IEmployeePaymentEventLine : IEmployeePaymentEventFinancialLine
     {
         int PayrollCategoryId { get; set; }
@@ -284,6 +454,7 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     public interface IEmployeePaymentEventExpenseLine : IEmployeePaymentEventFinancialLine
     {
         int ExpensePayrollCategoryId { get; set; }
+        int? ExpenseAccountId { get; set; }
     }
 
     public interface IEmployeePaymentEventTaxLine : IEmployeePaymentEventFinancialLine
@@ -304,11 +475,12 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
     public interface IEmployeePaymentEventSuperannuationExpenseLine : IEmployeePaymentEventFinancialLine
     {
         int SuperannuationExpensePayrollCategoryId { get; set; }
+        int? ExpenseAccountId { get; set; }
     }
 
-    public interface IEmployeePaymentEventEntitlementLine : IEmployeePaymentEventLineBase
+    /// <summary>Hours of an entitlement (leave) taken in a pay.</summary>
+    public interface IEmployeePaymentEventEntitlementLine : IEmployeePaymentEventHourlyLine
     {
         int EntitlementPayrollCategoryId { get; set; }
-        decimal Hours { get; set; }
     }
 }

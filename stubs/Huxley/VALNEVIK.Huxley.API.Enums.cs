@@ -18,6 +18,7 @@ namespace VALNEVIK.Huxley.API.Enums
         ServiceSale = 7,
         Purchases = 8,
         PurchasesForExpense = 9,
+        PayrollPayment = 10,
     }
 
     /// <summary>Where a cash transaction was entered.</summary>
@@ -156,5 +157,11 @@ namespace VALNEVIK.Huxley.API.Enums
         ETP_INTERNATIONAL_UNMATCHED,
         ETP_OTHER,
         US_LUMP_SUM_E,
+        /// <summary>Unused leave paid on a genuine redundancy, invalidity or early retirement (lump sum A, type R).</summary>
+        LUMP_SUM_A_R,
+        /// <summary>The tax-free part of a genuine redundancy payment (lump sum D).</summary>
+        LUMP_SUM_D,
+        /// <summary>Unused leave paid on termination (paid leave, type U).</summary>
+        PAID_LEAVE_U,
     }
 }

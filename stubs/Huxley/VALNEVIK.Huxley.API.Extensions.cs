@@ -56,6 +56,18 @@ namespace VALNEVIK.Huxley.API.Extensions
 
     public static class AddressExtensions
     {
+        /// <summary>The address on one line: street, then town, state and postcode, then country; blank parts left out.</summary>
+        public static string FullAddress(this IAddress address)
+        {
+            if (address == null)
+            {
+                return string.Empty;
+            }
+
+            var town = string.Join(" ", new[] { address.City, address.State, address.PostalCode }.Where(a => !string.IsNullOrWhiteSpace(a)));
+            return string.Join(", ", new[] { address.Street, town, address.Country }.Where(a => !string.IsNullOrWhiteSpace(a)));
+        }
+
         /// <summary>
         /// An address with no country is taken to be in the company's own region; otherwise its
         /// country must be Australia.
@@ -64,6 +76,13 @@ namespace VALNEVIK.Huxley.API.Extensions
             string.IsNullOrWhiteSpace(address.Country)
                 ? complianceRegion == ComplianceRegion.Australia
                 : CountryResourceHelper.GetCountryCode(address.Country) == "AU";
+    }
+
+    public static class EmployeeProjectionExtensions
+    {
+        /// <summary>An individual's first and last name (<c>Name2</c> and <c>Name</c>); otherwise the company name.</summary>
+        public static string FullName(this IEmployeeProjection employee) =>
+            employee.IsIndividual ? (employee.Name2 + " " + employee.Name).Trim() : employee.CompanyName;
     }
 
     public static class EmployeePaymentTemplateExtensions

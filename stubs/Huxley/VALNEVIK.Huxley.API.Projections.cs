@@ -2,11 +2,15 @@
 // of company-file records that the rules and services query.
 using System;
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Core;
+using VALNEVIK.Huxley.API.DTO;
 using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.API.Entities.Notification;
+using VALNEVIK.Huxley.API.ValueObjects;
+using VALNEVIK.Huxley.Domain;
 
 namespace VALNEVIK.Huxley.API.Projections
 {
@@ -46,6 +50,7 @@ namespace VALNEVIK.Huxley.API.Projections
         PreferencesUseCategoryTrackingAction RequireCategory { get; }
         bool ChangeableTransactions { get; }
         bool UseMultiCurrency { get; }
+        DayOfWeek UseTimesheetsWeekStarts { get; }
     }
 
     /// <summary>
@@ -91,10 +96,66 @@ namespace VALNEVIK.Huxley.API.Projections
         int? IncomeAccountId { get; }
     }
 
+    /// <summary>
+    /// An employee's payroll details: how and how often they are paid, their tax table and the
+    /// lines of their standard pay.
+    /// </summary>
     public interface IEmployeePayrollDetailProjection : IProjection
     {
-        int? WagesExpenseAccountId { get; }
+        int WagesExpenseAccountId { get; }
         int EmployeeId { get; }
+        IEmployeeProjection Employee { get; }
+        int? TerminationDetailsId { get; }
+        FrequencyOfPay PayFrequency { get; }
+        EmploymentType EmploymentBasis { get; }
+        EmploymentStatus EmploymentStatus { get; }
+        int? EmploymentClassificationId { get; }
+        EmployeePayBasis PayBasis { get; }
+        decimal AnnualSalary { get; }
+        decimal HourlyRate { get; }
+        /// <summary>The hours of the employee's pay period.</summary>
+        decimal WeeklyPayPeriodHours { get; }
+        int? TaxTableId { get; }
+        int? CategoryId { get; }
+        string Memo { get; }
+        PaySlipDeliveryOptions PaySlipDelivery { get; }
+        IList<IEmployeePayrollDetailsLineBase> StandardPay { get; }
+    }
+
+    /// <summary>An employee card, with how the employee is paid.</summary>
+    public interface IEmployeeProjection : IProjection
+    {
+        bool IsVisible { get; }
+        bool IsIndividual { get; }
+        /// <summary>The last name of an individual.</summary>
+        string Name { get; }
+        /// <summary>The first name of an individual.</summary>
+        string Name2 { get; }
+        string CompanyName { get; }
+        IAddress Address { get; }
+        PaymentMethodEmployee? EmployeePaymentMethod { get; }
+        /// <summary>The bank accounts an electronic pay is split across, by their order.</summary>
+        IDictionary<int, IEmployeePayAllocationProjection> PayAllocations { get; }
+    }
+
+    /// <summary>
+    /// An employee's entitlement (leave) hours of a payroll year: what the year started with
+    /// (<c>CarryOver</c>, carried from the year before).
+    /// </summary>
+    public interface IEmployeePayrollDetailsEntitlementAccrualProjection : IProjection
+    {
+        int EmployeePayrollDetailsId { get; }
+        int EntitlementPayrollCategoryId { get; }
+        int PayrollYear { get; }
+        decimal CarryOver { get; }
+    }
+
+    /// <summary>A share of an employee's net pay paid into one bank account: a percentage or an amount.</summary>
+    public interface IEmployeePayAllocationProjection
+    {
+        decimal AllocationAmount { get; }
+        AllocationType AllocationType { get; }
+        IBankingDetails BankingDetails { get; }
     }
 
     /// <summary>An employee's payroll details (the employee is the card <c>EmployeeId</c>).</summary>
@@ -129,6 +190,88 @@ namespace VALNEVIK.Huxley.API.Projections
     {
         int CurrentYear { get; }
         int DefaultSalaryWagesPayrollCategoryId { get; }
+        int DefaultHourlyWagesPayrollCategoryId { get; }
+        /// <summary>The cents net pay is rounded down to a multiple of; 0 or 1 is no rounding.</summary>
+        int RoundNetPay { get; }
+        /// <summary>Whether super is worked out only on earnings up to the ATO's annual maximum contributions base.</summary>
+        bool IsSuperContributionsCapEnabled { get; }
+    }
+
+    public interface IUserPreferencesProjection
+    {
+        bool DefaultChequeAlreadyPrinted { get; }
+    }
+
+    /// <summary>Hours an employee entered on a timesheet for a day.</summary>
+    public interface ITimesheetEntryProjection : IProjection
+    {
+        int EmployeeId { get; }
+        DateTime Date { get; }
+        decimal Hours { get; }
+        int HourlyWagesPayrollCategoryId { get; }
+        int? JobId { get; }
+    }
+
+    /// <summary>An activity slip: units of an activity a card (an employee) provided on a day.</summary>
+    public interface IActivitySlipProjection : IProjection
+    {
+        int ProviderCardId { get; }
+        DateTime Date { get; }
+        decimal UnitCount { get; }
+        int? HourlySalaryPayrollCategoryId { get; }
+        int? JobId { get; }
+    }
+
+    /// <summary>An employee's timesheet and activity slip hours of one week.</summary>
+    public interface IPayrollTimesheetSummaryProjection
+    {
+        int EmployeeId { get; set; }
+        string EmployeeName { get; set; }
+        EmployeePayBasis WageType { get; set; }
+        decimal TimesheetHours { get; set; }
+        decimal Weekly { get; set; }
+        DateTime StartDate { get; set; }
+        DateTime EndDate { get; set; }
+        ITimesheetEntryCalculationProjection[] Lines { get; set; }
+    }
+
+    /// <summary>A named company setting, such as the pay run filter's defaults.</summary>
+    public interface ICompanyPropertyProjection : IProjection
+    {
+        string Name { get; }
+        int Value { get; }
+    }
+
+    /// <summary>A value of one of the three custom lists (<c>ListIndex</c> 0, 1, 2), with the cards that have it.</summary>
+    public interface ICustomListValueProjection : IProjection
+    {
+        int ListIndex { get; }
+        IList<int> CardRecordIds { get; }
+    }
+
+    /// <summary>An identifier tag given to an employee card.</summary>
+    public interface IEmployeeTagMappingProjection : IProjection
+    {
+        int CardId { get; }
+        string TagValue { get; }
+    }
+
+    /// <summary>A draft pay run saved to be carried on later.</summary>
+    public interface IPayRunDocument : IAggregateRoot
+    {
+        IPayRunReferenceDataContainer ReferenceDataContainer { get; set; }
+    }
+
+    /// <summary>The reference data a saved draft pay run was worked out with.</summary>
+    public interface IPayRunReferenceDataContainer
+    {
+    }
+
+    /// <summary>A saved draft pay run as stored: the pay run and its reference data, each compressed.</summary>
+    public interface IPayRunDocumentProjection : IIdentity
+    {
+        string ActivePayRun { get; }
+        string ReferenceData { get; }
     }
 
     public interface ICustomListValueValidationProjection : IProjection
@@ -172,11 +315,29 @@ namespace VALNEVIK.Huxley.API.Projections
         bool WarnBeforeRecordingPostDatedTransactions { get; }
     }
 
+    /// <summary>
+    /// A payroll category. Deductions, expenses, superannuation and entitlements are calculated
+    /// on their <c>CalculationBasis</c>: 0 is <c>CalculationAmount</c> per pay period (hours for
+    /// an entitlement), any other basis is <c>CalculationPercentage</c> of the pay's lines (hours
+    /// for an entitlement) of the <c>AssociatedCalculationPayrollCategoryIds</c>, which also name
+    /// the earnings a tax category taxes.
+    /// </summary>
     public interface IPayrollCategoryProjection : IProjection
     {
         PayrollCategoryType Type { get; }
+        WagePayrollCategoryType? WageType { get; }
         int? AccountId { get; }
         int? ExpenseAccountId { get; }
+        IList<int> AssociatedCalculationPayrollCategoryIds { get; }
+        int? CalculationBasis { get; }
+        decimal? CalculationAmount { get; }
+        decimal? CalculationPercentage { get; }
+        HourlyWagesPayRate PayRate { get; }
+        decimal? FixedHourlyPayRate { get; }
+        decimal? PayRateMultiplier { get; }
+        /// <summary>Whether hours on timesheets of this hourly category are taken off a salary.</summary>
+        bool? AutoAdjustBase { get; }
+        bool? EndYearCarryOverEntitlement { get; }
         STPCategory StpCategory { get; }
         STPCategory Stp2Category { get; }
         /// <summary>For an entitlement: the hourly wages categories that accrue it.</summary>
@@ -200,12 +361,18 @@ namespace VALNEVIK.Huxley.API.Projections
     /// </summary>
     public interface IPaySuperSummaryProjection : IProjection
     {
+        DateTime DateOccurred { get; }
         int CardId { get; }
         int PayrollCategoryId { get; }
         int SuperannuationFundId { get; }
         int FundType { get; }
         string SuperProductName { get; }
         bool IsLiabilityPaid { get; }
+    }
+
+    /// <summary>A recorded super payment.</summary>
+    public interface IPaySuperEventProjection : IProjection
+    {
     }
 
     /// <summary>
@@ -330,6 +497,12 @@ namespace VALNEVIK.Huxley.API.Projections
         PayrollCashClearingAccount,
         PayrollChequeClearingAccount,
         PayrollETransferClearingAccount,
+        PayrollCash,
+        PayrollExpense,
+        PayrollPayableLiability,
+        PAYGWithholdingsPayable,
+        SuperannuationExpense,
+        SuperannuationLiability,
     }
 
     public interface IDefaultAccountSettingProjection

@@ -400,6 +400,7 @@ namespace VALNEVIK.Huxley.API
         EntityNotFound,
         ItemNotFound,
         ValueCanNotBeIdentified,
+        HuxleyCoreDataNullException,
     }
 
     /// <summary>A value an exception message names.</summary>
@@ -417,6 +418,8 @@ namespace VALNEVIK.Huxley.API
         Purchases,
         SupplierInvoice,
         SupplierPayment,
+        NonInterfacingPaymentEvent,
+        PaySuperannuation,
     }
 
     /// <summary>A fault in the data a request works on, with the code that names it.</summary>
@@ -443,6 +446,11 @@ namespace VALNEVIK.Huxley.API
             : base(message ?? code.ToString())
         {
             Code = code;
+        }
+
+        public HuxleyApplicationException(string message)
+            : base(message)
+        {
         }
 
         public ExceptionCodes Code { get; }

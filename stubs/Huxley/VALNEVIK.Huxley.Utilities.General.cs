@@ -1,4 +1,5 @@
-// Stand-in for the platform's collection helpers (VALNEVIK.Huxley.Utilities.General).
+// Stand-in for the platform's collection and enum helpers (VALNEVIK.Huxley.Utilities.General).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -11,5 +12,14 @@ namespace VALNEVIK.Huxley.Utilities.General
 
         /// <summary>True when the sequence has an element.</summary>
         public static bool IsNotEmpty<T>(this IEnumerable<T> source) => source.Any();
+    }
+
+    public static class ValueExtensions
+    {
+        /// <summary>The member of <typeparamref name="T"/> with the same name as <paramref name="value"/>.</summary>
+        public static T ConvertToEnum<T>(this Enum value) where T : struct => (T)Enum.Parse(typeof(T), value.ToString());
+
+        /// <summary>True when <paramref name="values"/> holds <paramref name="value"/>.</summary>
+        public static bool In<T>(this T value, IEnumerable<T> values) => values.Contains(value);
     }
 }

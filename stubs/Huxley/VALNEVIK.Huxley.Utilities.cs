@@ -24,6 +24,17 @@ namespace VALNEVIK.Huxley.Utilities
 
         /// <summary>The same date and time, marked as <paramref name="kind"/> (the clock value is not converted).</summary>
         public static DateTime ToKind(DateTime date, DateTimeKind kind) => DateTime.SpecifyKind(date, kind);
+
+        /// <summary>The payroll year a date falls in: the calendar year its 30 June falls in.</summary>
+        public static int GetPayrollYear(DateTime date) => date.Month > 6 ? date.Year + 1 : date.Year;
+
+        /// <summary>The first day, on or before <paramref name="date"/>, of a week that starts on <paramref name="weekStarts"/>.</summary>
+        public static DateTime GetStartOfWeek(DateTime date, DayOfWeek weekStarts) =>
+            date.Date.AddDays(-(((int)date.DayOfWeek - (int)weekStarts + 7) % 7));
+
+        /// <summary>The last day of the seven-day week that starts on <paramref name="startOfWeek"/>.</summary>
+        public static DateTime GetEndOfWeek(DateTime startOfWeek) => startOfWeek.Date.AddDays(6);
+
         /// <summary>The current time of the client (the user's machine).</summary>
         public static Func<DateTime> NowForClient { get; set; } = () => DateTime.Now;
 
@@ -87,6 +98,41 @@ namespace VALNEVIK.Huxley.Utilities
         }
     }
 
+    /// <summary>Australian payroll figures.</summary>
+    public static class PayrollUtility
+    {
+        /// <summary>The pays in a year at a pay frequency (its number: weekly, fortnightly, twice a month, monthly, quarterly).</summary>
+        public static int NumberOfPaysPerYear(int payFrequency)
+        {
+            switch (payFrequency)
+            {
+                case 0: return 52;
+                case 1: return 26;
+                case 2: return 24;
+                case 3: return 12;
+                case 4: return 4;
+                default: throw new ArgumentOutOfRangeException(nameof(payFrequency));
+            }
+        }
+
+        /// <summary>
+        /// Whether super guarantee is limited by an annual maximum contributions base: from
+        /// 1 July 2026 (Payday Super); before then the base was quarterly.
+        /// </summary>
+        public static bool IsAnnualSuperCapEffective(DateTime date) => date >= new DateTime(2026, 7, 1);
+
+        /// <summary>
+        /// The ATO's maximum contributions base for the financial year of <paramref name="date"/>:
+        /// the concessional contributions cap × 100 ÷ the super guarantee rate (12%), rounded down
+        /// to ten dollars ($32,500 gives $270,830 for 2026-27).
+        /// </summary>
+        public static decimal GetAtoAnnualSuperCapFromDate(DateTime date)
+        {
+            var concessionalContributionsCap = date >= new DateTime(2026, 7, 1) ? 32500m : 30000m;
+            return Math.Floor(concessionalContributionsCap * 100m / 12m / 10m) * 10m;
+        }
+    }
+
     public static class RoundingUtility
     {
         /// <summary>Rounded to <paramref name="decimals"/> places, halves away from zero.</summary>
@@ -97,6 +143,42 @@ namespace VALNEVIK.Huxley.Utilities
         {
             var factor = (decimal)Math.Pow(10, decimals);
             return Math.Truncate(value * factor) / factor;
+        }
+
+        /// <summary>
+        /// A line's amount changed so that the net pay (<paramref name="netPayRawAmount"/>) is
+        /// rounded down to a multiple of <paramref name="roundNetPay"/> cents: a wage line pays the
+        /// difference less, any other line (tax) takes it more.
+        /// </summary>
+        public static decimal RoundToCents(decimal amount, decimal netPayRawAmount, int roundNetPay, bool isWage)
+        {
+            var unit = roundNetPay / 100m;
+            var difference = netPayRawAmount - Math.Floor(netPayRawAmount / unit) * unit;
+            return isWage ? amount - difference : amount + difference;
+        }
+    }
+
+    public static class DecimalExtensions
+    {
+        /// <summary>Rounded to <paramref name="decimals"/> places, halves away from zero.</summary>
+        public static decimal Round(this decimal value, int decimals) => RoundingUtility.Round(value, decimals);
+
+        /// <summary>Rounded to <paramref name="decimals"/> places, halves away from zero; no value is zero.</summary>
+        public static decimal Round(this decimal? value, int decimals) => RoundingUtility.Round(value.GetValueOrDefault(), decimals);
+    }
+
+    public static class CloneFactory
+    {
+        /// <summary>A shallow copy of <paramref name="source"/> (of the same class), as <typeparamref name="TResult"/>.</summary>
+        public static TResult Copy<TSource, TTarget, TResult>(TSource source) where TTarget : TResult
+        {
+            if (source == null)
+            {
+                return default(TResult);
+            }
+
+            var memberwiseClone = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            return (TResult)memberwiseClone.Invoke(source, null);
         }
     }
 
@@ -170,6 +252,17 @@ namespace VALNEVIK.Huxley.Utilities
             {
                 action(item);
             }
+        }
+
+        /// <summary>The sequence as a list; no sequence throws.</summary>
+        public static List<T> ToListWithCheck<T>(this IEnumerable<T> source)
+        {
+            if (source == null)
+            {
+                throw new ArgumentNullException(nameof(source));
+            }
+
+            return source.ToList();
         }
 
         /// <summary>Adds each of <paramref name="items"/> to the list.</summary>

@@ -95,7 +95,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         /// Returns the figure a line contributes to the register: money for financial lines, hours
         /// for entitlement and hourly lines. Any other line type throws.
         /// </summary>
-        public static decimal LineActivity(IEmployeePaymentEventLineBase line, IEmployeePaymentEvent item)
+        public static decimal LineActivity(this IEmployeePaymentEventLineBase line, IEmployeePaymentEvent item)
         {
             if (line is IEmployeePaymentEventFinancialLine)
             {

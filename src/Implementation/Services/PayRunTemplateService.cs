@@ -21,6 +21,7 @@ using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Services.API;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.Huxley.Utilities.Core;
+using PayrollUtility = VALNEVIK.JalviBex.PayrollEngine.Utility.PayrollUtility;
 
 
 namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services

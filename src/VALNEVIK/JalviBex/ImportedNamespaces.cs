@@ -60,3 +60,11 @@ namespace VALNEVIK.JalviBex.QueryRepository.Repository { internal static class N
 namespace VALNEVIK.JalviBex.QueryRepository.Repository.AccountTransactions { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.QueryRepository.Repository.Purchases { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.ValidationRules { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.API { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessOperations.Core { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.CommandCentre.Services { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.Dynamic.API.Portal { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.PayrollEngine.Serialization { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.Services.Documents.API { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.Services.Documents.API.Documents { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.API.Constants { internal static class NamespaceMarker { } }

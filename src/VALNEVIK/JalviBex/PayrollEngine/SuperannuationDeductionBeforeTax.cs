@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using VALNEVIK.Huxley.API.Entities.PayrollAU;
+using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.JalviBex.PayrollEngine.Utility;
 
 namespace VALNEVIK.JalviBex.PayrollEngine
@@ -6,7 +8,7 @@ namespace VALNEVIK.JalviBex.PayrollEngine
     /// <summary>
     /// The before-tax superannuation deduction payroll category.
     /// </summary>
-    public class SuperannuationDeductionBeforeTax
+    public class SuperannuationDeductionBeforeTax : PayrollCategoryCalculation
     {
         /// <summary>
         /// The limit period of a before-tax superannuation deduction category, by the number the category stores
@@ -20,5 +22,23 @@ namespace VALNEVIK.JalviBex.PayrollEngine
                 { 2, PayrollUtility.StandardTimePeriods.Quarter },
                 { 3, PayrollUtility.StandardTimePeriods.Year },
             };
+
+        public SuperannuationDeductionBeforeTax(IPayRun payRun,
+                                                IPayrollSettingsProjection payrollSettings,
+                                                IDictionary<int, IEmployeePayrollDetailProjection> employeePayrollDetailsByEmployeeId,
+                                                IDictionary<int, IPayrollCategoryProjection> payrollCategories,
+                                                IDictionary<ulong, IEmployeePayrollCategoryRegistersProjection> employeeHistory)
+            : base(payRun, payrollSettings, employeePayrollDetailsByEmployeeId, payrollCategories, employeeHistory)
+        {
+        }
+
+        /// <summary>
+        /// The category's fixed amount per pay period, or its percentage of the pay's lines of its
+        /// associated categories, held to the category's limit.
+        /// </summary>
+        public decimal CalculateAmount(IEmployeePaymentTemplate employeePaymentTemplate, int payrollCategoryId)
+        {
+            return CalculateLimitedAmount(employeePaymentTemplate, payrollCategoryId, SuperToGlobalPeriodLimitMapping);
+        }
     }
 }

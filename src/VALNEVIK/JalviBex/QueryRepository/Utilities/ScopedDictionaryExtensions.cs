@@ -7,6 +7,7 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.Entities.ProfitSplit;
 using VALNEVIK.Huxley.API.JalviBex.Projections;
+using VALNEVIK.Huxley.API.Enums.Payroll;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.Services.API.Entities;
 using VALNEVIK.Huxley.Services.API.Events;
@@ -84,6 +85,52 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         public static IDictionary<int, IEmployeePayrollDetailProjection> GetEmployeePayrollDetailsByEmployeeId(this IScopedDictionary context)
         {
             return context.Query<IEmployeePayrollDetailProjection>().ToDictionary(a => a.EmployeeId);
+        }
+
+        /// <summary>
+        /// The employees' payroll details by their own id.
+        /// </summary>
+        public static IDictionary<int, IEmployeePayrollDetailProjection> GetEmployeePayrollDetails(this IScopedDictionary context)
+        {
+            return context.Query<IEmployeePayrollDetailProjection>().ToDictionary(a => a.Id);
+        }
+
+        /// <summary>
+        /// The values of the three custom lists by id, read once per scope (<see cref="ScopedValues.CustomListValueProjection"/>).
+        /// </summary>
+        public static IDictionary<int, ICustomListValueProjection> GetCustomListValues(this IScopedDictionary context)
+        {
+            return context.GetScopedValue<ScopedValues, IDictionary<int, ICustomListValueProjection>>(ScopedValues.CustomListValueProjection, true, null,
+                () => context.Query<ICustomListValueProjection>().ToDictionary(a => a.Id));
+        }
+
+        public static IDictionary<int, IEmployeeTagMappingProjection> GetEmployeeTagMappings(this IScopedDictionary context)
+        {
+            return context.Query<IEmployeeTagMappingProjection>().ToDictionary(a => a.Id);
+        }
+
+        /// <summary>
+        /// The employees' entitlement hours of each payroll year, by id.
+        /// </summary>
+        public static IDictionary<int, IEmployeePayrollDetailsEntitlementAccrualProjection> GetEmployeePayrollDetailsEntitlementAccrual(this IScopedDictionary context)
+        {
+            return context.Query<IEmployeePayrollDetailsEntitlementAccrualProjection>().ToDictionary(a => a.Id);
+        }
+
+        /// <summary>
+        /// Whether super is worked out only on earnings up to the ATO's annual maximum contributions base.
+        /// </summary>
+        public static bool GetIsSuperContributionsCapEnabled(this IScopedDictionary context)
+        {
+            return context.GetPayrollSettings()?.IsSuperContributionsCapEnabled == true;
+        }
+
+        /// <summary>
+        /// The saved draft pay run, if there is one.
+        /// </summary>
+        public static IPayRunDocumentProjection GetPayRunDocument(this IScopedDictionary context)
+        {
+            return context.Query<IPayRunDocumentProjection>().FirstOrDefault();
         }
 
         public static IList<IEmployeePayrollCategoryRegistersProjection> GetEmployeePayrollCategoryRegisters(this IScopedDictionary context)
@@ -265,6 +312,11 @@ namespace VALNEVIK.JalviBex.QueryRepository.Utilities
         public static T GetCurrentUserPreferences<T>(this IScopedDictionary context) where T : class
         {
             return context.Query<T>().FirstOrDefault();
+        }
+
+        public static IUserPreferencesProjection GetCurrentUserPreferences(this IScopedDictionary context)
+        {
+            return context.GetCurrentUserPreferences<IUserPreferencesProjection>();
         }
 
         /// <summary>
