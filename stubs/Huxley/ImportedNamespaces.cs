@@ -80,3 +80,10 @@ namespace VALNEVIK.Huxley.API.Entities.Tax { internal static class NamespaceMark
 namespace VALNEVIK.Huxley.API.Messages { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Messages.Queries.Item { internal static class NamespaceMarker { } }
 namespace VALNEVIK.Huxley.API.Notifications { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Domain.Security { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Domain.Utilities { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Services.API { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Services.CommandCentre.Service { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Utilities.API.Services { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.Services.API.ValueObjects { internal static class NamespaceMarker { } }
+namespace VALNEVIK.Huxley.API.Constants { internal static class NamespaceMarker { } }

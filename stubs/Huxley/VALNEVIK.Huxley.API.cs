@@ -402,6 +402,7 @@ namespace VALNEVIK.Huxley.API
         ValueCanNotBeIdentified,
         AccountRequired,
         JalviBexBusinessLayerNull,
+        HuxleyCoreDataNullException,
     }
 
     /// <summary>A value an exception message names.</summary>
@@ -419,6 +420,8 @@ namespace VALNEVIK.Huxley.API
         Purchases,
         SupplierInvoice,
         SupplierPayment,
+        NonInterfacingPaymentEvent,
+        PaySuperannuation,
     }
 
     /// <summary>A fault in the data a request works on, with the code that names it.</summary>
@@ -445,6 +448,11 @@ namespace VALNEVIK.Huxley.API
             : base(message ?? code.ToString())
         {
             Code = code;
+        }
+
+        public HuxleyApplicationException(string message)
+            : base(message)
+        {
         }
 
         public ExceptionCodes Code { get; }
