@@ -5,16 +5,20 @@ using System.Collections.Generic;
 using System.Linq;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.API.Operations;
+using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.API.Security.Licensing;
+using VALNEVIK.Huxley.API.SingleTouchPayroll;
 using VALNEVIK.Huxley.CompanyFile;
 using VALNEVIK.Huxley.Services.API.Entities;
 using VALNEVIK.Huxley.Utilities.API;
 using VALNEVIK.Huxley.Utilities.Core;
+using VALNEVIK.Huxley.Utilities.Http;
 using VALNEVIK.JalviBex.API.Implementation;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.OnlinePayments;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.PaymentValidation;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.Popeye;
+using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPayroll;
 using VALNEVIK.JalviBex.BusinessOperations;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Validators;
 using VALNEVIK.JalviBex.Dynamic;
@@ -54,7 +58,7 @@ new CategoryService().InsertItem(root, Category(0, "WHS"));
 Console.WriteLine("Insert category 'WHS':");
 Print(root);
 
-// Online payments, super clearing and the mail service against the loopback stand-in of the outside services,
+// Online payments, super clearing, the mail service and the STP readiness check against the loopback stand-in of the outside services,
 // and a payment-information check.
 using (var services = new LoopbackWebServices())
 {
@@ -89,4 +93,11 @@ using (var services = new LoopbackWebServices())
     settings.PopeyeApiUrl = services.PopeyeUrl;
     var credential = new PopeyeEmailService().GetFileUploadCredential(new ExecutionContext { Configuration = settings }, file);
     Console.WriteLine($"Attachment upload credential of file {file}: bucket {credential.Bucket}, path {credential.Path}, expires {credential.Expires:u}");
+
+    var readiness = new SingleTouchPayrollReadinessCheckService().ExecuteReadinessCheck(new HttpRequestSetting { Url = services.StpReadinessCheckUrl, TimeoutSeconds = 10 },
+        new StpReadinessCheckPayloadBuilder().Build(new StpReadinessCheckBusinessOperation
+        {
+            CompanyFileId = file, EmployeePayrollDetails = new Dictionary<int, IEmployeePayrollDetailProjection>(), PayrollCategories = new Dictionary<int, IPayrollCategoryProjection>()
+        }));
+    Console.WriteLine($"STP readiness check of file {file}: {string.Join("; ", readiness.Select(a => ((StpReadinessCheckEmployerErrorParams)a.Parameters[0]).Message))}");
 }

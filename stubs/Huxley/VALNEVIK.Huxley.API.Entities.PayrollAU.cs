@@ -231,7 +231,10 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
 
     /// <summary>
     /// The kind of a payroll category, with the names the registers of employees' pays file
-    /// their activity under (<c>...Category</c>) and the other names the code reads.
+    /// their activity under (<c>...Category</c>) and the other names the code reads. The Single
+    /// Touch Payroll code names the same kinds its own ways; those names are the same values
+    /// (wages are earnings, super deductions are before tax unless said after, a super expense
+    /// is the category that calculates on others), so one category reads alike everywhere.
     /// </summary>
     public enum PayrollCategoryType
     {
@@ -258,6 +261,30 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         Reimbursement,
         Allowance,
         Bonus,
+        Marker,
+        Header,
+        CalculatedCategories,
+        Rules,
+        Earnings = Wage,
+        EarningsHourly = Wage,
+        StandardEarningsAndExpenses = Wage,
+        Deductions = Deduction,
+        TaxTable = Tax,
+        Taxes = Tax,
+        EmployerSuper = Superannuation,
+        SuperannuationDeduction = SuperannuationDeductionBeforeTax,
+        SuperannuationDeductions = SuperannuationDeductionBeforeTax,
+        SuperannuationDeductionBefore = SuperannuationDeductionBeforeTax,
+        SuperannuationDeductionAfter = SuperannuationDeductionAfterTax,
+        SuperannuationExpenses = SuperannuationExpense,
+        SuperExpense = SuperannuationExpense,
+        Calculation = SuperannuationExpense,
+    }
+
+    /// <summary>What a super expense category is worked out on (3: the employee's qualifying earnings).</summary>
+    public enum SuperannuationContributionBasis
+    {
+        ByQualifyingEarnings = 3,
     }
 
     /// <summary>An employee's payroll details, to which payroll categories are added as lines.</summary>
@@ -375,6 +402,8 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         string EventType { get; set; }
         bool IsAdjustment { get; set; }
         decimal? FinalPayNormalGrossPay { get; set; }
+        /// <summary>The recorded pay this record reports.</summary>
+        IEmployeePaymentEvent EmployeePaymentEvent { get; set; }
     }
 }
 
@@ -391,6 +420,10 @@ namespace VALNEVIK.Huxley.API.Entities.PayrollAU
         DateTime? PayPeriodEnd { get; set; }
         IList<IEmployeePaymentEventLineBase> Lines { get; set; }
         IDictionary<int, IEmployeePaymentEventAllocation> EmployeePaymentEventAllocations { get; set; }
+        /// <summary>The pay's unique id, once it has one.</summary>
+        Guid? UID { get; set; }
+        /// <summary>The employment termination payment code (an ATO ETP code letter), when set.</summary>
+        char? EtpReason { get; set; }
     }
 
     public interface IEmployeePaymentEventLineBase : IBusinessObject

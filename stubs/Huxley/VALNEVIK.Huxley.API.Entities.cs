@@ -11,6 +11,45 @@ using VALNEVIK.Huxley.API.Entities.Notification;
 
 namespace VALNEVIK.Huxley.API.Entities
 {
+    /// <summary>How often an employee is paid.</summary>
+    public enum FrequencyOfPay
+    {
+        Weekly,
+        Fortnightly,
+        TwiceAMonth,
+        Monthly,
+        Quarterly,
+    }
+
+    /// <summary>An employee's employment basis.</summary>
+    public enum EmploymentType
+    {
+        Permanent,
+        Casual,
+        Labour,
+        Contractor,
+    }
+
+    /// <summary>An employee's employment status.</summary>
+    public enum EmploymentStatus
+    {
+        FullTime,
+        PartTime,
+        Commission,
+        Other,
+    }
+
+    /// <summary>The kind of income an employee's pays are (the ATO's income types).</summary>
+    public enum IncomeStreamOptions
+    {
+        SalaryOrWages,
+        Compensation,
+        WorkHomeMove,
+        Labour,
+        SuperannuationWithheld,
+        Foreign,
+    }
+
     public enum AllocationType
     {
         Normal,

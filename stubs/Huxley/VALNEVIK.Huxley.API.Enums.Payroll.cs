@@ -3,11 +3,6 @@ using System;
 
 namespace VALNEVIK.Huxley.API.Enums.Payroll
 {
-    /// <summary>What an employee's super contribution is worked out on.</summary>
-    public enum SuperannuationContributionBasis
-    {
-    }
-
     /// <summary>How an employee is paid: the bank allocations of an electronic payment (direct credit) are paid in.</summary>
     public enum PaymentMethodEmployee
     {
@@ -16,16 +11,6 @@ namespace VALNEVIK.Huxley.API.Enums.Payroll
         EFT,
         Electronically = EFT,
         DirectCredit = EFT,
-    }
-
-    /// <summary>How often an employee is paid.</summary>
-    public enum FrequencyOfPay
-    {
-        Weekly,
-        Fortnightly,
-        TwiceAMonth,
-        Monthly,
-        Quarterly,
     }
 
     /// <summary>The kind of pay run: a pay frequency, or an unscheduled, final or ad hoc run.</summary>
@@ -80,24 +65,6 @@ namespace VALNEVIK.Huxley.API.Enums.Payroll
         Email,
         ArchiveOnly,
         ToBeDetermined,
-    }
-
-    /// <summary>An employee's employment basis.</summary>
-    public enum EmploymentType
-    {
-        Permanent,
-        Casual,
-        Labour,
-        Contractor,
-    }
-
-    /// <summary>An employee's employment status.</summary>
-    public enum EmploymentStatus
-    {
-        FullTime,
-        PartTime,
-        Commission,
-        Other,
     }
 
     /// <summary>The employment basis a pay run's filter picks; -1 is any.</summary>
@@ -158,5 +125,17 @@ namespace VALNEVIK.Huxley.API.Enums.Payroll
         DirectAllowancesHourlyRate,
         DirectEntitlementsLeaveLoadingFixedRate,
         DirectEntitlementsLeaveLoadingRateAndTime,
+    }
+
+    /// <summary>Where a pay run stands with the Single Touch Payroll gateway.</summary>
+    public enum StpPayRunStatus
+    {
+        Unknown,
+        None,
+        Failed,
+        WaitingForResponse,
+        Declaration,
+        Successful,
+        Preparing,
     }
 }

@@ -163,5 +163,7 @@ namespace VALNEVIK.Huxley.API.Enums
         LUMP_SUM_D,
         /// <summary>Unused leave paid on termination (paid leave, type U).</summary>
         PAID_LEAVE_U,
+        /// <summary>The earnings super guarantee is worked out on (a synthetic item of the pay event).</summary>
+        QualifyingEarnings,
     }
 }

@@ -16,4 +16,23 @@ namespace VALNEVIK.Huxley.API.JalviBex.Projections
         RepetitionType Recurrence { get; }
         int RemainingTimes { get; }
     }
+
+    /// <summary>The company's name and address as payment summaries (and Single Touch Payroll) report them.</summary>
+    public interface IPaymentSummaryCompanyDetailsProjection
+    {
+        string CompanyName { get; }
+        string StreetAddress1 { get; }
+        string StreetAddress2 { get; }
+        string City { get; }
+        string State { get; }
+        string Postcode { get; }
+        string Country { get; }
+    }
+
+    /// <summary>The company's ABN (or, starting "00", its WPN) and ABN branch, as payment summaries report them.</summary>
+    public interface IPaymentSummaryCompanyContactDetailsProjection
+    {
+        string AbnWpn { get; }
+        string AbnBranch { get; }
+    }
 }

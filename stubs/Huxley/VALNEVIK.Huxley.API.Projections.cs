@@ -122,6 +122,34 @@ namespace VALNEVIK.Huxley.API.Projections
         string Memo { get; }
         PaySlipDeliveryOptions PaySlipDelivery { get; }
         IList<IEmployeePayrollDetailsLineBase> StandardPay { get; }
+        DateTime? DateOfBirth { get; }
+        DateTime? StartDate { get; }
+        IEmployeeTerminationDetailsProjection EmployeeTerminationDetails { get; }
+        string TaxFileNumber { get; }
+        /// <summary>The tax offsets the employee claims a year.</summary>
+        decimal? TotalRebates { get; }
+        IncomeStreamOptions? IncomeStream { get; }
+        /// <summary>For foreign employment income: the country it comes from.</summary>
+        string OriginCountry { get; }
+    }
+
+    /// <summary>When and why an employee's employment ended.</summary>
+    public interface IEmployeeTerminationDetailsProjection
+    {
+        DateTime? TerminationDate { get; }
+    }
+
+    /// <summary>
+    /// A line of a recorded pay in a category that counts towards qualifying earnings: its pay,
+    /// the date paid, and its hours and amount.
+    /// </summary>
+    public interface IHistoricalQualifyingEarningsProjection
+    {
+        int EmployeeId { get; }
+        int EmployeePaymentEventId { get; }
+        DateTime PaymentDate { get; }
+        decimal Hours { get; }
+        decimal Amount { get; }
     }
 
     /// <summary>An employee card, with how the employee is paid.</summary>
@@ -326,6 +354,7 @@ namespace VALNEVIK.Huxley.API.Projections
     /// </summary>
     public interface IPayrollCategoryProjection : IProjection
     {
+        string Description { get; }
         PayrollCategoryType Type { get; }
         WagePayrollCategoryType? WageType { get; }
         int? AccountId { get; }
@@ -342,6 +371,10 @@ namespace VALNEVIK.Huxley.API.Projections
         bool? EndYearCarryOverEntitlement { get; }
         STPCategory StpCategory { get; }
         STPCategory Stp2Category { get; }
+        /// <summary>For a category reported late through Single Touch Payroll: the payroll year it belongs to.</summary>
+        int? BackFillYear { get; }
+        /// <summary>For a super expense: what it is worked out on (a <see cref="SuperannuationContributionBasis"/>).</summary>
+        int? ContributionBasis { get; }
         /// <summary>For an entitlement: the hourly wages categories that accrue it.</summary>
         IList<int> LinkedHourlyWagesPayrollCategoryIds { get; }
         PayrollCategoryLimitType LimitType { get; }

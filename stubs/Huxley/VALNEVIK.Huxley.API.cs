@@ -1,5 +1,6 @@
 // Stand-in for the platform's codes (VALNEVIK.Huxley.API): the validation and exception codes this layer names,
-// its data exceptions, the service exception and the live-service and mail-service exceptions.
+// its data exceptions, the service exception, the live-service, mail-service and Single Touch Payroll exceptions,
+// and the blank-text test.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -403,6 +404,12 @@ namespace VALNEVIK.Huxley.API
         AccountRequired,
         JalviBexBusinessLayerNull,
         HuxleyCoreDataNullException,
+        STPServiceRequestErrorException,
+        STPServiceAuthorisationErrorException,
+        STPServicePropertyException,
+        STPServiceUnknownException,
+        STP_READINESS_CHECK_INVOCATION_EXCEPTION,
+        STP_READINESS_CHECK_InvalidOperationException,
     }
 
     /// <summary>A value an exception message names.</summary>
@@ -490,6 +497,42 @@ namespace VALNEVIK.Huxley.API
         }
 
         public ExceptionCodes ExceptionCode { get; }
+    }
+
+    /// <summary>A failed call to the Single Touch Payroll gateway: the code that names the failure and the answer's detail.</summary>
+    public class HuxleySingleTouchPayrollServiceException : Exception
+    {
+        public HuxleySingleTouchPayrollServiceException(ExceptionCodes code, Exception innerException, string message, string detail = null)
+            : base(message, innerException)
+        {
+            Code = code;
+            Detail = detail;
+        }
+
+        public ExceptionCodes Code { get; }
+
+        public string Detail { get; }
+    }
+
+    /// <summary>A failed Single Touch Payroll readiness check: the code that names the failure and the answer's detail.</summary>
+    public class HuxleySingleTouchPayrollReadinessCheckServiceException : Exception
+    {
+        public HuxleySingleTouchPayrollReadinessCheckServiceException(ExceptionCodes code, Exception innerException, string message, string detail = null)
+            : base(message, innerException)
+        {
+            Code = code;
+            Detail = detail;
+        }
+
+        public ExceptionCodes Code { get; }
+
+        public string Detail { get; }
+    }
+
+    public static class StringExtensions
+    {
+        /// <summary>Whether the text is null, empty or white space only.</summary>
+        public static bool IsBlank(this string value) => string.IsNullOrWhiteSpace(value);
     }
 
     /// <summary>A failed call to the super clearing service, with the code that names the failure.</summary>

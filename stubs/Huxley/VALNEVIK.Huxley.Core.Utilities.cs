@@ -38,6 +38,9 @@ namespace VALNEVIK.Huxley.Core.Utilities
             country != null && Codes.TryGetValue(country.Trim(), out var code) ? code : null;
 
         public static bool IsCountryValid(string country) => GetCountryCode(country) != null;
+
+        /// <summary>The code of a country given by name or code; none or an unknown one is Australia ("AU").</summary>
+        public static string GetCountryCodeOrDefault(string country) => GetCountryCode(country) ?? "AU";
     }
 
     public static class StatesOfAustraliaResourceHelper
@@ -50,5 +53,8 @@ namespace VALNEVIK.Huxley.Core.Utilities
         /// <summary>The code of a state or territory given by name or code ("Victoria" gives "VIC"), or null.</summary>
         public static string GetStatesOfAustraliaCode(string state) =>
             state != null && Codes.TryGetValue(state.Trim(), out var code) ? code : null;
+
+        /// <summary>The code of a state or territory given by name or code, or the text as given when it names none.</summary>
+        public static string TryMapToAustralianStateCode(string state) => GetStatesOfAustraliaCode(state) ?? state;
     }
 }

@@ -26,10 +26,8 @@ namespace VALNEVIK.Huxley.Services.API.PayrollAU.Entities
         PaymentMethodEmployee PaymentMethod { get; set; }
         bool ChequeAlreadyPrinted { get; set; }
         DocumentAction DeliveryIntention { get; set; }
-        /// <summary>The employment termination payment code (an ATO ETP code letter), when set.</summary>
-        char? EtpReason { get; set; }
         decimal NumberOfPayPeriods { get; set; }
-        Guid UID { get; set; }
+        new Guid UID { get; set; }
         IList<IPayRunTimeAllocationData> TimeAllocationData { get; set; }
     }
 

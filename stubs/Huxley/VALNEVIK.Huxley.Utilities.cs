@@ -41,6 +41,9 @@ namespace VALNEVIK.Huxley.Utilities
         /// <summary>The first day of payroll year <paramref name="currentYear"/>, in the calendar year before it.</summary>
         public static DateTime PayrollPreviousYearStartDate(int currentYear) => new DateTime(currentYear - 1, 7, 1);
 
+        /// <summary>The first day of payroll year <paramref name="year"/>: 1 July of the calendar year before.</summary>
+        public static DateTime PayrollYearStartDate(int year) => new DateTime(year - 1, 7, 1);
+
         /// <summary>The last day of payroll year <paramref name="currentYear"/>.</summary>
         public static DateTime PayrollYearEndDate(int currentYear) => new DateTime(currentYear, 6, 30);
 

@@ -30,6 +30,7 @@ namespace VALNEVIK.Stubs.WebServices
             MapFeatureSwitch();
             MapSuperClearing();
             MapPopeye();
+            MapStp();
             new Thread(Serve) { IsBackground = true }.Start();
         }
 

@@ -72,3 +72,4 @@ namespace VALNEVIK.JalviBex.PayrollEngine.Serialization { internal static class 
 namespace VALNEVIK.JalviBex.Services.Documents.API { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.Services.Documents.API.Documents { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.API.Constants { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.API.Projections { internal static class NamespaceMarker { } }

@@ -4,6 +4,7 @@ using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.Utilities;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPayroll.Mapper;
 using VALNEVIK.JalviBex.BusinessOperations;
+using StpPayload = VALNEVIK.JalviBex.BusinessOperations.StpPayload;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Entities;

@@ -10,6 +10,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPay
     using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPayroll.DataModel;
     using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPayroll.Mapper;
     using VALNEVIK.JalviBex.BusinessOperations;
+    using VALNEVIK.JalviBex.BusinessOperations.Implementation.Processors;
     using VALNEVIK.Huxley.API;
     using VALNEVIK.Huxley.API.Core.Validation;
     using VALNEVIK.Huxley.API.Enums;

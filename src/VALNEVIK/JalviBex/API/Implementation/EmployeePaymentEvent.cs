@@ -70,6 +70,8 @@ namespace VALNEVIK.JalviBex.API.Implementation
 
         public Guid UID { get; set; }
 
+        Guid? IEmployeePaymentEvent.UID { get => UID; set => UID = value.GetValueOrDefault(); }
+
         public bool IsFinanciallyEditable { get; set; }
 
         public bool IsFinanciallyDeletable { get; set; }

@@ -1,7 +1,7 @@
 using System;
 using System.Net;
 
-using VALNEVIK.JalviBex.BusinessOperations.Processors;
+using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
 using VALNEVIK.Huxley.Utilities;
