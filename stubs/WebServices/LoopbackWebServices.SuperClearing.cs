@@ -42,10 +42,10 @@ namespace VALNEVIK.Stubs.WebServices
         public string SuperClearingUrl => BaseUrl + "superclearing/";
 
         /// <summary>The service is unavailable to versions of the program below this one.</summary>
-        public Version SuperClearingMinimumVersion { get; set; } = new Version(2019, 1);
+        private static readonly Version SuperClearingMinimumVersion = new Version(2019, 1);
 
         /// <summary>Versions from the minimum up to below this one may only register; from this one on, everything is available.</summary>
-        public Version SuperClearingPaymentsVersion { get; set; } = new Version(2020, 1);
+        private static readonly Version SuperClearingPaymentsVersion = new Version(2020, 1);
 
         /// <summary>A company file's records (created empty: not registered, agreement not approved).</summary>
         public SuperClearingCompany SuperClearing(Guid cfid) => _superClearingCompanies.GetOrAdd(cfid, _ => new SuperClearingCompany());
@@ -104,7 +104,7 @@ namespace VALNEVIK.Stubs.WebServices
                     batch.StatusCode = SuperClearingBatch.AwaitingAuthorisation;
                     return LoopbackResponse.Json(new
                     {
-                        authorisation = new { id = authorisationId, email = company.AuthoriserEmail, _embedded = new { status = BatchStatus(batch) } }
+                        authorisation = new { id = authorisationId, _embedded = new { status = BatchStatus(batch) } }
                     });
                 })));
             Map("PUT", "superclearing/api/batch_payments/{id}/authorisations/{authorisation}/verify", SignedIn((request, company) =>
@@ -124,8 +124,9 @@ namespace VALNEVIK.Stubs.WebServices
                     batch.StatusCode = SuperClearingBatch.Authorised;
                     return LoopbackResponse.Json(new { status = BatchStatus(batch) });
                 })));
+            // A kept batch passed validation when it was created (CreateBatchPayment refuses an invalid one): no errors.
             Map("GET", "superclearing/api/batch_payments/{id}/errors", SignedIn((request, company) =>
-                WithBatch(request, company, batch => LoopbackResponse.Json(new { message = batch.ValidationError ?? string.Empty }))));
+                WithBatch(request, company, batch => LoopbackResponse.Json(new { message = string.Empty }))));
             Map("PUT", "superclearing/api/batch_payments/{id}/reversal_completed", SignedIn((request, company) =>
                 WithBatch(request, company, batch =>
                 {
@@ -306,9 +307,6 @@ namespace VALNEVIK.Stubs.WebServices
 
         public bool AgreementApproved { get; set; }
 
-        /// <summary>The authoriser's e-mail address, which the service returns with a new authorisation.</summary>
-        public string AuthoriserEmail { get; set; }
-
         /// <summary>The registered employees as last sent, by the registration id the service gave.</summary>
         public ConcurrentDictionary<int, JObject> Employees { get; } = new ConcurrentDictionary<int, JObject>();
 
@@ -331,9 +329,6 @@ namespace VALNEVIK.Stubs.WebServices
         public JObject Payment { get; set; }
 
         public int StatusCode { get; set; }
-
-        /// <summary>The text the service gives for the batch's validation failure, if any.</summary>
-        public string ValidationError { get; set; }
 
         /// <summary>The SMS code sent to the authoriser, by authorisation id.</summary>
         public ConcurrentDictionary<string, string> SmsCodes { get; } = new ConcurrentDictionary<string, string>();

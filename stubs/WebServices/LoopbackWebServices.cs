@@ -44,7 +44,7 @@ namespace VALNEVIK.Stubs.WebServices
         /// Adds a route. Path segments written "{name}" match any one segment (see <see cref="LoopbackRequest.RouteValues"/>).
         /// With a resource, the request must carry a bearer token signed in for that resource.
         /// </summary>
-        public void Map(string method, string path, Func<LoopbackRequest, LoopbackResponse> handler, string resource = null)
+        private void Map(string method, string path, Func<LoopbackRequest, LoopbackResponse> handler, string resource = null)
         {
             lock (_routes)
             {
