@@ -77,15 +77,10 @@ namespace VALNEVIK.Huxley.Utilities.JalviBex.WebServices
 
     public class WebServiceException : Exception
     {
-        public WebServiceException(int statusCode, string message)
+        public WebServiceException(int statusCode, string message, string contentBody)
             : base(message)
         {
             StatusCode = statusCode;
-        }
-
-        public WebServiceException(int statusCode, string message, string contentBody)
-            : this(statusCode, message)
-        {
             ContentBody = contentBody;
         }
 

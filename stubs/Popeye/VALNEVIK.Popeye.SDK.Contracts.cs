@@ -48,7 +48,6 @@ namespace VALNEVIK.Popeye.SDK.Contracts
     {
         General,
         Invoice,
-        Quote,
     }
 
     public class PopeyeTemplate<TVariables>
