@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Valnevik.IdentityModel.Clients.LiveDirectory;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.API.Core;
@@ -42,14 +40,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             SplitToggleClient.ApiKey = LoopbackWebServices.FeatureSwitchApiKey;
         }
 
-        private static string ClosedPortUrl()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return $"http://127.0.0.1:{port}/";
-        }
+        /// <summary>Nothing listens there (as in the STP tests).</summary>
+        private const string ClosedPortUrl = "http://127.0.0.1:1/";
 
         private MerchantConfigService MerchantConfig(string resourceId = LoopbackWebServices.MerchantConfigResource, string url = null)
         {
@@ -167,7 +159,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         {
             var file = Guid.NewGuid();
             _services.MerchantAccounts[file] = new MerchantAccount { InvoiceControls = failure == "no controls held" ? null : new Dictionary<string, object>() };
-            var service = failure == "unreachable" ? MerchantConfig(url: ClosedPortUrl())
+            var service = failure == "unreachable" ? MerchantConfig(url: ClosedPortUrl)
                 : failure == "token refused" ? MerchantConfig("another-service") : MerchantConfig();
 
             var result = service.GetInvoiceControlsResult(file, false, false);
@@ -206,7 +198,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [InlineData("SN-1", null, "unreachable", ExceptionCodes.PayDirectOnlineServiceGeneralException)]
         public void GetRegistrationStatus_failures_become_coded_PayDirect_exceptions(string serialNumber, string resourceId, string url, ExceptionCodes expected)
         {
-            var service = PayDirect(url == null ? null : ClosedPortUrl(), resourceId ?? LoopbackWebServices.PayDirectResource);
+            var service = PayDirect(url == null ? null : ClosedPortUrl, resourceId ?? LoopbackWebServices.PayDirectResource);
 
             var exception = Assert.Throws<HuxleyPayDirectOnlineServiceException>(() => service.GetRegistrationStatus(Guid.NewGuid(), serialNumber));
 
