@@ -58,8 +58,8 @@ new CategoryService().InsertItem(root, Category(0, "WHS"));
 Console.WriteLine("Insert category 'WHS':");
 Print(root);
 
-// Online payments, super clearing, the mail service and the STP readiness check against the loopback stand-in of the outside services,
-// and a payment-information check.
+// Online payments, a payment-information check, super clearing, the mail service and the STP readiness check,
+// against the loopback stand-in of the outside services.
 using (var services = new LoopbackWebServices())
 {
     var settings = JalviBexDynamicType<IHuxleyConfigurationSettings>.NewInstance();
@@ -68,31 +68,26 @@ using (var services = new LoopbackWebServices())
     settings.IdamConfigurationSettings = JalviBexDynamicType<IIdamConfigurationSettings>.NewInstance();
     settings.IdamConfigurationSettings.AuthorizationServerHost = services.SignInUrl;
     settings.PaymentInformationIdentificationRules = "[{\"IsEnabled\":true,\"TargetType\":\"AccountNumber\",\"RegexPattern\":\"\\\\b\\\\d{6,10}\\\\b\"}]";
-    var licence = JalviBexDynamicType<ICompanyFileLicence>.NewInstance();
-    licence.ProductProfile = JalviBexDynamicType<IProductProfile>.NewInstance();
-    var merchantConfig = new MerchantConfigService(new ExecutionContext { CompanyFile = companyFile, Configuration = settings, Licence = licence });
-
-    var file = Guid.NewGuid();
-    services.MerchantAccounts[file] = new MerchantAccount { ApplicationStatus = "VERIFIED", ProductStatus = "ACTIVE", HasOipEligibility = true };
-    foreach (var dataFileGuid in new[] { Guid.NewGuid(), file })
-    {
-        var onlinePayments = (GetMerchantConfigBusinessOperation)merchantConfig.GetOnlinePaymentSettings(new OnlinePaymentSettingsRequestBusinessOperation(dataFileGuid, "SN-1"));
-        Console.WriteLine($"Online payments of file {dataFileGuid}: {onlinePayments.Result.OnlinePaymentsRegistrationStatus}");
-    }
-
-    var items = new List<PaymentValidationItem> { new PaymentValidationItem { ResourceId = "INV-1", ValidationContent = "Please pay into account 12345678." } };
-    var check = (PaymentValidationResultBusinessOperation)new PaymentValidationService()
-        .ProcessRequest(new PaymentValidationRequestBusinessOperation(settings, items, file, "Invoices", "Send"));
-    Console.WriteLine($"Payment information in '{items[0].ValidationContent}': {check.Status} ({string.Join("; ", check.Reasons.ConvertAll(a => a.Message))})");
-
-    var superClearing = new MSuperService(services.SuperClearingUrl, new Version(2024, 3, 0, 1));
-    Console.WriteLine($"Super clearing service: {superClearing.GetSuperServiceAvailabilityStatus().LiveSuperServiceAvailabilityStatus}, " +
-        $"{superClearing.GetSuperannuationProductList().SuperannuationProductList.Count()} fund products");
-
     settings.PopeyeApiDeveloperKey = LoopbackWebServices.PopeyeApiDeveloperKey;
     settings.PopeyeApiUrl = services.PopeyeUrl;
-    var credential = new PopeyeEmailService().GetFileUploadCredential(new ExecutionContext { Configuration = settings }, file);
-    Console.WriteLine($"Attachment upload credential of file {file}: bucket {credential.Bucket}, path {credential.Path}, expires {credential.Expires:u}");
+    var licence = JalviBexDynamicType<ICompanyFileLicence>.NewInstance();
+    licence.ProductProfile = JalviBexDynamicType<IProductProfile>.NewInstance();
+    var context = new ExecutionContext { CompanyFile = companyFile, Configuration = settings, Licence = licence };
+    var file = Guid.NewGuid();
+    services.MerchantAccounts[file] = new MerchantAccount { ApplicationStatus = "VERIFIED", ProductStatus = "ACTIVE", HasOipEligibility = true };
+
+    var onlinePayments = (GetMerchantConfigBusinessOperation)new MerchantConfigService(context).GetOnlinePaymentSettings(new OnlinePaymentSettingsRequestBusinessOperation(file, "SN-1"));
+    Console.WriteLine($"Online payments of file {file}: {onlinePayments.Result.OnlinePaymentsRegistrationStatus}");
+
+    var content = new PaymentValidationItem { ValidationContent = "Please pay into account 12345678." };
+    var check = (PaymentValidationResultBusinessOperation)new PaymentValidationService().ProcessRequest(new PaymentValidationRequestBusinessOperation(settings, new List<PaymentValidationItem> { content }, file, "Invoices", "Send"));
+    Console.WriteLine($"Payment information in '{content.ValidationContent}': {check.Status}");
+
+    var superClearing = new MSuperService(services.SuperClearingUrl, new Version(2024, 3, 0, 1));
+    Console.WriteLine($"Super clearing service: {superClearing.GetSuperServiceAvailabilityStatus().LiveSuperServiceAvailabilityStatus}");
+
+    var credential = new PopeyeEmailService().GetFileUploadCredential(context, file);
+    Console.WriteLine($"Attachment upload credential of file {file}: bucket {credential.Bucket}, path {credential.Path}");
 
     var readiness = new SingleTouchPayrollReadinessCheckService().ExecuteReadinessCheck(new HttpRequestSetting { Url = services.StpReadinessCheckUrl, TimeoutSeconds = 10 },
         new StpReadinessCheckPayloadBuilder().Build(new StpReadinessCheckBusinessOperation
