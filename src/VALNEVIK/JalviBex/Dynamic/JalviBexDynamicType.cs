@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Text;
 using System.Threading;
+using VALNEVIK.Huxley.API.Core;
 
 namespace VALNEVIK.JalviBex.Dynamic
 {
@@ -241,19 +242,12 @@ namespace VALNEVIK.JalviBex.Dynamic
         }
 
         /// <summary>
-        /// A value the entity owns, such as an amount: an interface whose properties are all of value
-        /// types, at least one of them settable, and that has no Id (so it is not an entity of its
-        /// own, as a referenced business event is). It starts as a new instance, as a list does.
+        /// A value the entity owns: an amount that is changed in place (a line's Amount.Value). It starts
+        /// as a new instance, as a list does.
         /// </summary>
         private static bool IsOwnedValue(Type type)
         {
-            if (!type.IsInterface)
-            {
-                return false;
-            }
-
-            var properties = new[] { type }.Concat(type.GetInterfaces()).SelectMany(a => a.GetProperties()).ToList();
-            return properties.Any(p => p.SetMethod != null) && properties.All(p => p.PropertyType.IsValueType && p.Name != "Id");
+            return type.IsInterface && typeof(IMutableAmount).IsAssignableFrom(type);
         }
 
         private static Type GetCollectionType(Type type)
