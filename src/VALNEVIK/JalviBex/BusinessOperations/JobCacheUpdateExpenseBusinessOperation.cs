@@ -1,23 +1,13 @@
-using VALNEVIK.Huxley.API.Operations;
-
 namespace VALNEVIK.JalviBex.BusinessOperations
 {
     /// <summary>
     /// Adds to a job's expense totals: the year to date and the opening balance.
     /// </summary>
-    public class JobCacheUpdateExpenseBusinessOperation : IBusinessOperation
+    public class JobCacheUpdateExpenseBusinessOperation : JobCacheUpdateBusinessOperation
     {
         public JobCacheUpdateExpenseBusinessOperation(int jobId, decimal yearToDateAmount, decimal openingBalanceAmount)
+            : base(jobId, yearToDateAmount, openingBalanceAmount)
         {
-            JobId = jobId;
-            YearToDateAmount = yearToDateAmount;
-            OpeningBalanceAmount = openingBalanceAmount;
         }
-
-        public int JobId { get; }
-
-        public decimal YearToDateAmount { get; }
-
-        public decimal OpeningBalanceAmount { get; }
     }
 }

@@ -1,32 +1,13 @@
-using VALNEVIK.Huxley.API.Operations;
-
 namespace VALNEVIK.JalviBex.BusinessOperations
 {
     /// <summary>
     /// Adds to a job's monthly expense register on an account.
     /// </summary>
-    public class JobRegisterUpdateExpenseBusinessOperation : IBusinessOperation
+    public class JobRegisterUpdateExpenseBusinessOperation : JobRegisterUpdateBusinessOperation
     {
         public JobRegisterUpdateExpenseBusinessOperation(int jobId, int accountId, int year, int month, decimal yearToDateAmount, decimal openingBalanceAmount)
+            : base(jobId, accountId, year, month, yearToDateAmount, openingBalanceAmount)
         {
-            JobId = jobId;
-            AccountId = accountId;
-            Year = year;
-            Month = month;
-            YearToDateAmount = yearToDateAmount;
-            OpeningBalanceAmount = openingBalanceAmount;
         }
-
-        public int JobId { get; }
-
-        public int AccountId { get; }
-
-        public int Year { get; }
-
-        public int Month { get; }
-
-        public decimal YearToDateAmount { get; }
-
-        public decimal OpeningBalanceAmount { get; }
     }
 }
