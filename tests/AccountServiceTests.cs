@@ -24,14 +24,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 {
     public class AccountServiceTests
     {
-        /// <summary>A record of the company file, its members set through <c>dynamic</c>.</summary>
-        private static T Make<T>(Action<dynamic> set) where T : class
-        {
-            var record = New<T>();
-            set(record);
-            return record;
-        }
-
         private static IAccountProjection Projection(int id, string identifier, short level, int? parentId, bool isHeader = true,
             bool isCredit = false, bool isProfitAndLoss = false, int? currencyId = null) => Make<IAccountProjection>(a =>
         {

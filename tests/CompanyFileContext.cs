@@ -1,3 +1,4 @@
+using System;
 using VALNEVIK.Huxley.API.Operations;
 using VALNEVIK.Huxley.CompanyFile;
 using VALNEVIK.Huxley.Utilities.API;
@@ -18,5 +19,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             new Tree<IBusinessOperation>(Scope(records));
 
         public static T New<T>() where T : class => JalviBexDynamicType<T>.NewInstance();
+
+        /// <summary>A record of the company file, its members (get-only ones too) set through <c>dynamic</c>.</summary>
+        public static T Make<T>(Action<dynamic> set) where T : class
+        {
+            var record = New<T>();
+            set(record);
+            return record;
+        }
     }
 }

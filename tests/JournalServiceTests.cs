@@ -33,14 +33,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         private static readonly DateTime September = new DateTime(2025, 9, 15);
 
-        /// <summary>A record of the company file, its members (get-only ones too) set through <c>dynamic</c>.</summary>
-        private static T Make<T>(Action<dynamic> set) where T : class
-        {
-            var record = New<T>();
-            set(record);
-            return record;
-        }
-
         private static IAccountProjection Account(int id, AccountType type, bool isCredit) => Make<IAccountProjection>(a =>
         {
             a.Id = id;

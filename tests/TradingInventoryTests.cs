@@ -32,13 +32,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         private static readonly DateTime September = new DateTime(2025, 9, 15);
 
-        private static T Make<T>(Action<dynamic> set) where T : class
-        {
-            var record = New<T>();
-            set(record);
-            return record;
-        }
-
         private static IAccountProjection Account(int id, AccountType type, bool isCredit) => Make<IAccountProjection>(a =>
         {
             a.Id = id;
