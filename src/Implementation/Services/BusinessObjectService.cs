@@ -55,9 +55,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         /// </summary>
         public Tree<IBusinessOperation> DeleteItem(Tree<IBusinessOperation> context, TAggregateRoot aggregateRoot)
         {
+            OnBeforeItemDelete(context, aggregateRoot);
             // There is no updated version on delete, so the updated root passed to the shared hook
             // is null.
-            OnBeforeItemDelete(context, aggregateRoot);
             var deleted = OnDeleteOrUpdateItem(context, default(TAggregateRoot), aggregateRoot);
             OnDeleteItem(deleted, aggregateRoot);
             return deleted;

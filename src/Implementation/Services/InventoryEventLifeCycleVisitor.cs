@@ -89,7 +89,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 			}
 
 			// A new event previews an insert or a reversal; an existing event previews an update.
-			// The journal list is passed to the abstract methods and the same list is returned.
+			// The journal list is passed to the insert, reverse or update method and the same list is returned.
 			if(eventToInsert.IsNew)
 			{
 				if(((IBaseInventoryBasedEvent)eventToInsert).InventoryReversalBusinessEventId.HasValue)
