@@ -73,3 +73,4 @@ namespace VALNEVIK.JalviBex.Services.Documents.API { internal static class Names
 namespace VALNEVIK.JalviBex.Services.Documents.API.Documents { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.API.Constants { internal static class NamespaceMarker { } }
 namespace VALNEVIK.JalviBex.API.Projections { internal static class NamespaceMarker { } }
+namespace VALNEVIK.JalviBex.BusinessLayer.Interfaces.Services.Payroll.SingleTouchPayroll.Mapper { internal static class NamespaceMarker { } }

@@ -4,7 +4,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPay
     using System.Linq;
     using VALNEVIK.Huxley.API.Entities.PayrollAU;
     using VALNEVIK.Huxley.API.Projections;
-    using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPayroll.Mapper;
+    using VALNEVIK.JalviBex.BusinessLayer.Interfaces.Services.Payroll.SingleTouchPayroll.Mapper;
     using VALNEVIK.JalviBex.BusinessOperations.StpPayload;
 
     public class StpPayItemsMapper : IStpPayItemsMapper

@@ -4,7 +4,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPay
     using System.Linq;
     using Huxley.API.Entities.PayrollAU;
     using Huxley.API.Projections;
-    using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPayroll.Mapper;
+    using VALNEVIK.JalviBex.BusinessLayer.Interfaces.Services.Payroll.SingleTouchPayroll.Mapper;
 
     public class StpPayloadCategoryMapper : IStpPayloadCategoryMapper
     {

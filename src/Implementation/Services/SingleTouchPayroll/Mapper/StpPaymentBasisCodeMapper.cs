@@ -2,7 +2,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPay
 {
     using System.Collections.Generic;
     using VALNEVIK.Huxley.API.Entities;
-    using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPayroll.Mapper;
+    using VALNEVIK.JalviBex.BusinessLayer.Interfaces.Services.Payroll.SingleTouchPayroll.Mapper;
 
     public class StpPaymentBasisCodeMapper : IStpPaymentBasisCodeMapper
     {
