@@ -11,16 +11,10 @@ namespace VALNEVIK.JalviBex.PayrollEngine
     public class Expense : PayrollCategoryCalculation
     {
         /// <summary>
-        /// The limit period of a expense category, by the number the category stores
-        /// (0 pay period, 1 month, 2 year).
+        /// The limit period of an expense category: numbered as a deduction's.
         /// </summary>
         public static readonly IDictionary<int, PayrollUtility.StandardTimePeriods> ExpenseToGlobalPeriodLimitMapping =
-            new Dictionary<int, PayrollUtility.StandardTimePeriods>
-            {
-                { 0, PayrollUtility.StandardTimePeriods.PayPeriod },
-                { 1, PayrollUtility.StandardTimePeriods.Month },
-                { 2, PayrollUtility.StandardTimePeriods.Year },
-            };
+            Deduction.DeductionToGlobalPeriodLimitMapping;
 
         public Expense(IPayRun payRun,
                        IPayrollSettingsProjection payrollSettings,

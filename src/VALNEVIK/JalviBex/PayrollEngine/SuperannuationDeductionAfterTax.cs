@@ -11,17 +11,11 @@ namespace VALNEVIK.JalviBex.PayrollEngine
     public class SuperannuationDeductionAfterTax : PayrollCategoryCalculation
     {
         /// <summary>
-        /// The limit period of a after-tax superannuation deduction category, by the number the category stores
-        /// (0 pay period, 1 month, 2 quarter, 3 year).
+        /// The limit period of an after-tax superannuation deduction category: numbered as a
+        /// superannuation expense's.
         /// </summary>
         public static readonly IDictionary<int, PayrollUtility.StandardTimePeriods> SuperToGlobalPeriodLimitMapping =
-            new Dictionary<int, PayrollUtility.StandardTimePeriods>
-            {
-                { 0, PayrollUtility.StandardTimePeriods.PayPeriod },
-                { 1, PayrollUtility.StandardTimePeriods.Month },
-                { 2, PayrollUtility.StandardTimePeriods.Quarter },
-                { 3, PayrollUtility.StandardTimePeriods.Year },
-            };
+            SuperannuationExpense.SuperToGlobalPeriodLimitMapping;
 
         public SuperannuationDeductionAfterTax(IPayRun payRun,
                                                IPayrollSettingsProjection payrollSettings,
