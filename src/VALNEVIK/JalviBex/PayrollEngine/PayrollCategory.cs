@@ -52,24 +52,37 @@ namespace VALNEVIK.JalviBex.PayrollEngine
                         return limitAmount;
                     }
 
-                    IEmployeePayrollCategoryRegistersProjection history;
-                    var key = PayrollUtility.CreateEmployeePaymentHistoryKey(employeePayrollDetail.Id, payrollCategory.Id);
-                    if (!employeeHistory.TryGetValue(key, out history) || history.Registers == null)
-                    {
-                        return limitAmount;
-                    }
-
-                    // Registers run July to June; the payment date's month is the last one counted.
-                    var month = (payRun.PaymentDate.Month + 5) % 12;
-                    var first = periodLimit == PayrollUtility.StandardTimePeriods.Month ? month
-                        : periodLimit == PayrollUtility.StandardTimePeriods.Quarter ? month - month % 3
-                        : 0;
-                    var paid = history.Registers.Skip(first).Take(month - first + 1).Sum(register => register.Amount);
+                    var paid = GetRegisteredAmount(employeeHistory, employeePayrollDetail.Id, payrollCategory.Id, payRun.PaymentDate, periodLimit);
                     return Math.Max(decimal.Zero, limitAmount - paid);
 
                 default:
                     return decimal.MaxValue;
             }
+        }
+
+        /// <summary>
+        /// What the employee's register of the category holds for the month, quarter or payroll
+        /// year of the payment date, up to and with the payment date's month; nothing without a
+        /// register.
+        /// </summary>
+        internal static decimal GetRegisteredAmount(IDictionary<ulong, IEmployeePayrollCategoryRegistersProjection> employeeHistory,
+                                                    int employeePayrollDetailsId,
+                                                    int payrollCategoryId,
+                                                    DateTime paymentDate,
+                                                    PayrollUtility.StandardTimePeriods period)
+        {
+            IEmployeePayrollCategoryRegistersProjection history;
+            if (!employeeHistory.TryGetValue(PayrollUtility.CreateEmployeePaymentHistoryKey(employeePayrollDetailsId, payrollCategoryId), out history) || history.Registers == null)
+            {
+                return decimal.Zero;
+            }
+
+            // Registers run July to June, one a month.
+            var month = (paymentDate.Month + 5) % 12;
+            var first = period == PayrollUtility.StandardTimePeriods.Month ? month
+                : period == PayrollUtility.StandardTimePeriods.Quarter ? month - month % 3
+                : 0;
+            return history.Registers.Skip(first).Take(month - first + 1).Sum(register => register.Amount);
         }
     }
 }

@@ -114,19 +114,8 @@ namespace VALNEVIK.JalviBex.PayrollEngine
         /// </summary>
         protected decimal GetRegisteredAmountThisYear(int employeePayrollDetailsId, IEnumerable<int> payrollCategoryIds)
         {
-            // Registers run July to June, one a month.
-            var month = (PayRun.PaymentDate.Month + 5) % 12;
-            var total = decimal.Zero;
-            foreach (var payrollCategoryId in payrollCategoryIds ?? Enumerable.Empty<int>())
-            {
-                IEmployeePayrollCategoryRegistersProjection history;
-                if (EmployeeHistory.TryGetValue(PayrollUtility.CreateEmployeePaymentHistoryKey(employeePayrollDetailsId, payrollCategoryId), out history) && history.Registers != null)
-                {
-                    total += history.Registers.Take(month + 1).Sum(register => register.Amount);
-                }
-            }
-
-            return total;
+            return (payrollCategoryIds ?? Enumerable.Empty<int>())
+                .Sum(payrollCategoryId => PayrollCategory.GetRegisteredAmount(EmployeeHistory, employeePayrollDetailsId, payrollCategoryId, PayRun.PaymentDate, PayrollUtility.StandardTimePeriods.Year));
         }
 
         /// <summary>
