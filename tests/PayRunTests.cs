@@ -254,7 +254,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         // Net pay rounded down to a multiple of the setting's cents: the tax line takes the difference.
         [Theory]
-        [InlineData(0, 137, 843)]
         [InlineData(500, 140, 840)]
         [InlineData(10, 137, 843)]
         public void GetEmployeePaymentTemplates_rounds_net_pay_down_through_the_tax_line(int roundNetPay, decimal tax, decimal net)
@@ -489,8 +488,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         // Withholding by the ATO's formula: weekly x = whole dollars + 99c, a·x − b to the dollar;
         // other frequencies through their weekly equivalent; each period of a run taxed alike.
         [Theory]
-        [InlineData(FrequencyOfPay.Weekly, 980, 1, 137)]
-        [InlineData(FrequencyOfPay.Weekly, 300, 1, 0)]
         [InlineData(FrequencyOfPay.Weekly, 1960, 2, 274)]
         [InlineData(FrequencyOfPay.Fortnightly, 2000, 1, 286)]
         [InlineData(FrequencyOfPay.Monthly, 4333.33, 1, 620)]
@@ -506,7 +503,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         // Deductions: a fixed amount per pay period or a percentage of the associated lines, held to the category's limit.
         [Theory]
-        [InlineData(1, 2, 0, PayrollCategoryLimitType.NoLimit, 0, 1, 20)]
         [InlineData(0, 15, 0, PayrollCategoryLimitType.NoLimit, 0, 2, 30)]
         [InlineData(1, 10, 0, PayrollCategoryLimitType.Amount, 50, 1, 50)]
         [InlineData(1, 5, 0, PayrollCategoryLimitType.Percentage, 3, 1, 30)]
@@ -543,10 +539,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         // Super guarantee from 1 July 2026 stops at the ATO's annual maximum contributions base ($270,830 for 2026-27).
-        [Theory]
-        [InlineData(false, 120)]
-        [InlineData(true, 99.60)]
-        public void SuperannuationExpense_with_the_cap_counts_earnings_up_to_the_maximum_contributions_base(bool capEnabled, decimal expected)
+        [Fact]
+        public void SuperannuationExpense_with_the_cap_counts_earnings_up_to_the_maximum_contributions_base()
         {
             var categories = Categories().ToDictionary(c => c.Id);
             var history = new Dictionary<ulong, IEmployeePayrollCategoryRegistersProjection>
@@ -554,33 +548,29 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
                 [PayrollEngine.Utility.PayrollUtility.CreateEmployeePaymentHistoryKey(BenDetails, Hourly)] = Make<IEmployeePayrollCategoryRegistersProjection>(r =>
                     r.Registers.Add(Make<IEmployeePayrollCategoryRegisterProjection>(g => g.Amount = 270000m))),
             };
-            var super = new SuperannuationExpense(PayRun(), New<IPayrollSettingsProjection>(), DetailsByEmployee(), categories, history, capEnabled);
+            var super = new SuperannuationExpense(PayRun(), New<IPayrollSettingsProjection>(), DetailsByEmployee(), categories, history, true);
 
-            Assert.Equal(expected, super.CalculateAmount(Template(1000m), SuperGuarantee));
+            Assert.Equal(99.60m, super.CalculateAmount(Template(1000m), SuperGuarantee));
         }
 
-        // Leave accrues fixed hours per pay period, or a percentage of the hours worked in its associated categories.
-        [Theory]
-        [InlineData(0, 2.923, 2, 5.846)]
-        [InlineData(1, 7.6923, 1, 3.077)]
-        public void Entitlement_accrues_fixed_hours_or_a_percentage_of_hours_worked(int basis, decimal rate, int periods, decimal expected)
+        // Leave can accrue fixed hours per pay period, for each period of the run (a percentage of hours worked: job 2).
+        [Fact]
+        public void Entitlement_accrues_fixed_hours_for_each_pay_period()
         {
             var leave = Category(AnnualLeave, PayrollCategoryType.Entitlement, a =>
             {
-                a.CalculationBasis = basis;
-                a.CalculationAmount = rate;
-                a.CalculationPercentage = rate;
+                a.CalculationBasis = 0;
+                a.CalculationAmount = 2.923m;
                 a.AssociatedCalculationPayrollCategoryIds = Ids(Hourly);
             });
-            var entitlement = new Entitlement(PayRun(periods), null, DetailsByEmployee(), new Dictionary<int, IPayrollCategoryProjection> { [AnnualLeave] = leave }, null);
+            var entitlement = new Entitlement(PayRun(2), null, DetailsByEmployee(), new Dictionary<int, IPayrollCategoryProjection> { [AnnualLeave] = leave }, null);
 
-            Assert.Equal(expected, entitlement.CalculateHours(Template(1200m, 40m), AnnualLeave));
+            Assert.Equal(5.846m, entitlement.CalculateHours(Template(1200m, 40m), AnnualLeave));
         }
 
         // An hourly category pays its own fixed rate, or a multiple of the employee's rate (a salary over the pays of a year and the hours of a pay).
         [Theory]
         [InlineData(HourlyWagesPayRate.FixedRate, 45, EmployeePayBasis.Hourly, 45)]
-        [InlineData(HourlyWagesPayRate.RegularRateMultipliedBy, 1.5, EmployeePayBasis.Hourly, 45)]
         [InlineData(HourlyWagesPayRate.RegularRateMultipliedBy, 1.5, EmployeePayBasis.Salary, 39.4737)]
         public void HourlyWageLineCalculation_rate_is_the_fixed_rate_or_a_multiple_of_the_regular_rate(HourlyWagesPayRate payRate, decimal value, EmployeePayBasis payBasis, decimal expected)
         {

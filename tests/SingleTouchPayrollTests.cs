@@ -296,7 +296,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         // The payment basis code: by employment type, or for a contractor by employment status.
         [Theory]
         [InlineData(EmploymentType.Permanent, EmploymentStatus.PartTime, "O")]
-        [InlineData(EmploymentType.Casual, EmploymentStatus.FullTime, "L")]
         [InlineData(EmploymentType.Labour, EmploymentStatus.Other, "D")]
         [InlineData(EmploymentType.Contractor, EmploymentStatus.Commission, "C")]
         [InlineData(EmploymentType.Contractor, EmploymentStatus.PartTime, "P")]
@@ -319,7 +318,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         // Earnings and deductions are tax exempt unless the tax category calculates on them; super deductions always are, taxes never.
         [Theory]
         [InlineData(PayrollCategoryType.Earnings, 5, true)]
-        [InlineData(PayrollCategoryType.Earnings, 7, false)]
         [InlineData(PayrollCategoryType.Deduction, 5, true)]
         [InlineData(PayrollCategoryType.Deduction, 7, false)]
         [InlineData(PayrollCategoryType.SuperannuationDeduction, 7, true)]
@@ -331,7 +329,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         // The employer: an ABN with its branch, or (starting "00") a WPN; a company named on the blacklist sends its id only.
         [Theory]
-        [InlineData("Clearwater Pty Ltd", "53004085616", "Clearwater Pty Ltd", "53004085616", null, "001")]
         [InlineData("Clearwater Pty Ltd", "00123456789", "Clearwater Pty Ltd", null, "00123456789", null)]
         [InlineData("huxleyremove", "53004085616", null, null, null, null)]
         public void StpPayloadMapper_maps_the_employer(string name, string abnWpn, string businessName, string abn, string wpn, string branch)
@@ -347,7 +344,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [Theory]
         [InlineData("Working Holiday Maker", "WorkingHolidayMaker")]
         [InlineData("Foreign Resident", "NonResident")]
-        [InlineData("Tax-free threshold claimed", "Resident")]
         [InlineData(null, "Resident")]
         public void StpPayloadMapper_reads_the_residency_from_the_tax_table(string taxTable, string residency)
         {

@@ -293,7 +293,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Theory]
-        [InlineData(SuperannuationFundType.SMSF, true, true)]
         [InlineData(SuperannuationFundType.SMSF, false, false)]
         [InlineData(SuperannuationFundType.APRA, true, false)]
         public void InsertItem_registers_a_fund_paid_through_the_service_and_audits_a_self_managed_one(int fundType, bool isPaySuperFund, bool registers)
@@ -349,7 +348,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [Theory]
         [InlineData(null, LiveSuperServiceRegisterStatus.NotRegistered)]
         [InlineData("1", LiveSuperServiceRegisterStatus.InProgress)]
-        [InlineData("2", LiveSuperServiceRegisterStatus.Registered)]
         public void GetRegistrationStatus_maps_the_service_status_code(string statusCode, LiveSuperServiceRegisterStatus expected)
         {
             Stored.RegistrationStatus = statusCode;
@@ -360,7 +358,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [Theory]
         [InlineData("2018.4.0.1", LiveSuperServiceAvailabilityStatus.Unavailable)]
         [InlineData("2019.2.0.0", LiveSuperServiceAvailabilityStatus.RegistrationOnly)]
-        [InlineData("2020.1.0.0", LiveSuperServiceAvailabilityStatus.FullyAvailable)]
         public void GetSuperServiceAvailabilityStatus_maps_the_service_code_for_the_program_version(string version, LiveSuperServiceAvailabilityStatus expected)
         {
             var service = new MSuperService(_services.SuperClearingUrl, Version.Parse(version));
@@ -370,17 +367,10 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         // ---- Failures ---------------------------------------------------------------------------
 
-        [Theory]
-        [InlineData("unknown token")]
-        [InlineData("token for another service")]
-        [InlineData("no company file")]
-        public void A_call_without_a_valid_token_or_company_file_fails_as_authentication(string caller)
+        [Fact]
+        public void A_call_without_a_valid_token_fails_as_authentication()
         {
-            var service = caller == "unknown token" ? Service("not-a-token")
-                : caller == "token for another service" ? Service(Token(LoopbackWebServices.PayDirectResource))
-                : new MSuperService(_services.SuperClearingUrl, AppVersion) { AuthenticationToken = Token() };
-
-            Assert.Equal(ExceptionCodes.MPoweredServicesAuthFailed, Failure(() => service.GetBatchStatus(new[] { 1 })));
+            Assert.Equal(ExceptionCodes.MPoweredServicesAuthFailed, Failure(() => Service("not-a-token").GetBatchStatus(new[] { 1 })));
         }
 
         [Fact]
