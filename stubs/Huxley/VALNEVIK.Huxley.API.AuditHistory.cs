@@ -18,18 +18,9 @@ namespace VALNEVIK.Huxley.API.AuditHistory
     /// <summary>One audited change: who made it, when, to which member of which record, and the values.</summary>
     public interface IAuditHistory
     {
-        Guid CorrelationId { get; set; }
-        DateTime DateCreated { get; set; }
         int ResourceId { get; set; }
-        string ResourceName { get; set; }
         string ResourceType { get; set; }
-        string EntityType { get; set; }
         string Operation { get; set; }
-        string Metadata { get; set; }
         string FileLevelUserName { get; set; }
-        Guid SessionId { get; set; }
-        Guid AuthenticationUserId { get; set; }
-        string OldValue { get; set; }
-        string NewValue { get; set; }
     }
 }

@@ -21,7 +21,6 @@ namespace VALNEVIK.Huxley.API.Core.Validation
     public interface IValidationResult
     {
         string PropertyName { get; }
-        object BusinessObject { get; }
         Severity Severity { get; }
         ValidationCodes Code { get; }
         object[] Parameters { get; }

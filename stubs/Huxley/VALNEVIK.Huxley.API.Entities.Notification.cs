@@ -26,7 +26,6 @@ namespace VALNEVIK.Huxley.API.Entities.Notification
     {
         Service,
         Item,
-        Professional,
     }
 
     public static class NotificationCommonValues

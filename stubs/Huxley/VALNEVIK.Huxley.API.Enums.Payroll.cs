@@ -96,16 +96,11 @@ namespace VALNEVIK.Huxley.API.Enums.Payroll
         MissingPayrollSettings = 2,
     }
 
-    /// <summary>Why an employment ends: the ATO's Single Touch Payroll cessation types.</summary>
+    /// <summary>Why an employment ends: the ATO's Single Touch Payroll cessation types that a final pay tells apart.</summary>
     public enum TerminationReason
     {
-        VoluntaryCessation,
         IllHealth,
-        Deceased,
         Redundancy,
-        Dismissal,
-        ContractCessation,
-        TransferOfEmployee,
     }
 
     /// <summary>The kind of payroll details line a payroll category is added to an employee as.</summary>

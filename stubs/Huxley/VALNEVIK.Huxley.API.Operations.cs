@@ -41,7 +41,6 @@ namespace VALNEVIK.Huxley.API.Operations
     public interface IBoundValidationOperation<TInstance> : IBoundValidationOperation
     {
         IValidationOperation<TInstance> ValidationOperation { get; }
-        TInstance Instance { get; }
     }
 
     public interface IValidationOperationContainer<TInstance>

@@ -7,7 +7,6 @@ namespace VALNEVIK.Huxley.BusinessLayer.API.Info.Attributes
     {
         InsertItem,
         UpdateItem,
-        DeleteItem,
     }
 
     /// <summary>Marks a service operation as safe to run alongside others.</summary>

@@ -15,13 +15,11 @@ namespace VALNEVIK.Huxley.Core.Security
     public enum SystemRoleId
     {
         Administrator = 1,
-        StandardUser = 2,
     }
 
     public interface IEntitlement
     {
         SystemEntitlementId SystemEntitlement { get; }
-        bool IsReadOnly { get; }
     }
 
     public class Entitlement : IEntitlement

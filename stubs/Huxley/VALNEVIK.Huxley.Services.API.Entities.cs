@@ -7,11 +7,9 @@ using VALNEVIK.JalviBex.API.Entities;
 
 namespace VALNEVIK.Huxley.Services.API.Entities
 {
-    /// <summary>Something with a name and a description.</summary>
+    /// <summary>Something with a name and a description; the code names it only in a using alias.</summary>
     public class Describable
     {
-        public string Name { get; set; }
-        public string Description { get; set; }
     }
 
     public interface ISAPICategory : IAggregateRoot

@@ -24,8 +24,6 @@ namespace VALNEVIK.Huxley.Services.API.PayrollAU.Entities
         string CardCompanyName { get; set; }
         string Address { get; set; }
         PaymentMethodEmployee PaymentMethod { get; set; }
-        bool ChequeAlreadyPrinted { get; set; }
-        DocumentAction DeliveryIntention { get; set; }
         decimal NumberOfPayPeriods { get; set; }
         new Guid UID { get; set; }
         IList<IPayRunTimeAllocationData> TimeAllocationData { get; set; }

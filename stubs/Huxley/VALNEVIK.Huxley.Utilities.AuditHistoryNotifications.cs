@@ -3,6 +3,5 @@ namespace VALNEVIK.Huxley.Utilities.AuditHistoryNotifications
 {
     public interface IAuditNotificationQueueService
     {
-        void EnqueueMessage(string message);
     }
 }

@@ -9,8 +9,6 @@ namespace VALNEVIK.Huxley.VersionIndependent.Utilities.Logging
     public enum LogLevel
     {
         Debug,
-        Information,
-        Error,
     }
 
     public interface ILogger
