@@ -39,7 +39,7 @@ namespace VALNEVIK.Huxley.Utilities
         public static Func<DateTime> NowForClient { get; set; } = () => DateTime.Now;
 
         /// <summary>The first day of payroll year <paramref name="currentYear"/>, in the calendar year before it.</summary>
-        public static DateTime PayrollPreviousYearStartDate(int currentYear) => new DateTime(currentYear - 1, 7, 1);
+        public static DateTime PayrollPreviousYearStartDate(int currentYear) => PayrollYearStartDate(currentYear);
 
         /// <summary>The first day of payroll year <paramref name="year"/>: 1 July of the calendar year before.</summary>
         public static DateTime PayrollYearStartDate(int year) => new DateTime(year - 1, 7, 1);
@@ -48,17 +48,12 @@ namespace VALNEVIK.Huxley.Utilities
         public static DateTime PayrollYearEndDate(int currentYear) => new DateTime(currentYear, 6, 30);
 
         /// <summary>The last day of the financial year the client's today falls in.</summary>
-        public static DateTime GetCurrentClientEndOfFinancialYearDayAU()
-        {
-            var today = NowForClient().Date;
-            return new DateTime(today.Month > 6 ? today.Year + 1 : today.Year, 6, 30);
-        }
+        public static DateTime GetCurrentClientEndOfFinancialYearDayAU() => PayrollYearEndDate(GetPayrollYear(NowForClient()));
 
         /// <summary>Whether <paramref name="date"/> is before the client's today but in the same financial year.</summary>
         public static bool IsPastDateInCurrentFinancialYearAU(DateTime date, DateTime clientTime)
         {
-            var startOfFinancialYear = new DateTime(clientTime.Month > 6 ? clientTime.Year : clientTime.Year - 1, 7, 1);
-            return date.Date < clientTime.Date && date.Date >= startOfFinancialYear;
+            return date.Date < clientTime.Date && date.Date >= PayrollYearStartDate(GetPayrollYear(clientTime));
         }
 
         /// <summary>
