@@ -36,17 +36,13 @@ namespace VALNEVIK.Huxley.API.Entities.SendEmail
         public S3Attachment[] S3Attachments { get; set; }
     }
 
-    public class EmailAddress
+    /// <summary>The same address as a notification request's.</summary>
+    public class EmailAddress : Notification.EmailAddress
     {
-        public string Name { get; set; }
-        public string Email { get; set; }
     }
 
-    public class S3Attachment
+    /// <summary>The same attachment reference as a notification request's.</summary>
+    public class S3Attachment : Notification.S3Attachment
     {
-        public string Filename { get; set; }
-        public string KeyName { get; set; }
-        public string UploadPassword { get; set; }
-        public string MimeType { get; set; }
     }
 }
