@@ -18,8 +18,7 @@ namespace VALNEVIK.JalviBex.QueryRepository.Repositories
 
         public decimal GetActivityAndAdjustmentTotalValueByAccountId(IExecutionContext executionContext, int accountId)
         {
-            var registers = executionContext.CompanyFile.Query<IAccountRegister>().Where(a => a.AccountId == accountId).ToList();
-            return registers.Sum(a => a.Activity) + registers.Sum(a => a.Adjustment);
+            return GetRegisterTotalByAccountId(executionContext, accountId);
         }
     }
 }
