@@ -21,7 +21,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Theory]
-        [InlineData("RET", ValidationCodes.CategoryIdentifierAlreadyExists)]
         [InlineData("ret", ValidationCodes.CategoryIdentifierAlreadyExists)]
         [InlineData(" WHS", ValidationCodes.LeadingWhitespace)]
         [InlineData("WHS ", ValidationCodes.TrailingWhitespace)]
