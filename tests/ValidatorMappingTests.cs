@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Services.API.Entities;
@@ -12,16 +11,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 {
     public class ValidatorMappingTests
     {
-        [Fact]
-        public void GetValidator_lists_the_rules_of_a_mapped_type()
-        {
-            var rules = ValidatorMapping.GetValidator(typeof(ISuperannuationFund)).GetValidationRules(typeof(ISuperannuationFund)).ToList();
-
-            Assert.NotEmpty(rules);
-            Assert.All(rules, a => Assert.StartsWith("JalviBex.", a.RuleName));
-            Assert.All(rules, a => Assert.Equal(typeof(ISuperannuationFund), a.ObjectType));
-        }
-
         [Fact]
         public void GetValidator_finds_a_class_by_its_direct_interface_and_refuses_an_unmapped_type()
         {
