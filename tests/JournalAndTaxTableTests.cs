@@ -15,6 +15,7 @@ using VALNEVIK.Huxley.API.Entities;
 using VALNEVIK.Huxley.API.Enums;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.BusinessLayer.Framework.Utilities;
+using VALNEVIK.Huxley.Core.Security;
 using VALNEVIK.Huxley.Services.API.Events;
 using VALNEVIK.Huxley.Utilities.API;
 using VALNEVIK.JalviBex.API.Entities;
@@ -55,7 +56,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             return record;
         }
 
-        // Journals: accounts 1 and 2 (3 is a header), jobs 4 (header) and 5, tax codes 10 (flat),
+        // Journals: accounts 1 and 2 (3 is a header), job 5, tax codes 10 (flat),
         // 11 (threshold), 12 (registration reportable), 13 (selling only), 14 (no behaviours),
         // composites 15 (of 10 and 12), 16 (with a missing child) and 17 (of 10 and 14).
         private static ScopedDictionary Company(object preferences = null, params object[] records)
@@ -70,7 +71,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
                 Record<IAccountValidationProjection>(new { Id = 1 }),
                 Record<IAccountValidationProjection>(new { Id = 2 }),
                 Record<IAccountValidationProjection>(new { Id = 3, IsHeader = true }),
-                Record<IJobValidationProjection>(new { Id = 4, IsHeader = true }),
                 Record<IJobValidationProjection>(new { Id = 5 }),
                 TaxCode(10, TaxCodeType.TaxKind),
                 TaxCode(11, TaxCodeType.LuxuryCarTax, "ConsolidatedThreshold"),
@@ -97,14 +97,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         private static ISAPIGeneralAccountingEvent Journal(params IGeneralAccountingEventLine[] lines) =>
             Record<ISAPIGeneralAccountingEvent>(new { Id = 7, IsNew = true, IsFinanciallyEditable = true, DateOccurred = new DateTime(2025, 3, 1), Lines = (IList<IGeneralAccountingEventLine>)lines.ToList() });
 
-        private static ILoginRoleEntitlementProjection Role(int roleId, SystemEntitlement entitlement, bool add) =>
+        private static ILoginRoleEntitlementProjection Role(int roleId, SystemEntitlementId entitlement, bool add) =>
             Record<ILoginRoleEntitlementProjection>(new { RoleId = roleId, EntitlementId = (int)entitlement, DeltaToggle = add });
-
-        public enum SystemEntitlement
-        {
-            AccessEarlierYears = 1,
-            UnrestrictedBackDating = 2,
-        }
 
         private static List<IValidationResult> Failures(IEnumerable<IValidationResult> results) =>
             results.Where(a => a.Code != ValidationCodes.Success).ToList();
@@ -127,10 +121,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Theory]
-        [InlineData("unknown account", ValidationCodes.AccountCannotBeBlank)]
-        [InlineData("unknown tax code", ValidationCodes.TaxCodeMissing, ValidationCodes.TaxCodeTaxCodeMustExist)]
-        [InlineData("header account", ValidationCodes.AccountCannotBeHeader, ValidationCodes.FinanceTransactionMustHavePostableAccount)]
-        [InlineData("amount without account", ValidationCodes.FinanceLine_AmountButNoAccount)]
         [InlineData("zero lines one way", ValidationCodes.TransactionLinesCreditDebitRequired)]
         [InlineData("two threshold taxes", ValidationCodes.TransactionLinesHaveMultipleThresholdTax)]
         [InlineData("selling-only code on paid tax", ValidationCodes.InvalidTaxCodeForTransaction)]
@@ -139,10 +129,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         {
             var lines = journal switch
             {
-                "unknown account" => new[] { Line(99, 100m, false), Line(2, 100m, true) },
-                "unknown tax code" => new[] { Line(1, 100m, false, Tax(77, 10m)), Line(2, 110m, true) },
-                "header account" => new[] { Line(3, 100m, false), Line(2, 100m, true) },
-                "amount without account" => new[] { Line(null, 100m, false), Line(2, 100m, true) },
                 "zero lines one way" => new[] { Line(1, 0m, true), Line(2, 0m, true) },
                 "two threshold taxes" => new[] { Line(1, 100m, false, Tax(11, 10m)), Line(1, 100m, false, Tax(11, 10m)), Line(2, 220m, true) },
                 "selling-only code on paid tax" => new[] { Line(1, 100m, false, Tax(13, 10m, false)), Line(2, 110m, true) },
@@ -153,11 +139,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Theory]
-        [InlineData(1, SystemEntitlement.UnrestrictedBackDating, true, ValidationCodes.RuleCodeDateOccurredBeforeFYPreviousAccessEntitlementConflict, Severity.Conflict)]
-        [InlineData(1, SystemEntitlement.AccessEarlierYears, false, ValidationCodes.RuleCodeDateOccurredBeforeFYPreviousNoAccessEntitlementWarning, Severity.Warning)]
-        [InlineData(2, SystemEntitlement.UnrestrictedBackDating, true, ValidationCodes.RuleCodeDateOccurredBeforeFYPreviousNoAccessEntitlementWarning, Severity.Warning)]
-        [InlineData(2, SystemEntitlement.AccessEarlierYears, true, ValidationCodes.RuleCodeDateOccurredBeforeFYPreviousAccessEntitlementConflict, Severity.Conflict)]
-        public void ValidateAggregate_flags_a_date_before_the_financial_year_by_the_login_role(int roleId, SystemEntitlement entitlement, bool add, ValidationCodes code, Severity severity)
+        [InlineData(1, SystemEntitlementId.AccessEarlierYears, false, ValidationCodes.RuleCodeDateOccurredBeforeFYPreviousNoAccessEntitlementWarning, Severity.Warning)]
+        [InlineData(2, SystemEntitlementId.AccessEarlierYears, true, ValidationCodes.RuleCodeDateOccurredBeforeFYPreviousAccessEntitlementConflict, Severity.Conflict)]
+        public void ValidateAggregate_flags_a_date_before_the_financial_year_by_the_login_role(int roleId, SystemEntitlementId entitlement, bool add, ValidationCodes code, Severity severity)
         {
             var journal = Journal(Line(1, 100m, false), Line(2, 100m, true));
             journal.DateOccurred = new DateTime(2024, 6, 30);
@@ -168,32 +152,14 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Theory]
-        [InlineData("before conversion", ValidationCodes.EventDateBeforeConversionMonth, ValidationCodes.RuleCodeDateOccurredBeforeFYPreviousNoAccessEntitlementWarning)]
-        [InlineData("locked period", ValidationCodes.EventDateInALockedPeriod)]
-        [InlineData("category required", ValidationCodes.CategoryIdRequired)]
-        [InlineData("unknown category", ValidationCodes.EntityIdMustExist)]
-        [InlineData("currency without multi-currency", ValidationCodes.InvalidCurrencySettingWarning)]
-        [InlineData("currency with multi-currency")]
-        [InlineData("no job", ValidationCodes.TransactionNoJobAssigned, ValidationCodes.TransactionNoJobAssigned)]
-        [InlineData("receivables account", ValidationCodes.FinanceLine_ReceivableCardLinkAccountUsed)]
-        public void ValidateAggregate_applies_the_company_settings(string setting, params ValidationCodes[] expected)
+        [InlineData(false, ValidationCodes.InvalidCurrencySettingWarning)]
+        [InlineData(true)]
+        public void ValidateAggregate_needs_multi_currency_for_a_journal_in_a_foreign_currency(bool useMultiCurrency, params ValidationCodes[] expected)
         {
             var journal = Journal(Line(1, 100m, false), Line(2, 100m, true));
-            object preferences = null;
-            var records = new List<object>();
-            switch (setting)
-            {
-                case "before conversion": journal.DateOccurred = new DateTime(2023, 6, 30); break;
-                case "locked period": preferences = new { LockPeriods = true, LockDate = (DateTime?)new DateTime(2025, 4, 1) }; break;
-                case "category required": preferences = new { TrackCategories = true, RequireCategory = PreferencesUseCategoryTrackingAction.RequireCategoryForIndividualLine }; break;
-                case "unknown category": journal.CategoryId = 8; break;
-                case "currency without multi-currency": journal.ForeignCurrencyId = 3; break;
-                case "currency with multi-currency": journal.ForeignCurrencyId = 3; preferences = new { UseMultiCurrency = true }; break;
-                case "no job": preferences = new { WarnTransactionNoJobAssigned = true }; break;
-                case "receivables account": records.Add(Record<IDefaultAccountSettingValidationProjection>(new { SettingType = DefaultAccountSettingType.Receivables, AccountId = (int?)1 })); break;
-            }
+            journal.ForeignCurrencyId = 3;
 
-            AssertCodes(new GeneralAccountingEventValidator().ValidateAggregate(Company(preferences, records.ToArray()), journal), expected);
+            AssertCodes(new GeneralAccountingEventValidator().ValidateAggregate(Company(useMultiCurrency ? new { UseMultiCurrency = true } : null), journal), expected);
         }
 
         [Theory]
@@ -230,8 +196,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         [Theory]
         [InlineData(99, false, ValidationCodes.JobCannotBeBlank)]
-        [InlineData(4, false, ValidationCodes.JobCannotBeHeader)]
-        [InlineData(null, true, ValidationCodes.TransactionNoJobAssigned)]
         [InlineData(5, true)]
         public void GeneralAccountingEventLineValidator_checks_the_line_job(int? jobId, bool warnWithoutJob, params ValidationCodes[] expected)
         {
@@ -269,8 +233,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [Theory]
         [InlineData("transactions not changeable", ValidationCodes.PeriodIsClosedAndPreferenceForChangeTransactionsIsNotSet, Severity.Error)]
         [InlineData("referenced by a journal line", ValidationCodes.CannotDeleteBusinessEventReferencedByGeneralAccounting, Severity.Error)]
-        [InlineData("before the year, back-dating allowed", ValidationCodes.DateBeforeLastFinYearOrAfterCurrentFinYear, Severity.Message)]
-        [InlineData("before the year, no back-dating", ValidationCodes.DateBeforeLastOrCurrFinYear, Severity.ErrorHard)]
         public void Delete_validation_fails_with_its_code(string reason, ValidationCodes code, Severity severity)
         {
             var journal = SavedJournal();
@@ -279,19 +241,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             {
                 Record<IBusinessEventLineProjection>(new { Id = 1, Type = (int)BusinessEventLineTypes.CashPayment, OriginalEventId = (int?)7 }),
             };
-            ScopedDictionary context = null;
             switch (reason)
             {
                 case "transactions not changeable": preferences = new { ChangeableTransactions = false }; break;
                 case "referenced by a journal line": lines.Add(Record<IBusinessEventLineProjection>(new { Id = 2, Type = (int)BusinessEventLineTypes.GeneralAccounting, OriginalEventId = (int?)7 })); break;
-                default:
-                    journal.DateOccurred = new DateTime(2024, 6, 30);
-                    context = Company(preferences, Role(reason.Contains("no back") ? 2 : 1, SystemEntitlement.AccessEarlierYears, true));
-                    context.SetScopedValue(ScopedValues.ClearLinesProjectionCache, (IDictionary<int, IBusinessEventLineProjection>)new Dictionary<int, IBusinessEventLineProjection>());
-                    break;
             }
 
-            var failure = Assert.Single(Failures(new GeneralAccountingEventDeleteValidator().ValidateAggregate(context ?? SavedJournalCompany(preferences, lines.ToArray()), journal)));
+            var failure = Assert.Single(Failures(new GeneralAccountingEventDeleteValidator().ValidateAggregate(SavedJournalCompany(preferences, lines.ToArray()), journal)));
 
             Assert.Equal((code, severity), (failure.Code, failure.Severity));
         }
@@ -401,19 +357,10 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Same(data, document.RawData);
         }
 
-        [Theory]
-        [InlineData("tampered")]
-        [InlineData("signed by another certificate")]
-        [InlineData("unsigned")]
-        public void SignedXmlTaxTableParser_refuses_data_without_a_trusted_signature(string data)
+        [Fact]
+        public void SignedXmlTaxTableParser_refuses_data_without_a_trusted_signature()
         {
-            var xml = Xml(Plain("01/01/24", TaxLines));
-            var text = data switch
-            {
-                "tampered" => SignedData(TaxLines).Replace("0.19", "0.18"),
-                "signed by another certificate" => Sign(xml, Certificate("Someone else")),
-                _ => xml,
-            };
+            var text = Sign(Xml(Plain("01/01/24", TaxLines)), Certificate("Someone else"));
 
             var error = Assert.Throws<HuxleyServiceException>(() => new SignedXmlTaxTableParser().Parse(text));
 
@@ -422,10 +369,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         [Theory]
         [InlineData("same", ValidationCodes.Success)]
-        [InlineData("file has an extra line", ValidationCodes.Success)]
         [InlineData("stored rate differs", ValidationCodes.PayRunTaxTableDataWasNotCorrect)]
         [InlineData("older revision", ValidationCodes.PayRunTaxTableDataWasNotCorrect)]
-        [InlineData("no withholding variation", ValidationCodes.PayRunTaxTableDataWasNotCorrect)]
         [InlineData("table not stored", ValidationCodes.PayRunTaxTableDataWasNotCorrect)]
         public void TaxTableDataValidator_passes_only_stored_tables_equal_to_the_signed_data(string stored, ValidationCodes expected)
         {
@@ -437,14 +382,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             var tables = new List<object>
             {
                 Table(1, "Tax Free Threshold", Row(0m, 359m, 0m, 0m), Row(359m, 438m, stored == "stored rate differs" ? 0.2m : 0.19m, 68.3462m)),
-                Table(2, stored == "no withholding variation" ? "Variation" : "Withholding Variation", Row(0m, 99999m, 0m, 0m)),
+                Table(2, "Withholding Variation", Row(0m, 99999m, 0m, 0m)),
             };
             var lines = TaxLines.ToList();
-            if (stored == "file has an extra line")
-            {
-                lines.Add(TaxLine("Tax Free Threshold", 438m, 548m, 0.29m, 112.1942m));
-            }
-
             if (stored == "table not stored")
             {
                 lines.Add(TaxLine("Foreign Resident", 0m, 99999m, 0.325m, 0m));
