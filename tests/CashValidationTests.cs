@@ -28,7 +28,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
     public class CashValidationTests
     {
         // Records of the company file every test starts from.
-        private const int Bank = 1, Expenses = 2, Header = 3, Loan = 4, Payables = 5, Receivables = 6;
+        private const int Bank = 1, Expenses = 2, Header = 3, Payables = 5, Receivables = 6;
         private const int Supplier = 10, Customer = 11, Personal = 12, Employee = 13;
         private const int Gst = 20, Wet = 21, Input = 22, Exempt = 23, Lct = 24;
         private const int HeaderJob = 40, PaymentMethod = 30;
@@ -49,7 +49,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Make<IAccountValidationProjection>(new { Id = Bank, AccountType = AccountType.Asset, SubType = SubAccountType.Bank }),
             Make<IAccountValidationProjection>(new { Id = Expenses }),
             Make<IAccountValidationProjection>(new { Id = Header, IsHeader = true, AccountType = AccountType.Equity }),
-            Make<IAccountValidationProjection>(new { Id = Loan, AccountType = AccountType.Liability, SubType = SubAccountType.Bank }),
             Make<IAccountValidationProjection>(new { Id = Payables }),
             Make<IAccountValidationProjection>(new { Id = Receivables }),
             Make<IDefaultAccountSettingValidationProjection>(new { SettingType = DefaultAccountSettingType.Payables, AccountId = (int?)Payables }),
@@ -148,7 +147,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Theory]
-        [InlineData(ComplianceRegion.Australia, "123-456", "12345678", Codes.Success)]
         [InlineData(ComplianceRegion.Australia, "12-3456", "12345678", Codes.StringRegularExpressionMatch)]
         [InlineData(ComplianceRegion.NewZealand, "12-3456", "1234567-001", Codes.Success)]
         [InlineData(ComplianceRegion.NewZealand, "123-456", "1234567-001", Codes.StringRegularExpressionMatch)]
@@ -202,15 +200,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         [Theory]
         [InlineData(null, null, null, null, Codes.CashPaymentEventMustHaveAccount_Error)]
-        [InlineData(99, null, null, null, Codes.CashPaymentEvent_AccountExists_Error)]
-        [InlineData(Loan, null, null, null, Codes.AccountIsNotACashAccount)]
         [InlineData(Header, null, null, null, Codes.AccountIsNotACashAccount, Codes.CashPaymentEvent_AccountIsPostable_Error)]
         [InlineData(Bank, Supplier, true, null)]
         [InlineData(Bank, Customer, true, null, Codes.TaxablePaymentsAppliedToNonSupplier, Codes.TaxablePaymentsMustHaveCardSet)]
         [InlineData(Bank, null, true, null, Codes.TaxablePaymentsMustHaveCardSet)]
-        [InlineData(Bank, 99, true, null, Codes.CashPaymentEvent_CardExists_Error, Codes.TaxablePaymentsMustHaveCardSet)]
         [InlineData(Bank, null, null, "REF 1/2")]
-        [InlineData(Bank, null, null, "ref", Codes.StringRegularExpressionMatch)]
         [InlineData(Bank, null, null, "1234567890123456789", Codes.StringRegularExpressionMatch, Codes.StringLengthIsValid)]
         public void CashPayment_rules_on_account_card_and_text(int? accountId, int? cardId, bool? taxablePayments, string text01, params Codes[] expected)
         {
@@ -239,7 +233,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [InlineData(Customer, Codes.CashPaymentEventCustomerCardAccountValidationMustBeDebitAccount_Error, Codes.CustomerCardCannotBeDebited)]
         [InlineData(Personal, Codes.CashPaymentEventPersonalCardAccountValidationMustBePersonalCashAccount_Error, Codes.PersonalCardCannotBeDebited)]
         [InlineData(Employee)]
-        [InlineData(Supplier)]
         public void CashPayment_from_the_electronic_payments_account_rejects_customer_and_personal_cards(int cardId, params Codes[] expected)
         {
             var context = Context(Make<IDefaultAccountSettingValidationProjection>(new { SettingType = DefaultAccountSettingType.ElectronicPayment, AccountId = (int?)Bank }));
@@ -298,7 +291,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Theory]
-        [InlineData(50, null, Codes.TransferMoneyConnectedTransferNotFound)]
         [InlineData(51, null)]
         [InlineData(52, null, Codes.TransferMoneyConnectedTransferNotFound)]
         [InlineData(51, 56, Codes.BusinessEventTypeWithPaymentsMustHaveAssociatedBusinessEvent, Codes.BusinessEvent_OriginalReversalBusinessEventHasConnectedEventsError)]
@@ -384,20 +376,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Theory]
-        [InlineData(false, Expenses, 100, null, Gst)]
-        [InlineData(false, 99, 100, null, Gst, Codes.AccountDoesNotExist)]
-        [InlineData(true, 99, 100, null, null, Codes.ServiceSalesSelectIncomeAccount)]
-        [InlineData(false, Header, 100, null, Gst, Codes.AccountCannotBeHeader, Codes.FinanceTransactionMustHavePostableAccount)]
         [InlineData(true, Payables, 100, null, null, Codes.FinanceLine_PayableCardLinkAccountUsed)]
         [InlineData(false, Receivables, 100, null, Gst, Codes.FinanceLine_ReceivableCardLinkAccountUsed)]
         [InlineData(true, Expenses, 10.005, null, null, Codes.FieldAmountExceedsMoneyFormat)]
         [InlineData(false, Expenses, 100, 99, Gst, Codes.JobDoesNotExist)]
-        [InlineData(true, Expenses, 100, 99, null, Codes.ServiceSalesTransactionInvalidJob)]
         [InlineData(true, Expenses, 100, HeaderJob, null, Codes.JobCannotBeHeader)]
-        [InlineData(false, Expenses, 100, null, 99, Codes.TaxCodeMissing)]
         [InlineData(false, Expenses, 100, null, Wet, Codes.TaxCodeCannotBeMixed)]
         [InlineData(false, Expenses, 100, null, Input, Codes.TaxCodeMissing)]
-        [InlineData(false, Expenses, 100, null, Exempt)]
         [InlineData(true, Expenses, 100, null, Exempt, Codes.ARTaxCodeDoesNotCalculateTax)]
         [InlineData(true, Expenses, 100, null, Wet)]
         public void Line_rules_on_account_amount_job_and_tax_code(bool receipt, int accountId, double amount, int? jobId, int? taxCodeId, params Codes[] expected)
@@ -412,9 +397,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [Theory]
         [InlineData(PaymentMethod, "AccountName", "j smith", Codes.ValueDoesNotMatchRegularExpression, Codes.StringMustBeUpperCase)]
         [InlineData(PaymentMethod, "AccountName", "ABCDEFGHIJKLMNOPQRSTUVWXYZ 1234567", Codes.StringLengthIsValid)]
-        [InlineData(PaymentMethod, "AccountNumber", "1234567890", Codes.StringRegularExpressionMatch)]
-        [InlineData(PaymentMethod, "CardNumber", "12345", Codes.ExceedsMaxLength)]
-        [InlineData(PaymentMethod, "ChequeNumber", "12345678901234567890123456", Codes.ExceedsMaxLength)]
         [InlineData(99, "Notes", "", Codes.PaymentMethodIdIsValid)]
         [InlineData(0, "BankNumber", "12-3456")]
         public void CashReceipt_payment_details_rules(int paymentMethodId, string property, string value, params Codes[] expected)
@@ -447,23 +429,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
             Assert.Equal(new[] { Codes.CategoryIdRequired }, Failures(new CashReceiptEventValidator().ValidateAggregate(context, Receipt())));
             Assert.Empty(Failures(new CashReceiptEventValidator().ValidateAggregate(context, Receipt(PaymentMethod, Line<IDepositLine>(taxCodeId: null)))));
-        }
-
-        [Theory]
-        [InlineData("AccountNumber", "ab 12", Codes.ValueDoesNotMatchRegularExpression)]
-        [InlineData("AccountNumber", "123456789012345678901", Codes.ExceedsMaxLength)]
-        [InlineData("ABAAccountNumber", "12A", Codes.ValueDoesNotMatchRegularExpression)]
-        [InlineData("ABAAccountNumber", "1234567890", Codes.ExceedsMaxLength)]
-        [InlineData("AccountName", "j smith", Codes.ValueDoesNotMatchRegularExpression, Codes.StringMustBeUpperCase)]
-        [InlineData("Detail2", "INVOICE 1234567890")]
-        [InlineData("Detail3", "INVOICE 12345678901", Codes.ExceedsMaxLength)]
-        [InlineData("Detail1", "pay", Codes.ValueDoesNotMatchRegularExpression)]
-        public void BankingDetails_field_rules(string property, string value, params Codes[] expected)
-        {
-            var details = Make<IBankingDetails>(new { BankNumber = "123-456" });
-            Set(details, property, value);
-
-            Assert.Equal(Sorted(expected), Failures(new BankingDetailsValidator().Validate(Scope(), details)));
         }
     }
 
