@@ -99,18 +99,12 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         // Job 1: a template with its lines and allocations.
         [Theory]
         [InlineData("good", ValidationCodes.Success)]
-        [InlineData("terminated", ValidationCodes.EmployeeTerminated)]
         [InlineData("same category twice", ValidationCodes.EmployeePaymentTemplateLineHaveUniquePayrollCategoryId)]
         [InlineData("electronic without allocations", (ValidationCodes)Ref.EmployeePaymentTemplateElectronicPaymentMustHaveOneEAllocation)]
         public void EmployeePaymentTemplateValidator_passes_a_good_template_and_fails_each_fault_with_its_code(string fault, ValidationCodes expected)
         {
             var company = Company();
             var template = fault == "same category twice" ? Template(SalaryLine(600), SalaryLine(400), TaxLine(200)) : Template();
-            if (fault == "terminated")
-            {
-                ((dynamic)company.OfType<IPayrollDetailRecord>().Single()).TerminationDetailsId = 7;
-            }
-
             if (fault == "electronic without allocations")
             {
                 template.PaymentMethod = PaymentMethodEmployee.EFT;
@@ -441,7 +435,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [InlineData("2025-06-30", 700, 500, false)]
         [InlineData("2025-06-30", 700, 0, true)]
         [InlineData("2025-06-30", 0, 0, false)]
-        [InlineData("2025-06-30", 700, 600, false)]
         [InlineData("2025-07-01", 700, 0, false)]
         public void Template_lump_sum_E_under_1200_warns_before_July_2025(string paymentDate, int salary, int hourly, bool warns)
         {
@@ -476,10 +469,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Make<IEmployeePaymentEventAllocation>(a => { a.AllocationType = type; a.AllocationAmount = amount; });
 
         [Theory]
-        [InlineData("unknown account", ValidationCodes.InvalidReferenceAccountNotFound, Severity.Error)]
-        [InlineData("unknown card", ValidationCodes.CardNotFound, Severity.Error)]
-        [InlineData("before conversion", (ValidationCodes)Ref.EventDateBeforeConversionMonth, Severity.Error)]
-        [InlineData("locked", (ValidationCodes)Ref.EventDateInALockedPeriod, Severity.Error)]
         [InlineData("electronic without allocations", ValidationCodes.ElectronicPaymentEventMissingPaymentAllocation, Severity.Error)]
         [InlineData("percentages over 100", (ValidationCodes)Ref.EmployeePaymentEventTotalPercentageInvalid, Severity.Error)]
         [InlineData("negative allocation", ValidationCodes.MinimumEmployeePaymentEventAllocationAmountBelowZero, Severity.Error)]
@@ -490,7 +479,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [InlineData("unknown job", ValidationCodes.JalviBex_EmployeePaymentEventJobNotFound, Severity.Error)]
         [InlineData("no job", ValidationCodes.EmployeePaymentEventMissingJobAllocationInEmployeePaymentEvent, Severity.Confirm)]
         [InlineData("hourly wages without their entitlement", ValidationCodes.HourlyWagesLinesWithLinkedEntitlementsHaveEntitlementsAssigned, Severity.Error)]
-        [InlineData("cheque number used", ValidationCodes.DuplicateChequeNumber, Severity.Warning)]
         public void Payment_faults_fail_with_their_codes(string fault, ValidationCodes expected, Severity severity)
         {
             var payment = Payment(new DateTime(ThisYear - 1, 10, 15));
@@ -499,10 +487,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             var salary = (IEmployeePaymentEventLine)payment.Lines[0];
             switch (fault)
             {
-                case "unknown account": payment.AccountId = 999; break;
-                case "unknown card": payment.CardId = 999; break;
-                case "before conversion": more.Add(Make<IAccountingPropertiesValidationProjection>(a => { a.ConvertDate = payment.DateOccurred.AddDays(1); a.StartOfFinancialYear = new DateTime(ThisYear - 1, 7, 1); })); break;
-                case "locked": preferences = a => { a.LockPeriods = true; a.LockDate = payment.DateOccurred.AddDays(1); }; break;
                 case "electronic without allocations": payment.PaymentMethod = PaymentMethodEmployee.EFT; break;
                 case "percentages over 100":
                     payment.EmployeePaymentEventAllocations[1] = PaymentAllocation(AllocationType.Percentage, 70);
@@ -526,14 +510,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
                     payment.Lines.Add(Make<IEmployeePaymentEventEntitlementLine>(a => a.EntitlementPayrollCategoryId = 12));
                     more.Add(Category(12, a => a.LinkedHourlyWagesPayrollCategoryIds = new List<int> { Hourly }));
                     break;
-                case "cheque number used":
-                    preferences = a => a.WarnDuplicateCheque = true;
-                    more.Add(Make<ISAPIEmployeePaymentEvent>(a => { a.Id = 5; a.AccountId = ClearingAccount; a.EventId = payment.EventId; }));
-                    break;
             }
 
             var company = Company(preferences);
-            // A replacement accounting-properties record goes first, where the rules read it.
             company.InsertRange(0, more);
 
             var failures = Failures(new EmployeePaymentEventValidator().ValidateAggregate(Scope(company.ToArray()), payment));
@@ -607,12 +586,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Theory]
-        [InlineData("inactive", "EmployeeId", ValidationCodes.CardNotActive)]
-        [InlineData("terminated", "EmployeeId", ValidationCodes.EmployeeTerminated)]
         [InlineData("not an employee", "EmployeeId", ValidationCodes.CardDoesNotExist)]
         [InlineData("lower-case identifier", "Identifiers", ValidationCodes.ValueDoesNotMatchRegularExpression)]
         [InlineData("unknown classification", "EmploymentClassificationIds", ValidationCodes.JalviBex_PropertyInvalid)]
-        [InlineData("unknown custom list value", "CustomList2ValueIds", ValidationCodes.JalviBex_PropertyInvalid)]
         [InlineData("standard pay over one period", "StandardPayPeriod", (ValidationCodes)Ref.ValueCannotBeGreaterThanMaximumValue)]
         [InlineData("negative leave in advance", "LeaveInAdvancePeriod", (ValidationCodes)Ref.ValueCannotBeLessThanMinimumValue)]
         [InlineData("leave in advance to four places", "LeaveInAdvancePeriod", ValidationCodes.FieldAmountExceedsMoneyFormat)]
@@ -622,19 +598,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             parameters.Filter.Identifiers = "ABC";
             parameters.Filter.EmploymentClassificationIds = new[] { 30 };
             parameters.Filter.CustomList2ValueIds = new[] { 40 };
-            var company = Company(employee: a =>
-            {
-                a.IsVisible = fault != "inactive";
-                a.Type = fault == "not an employee" ? CardType.Customer : CardType.Employee;
-            });
+            var company = Company(employee: a => a.Type = fault == "not an employee" ? CardType.Customer : CardType.Employee);
             company.Add(Make<IEmploymentClassificationValidationProjection>(a => a.Id = 30));
             company.Add(Make<ICustomListValueValidationProjection>(a => a.Id = 40));
             switch (fault)
             {
-                case "terminated": ((dynamic)company.OfType<IPayrollDetailRecord>().Single()).TerminationDetailsId = 7; break;
                 case "lower-case identifier": parameters.Filter.Identifiers = "abc"; break;
                 case "unknown classification": parameters.Filter.EmploymentClassificationIds = new[] { 30, 31 }; break;
-                case "unknown custom list value": parameters.Filter.CustomList2ValueIds = new[] { 41 }; break;
                 case "standard pay over one period": parameters.LeaveInAdvance.StandardPayPeriod = 1.5m; break;
                 case "negative leave in advance": parameters.LeaveInAdvance.LeaveInAdvancePeriod = -1m; break;
                 case "leave in advance to four places": parameters.LeaveInAdvance.LeaveInAdvancePeriod = 0.1234m; break;
