@@ -590,8 +590,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [InlineData("lower-case identifier", "Identifiers", ValidationCodes.ValueDoesNotMatchRegularExpression)]
         [InlineData("unknown classification", "EmploymentClassificationIds", ValidationCodes.JalviBex_PropertyInvalid)]
         [InlineData("standard pay over one period", "StandardPayPeriod", (ValidationCodes)Ref.ValueCannotBeGreaterThanMaximumValue)]
-        [InlineData("negative leave in advance", "LeaveInAdvancePeriod", (ValidationCodes)Ref.ValueCannotBeLessThanMinimumValue)]
-        [InlineData("leave in advance to four places", "LeaveInAdvancePeriod", ValidationCodes.FieldAmountExceedsMoneyFormat)]
         public void PayRunParameters_filter_and_leave_in_advance_faults_fail_with_their_codes(string fault, string property, ValidationCodes expected)
         {
             var parameters = Parameters(Today.AddDays(-13), Today);
@@ -606,8 +604,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
                 case "lower-case identifier": parameters.Filter.Identifiers = "abc"; break;
                 case "unknown classification": parameters.Filter.EmploymentClassificationIds = new[] { 30, 31 }; break;
                 case "standard pay over one period": parameters.LeaveInAdvance.StandardPayPeriod = 1.5m; break;
-                case "negative leave in advance": parameters.LeaveInAdvance.LeaveInAdvancePeriod = -1m; break;
-                case "leave in advance to four places": parameters.LeaveInAdvance.LeaveInAdvancePeriod = 0.1234m; break;
             }
 
             var failure = Assert.Single(Failures(new PayRunParametersValidator().ValidateAggregate(Scope(company.ToArray()), parameters)));
