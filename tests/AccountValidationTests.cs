@@ -49,24 +49,17 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             return account;
         }
 
-        private static T With<T>(Action<dynamic> set) where T : class
-        {
-            var record = New<T>();
-            set(record);
-            return record;
-        }
-
         private static ISavedAccount Saved(int id, string identifier, AccountType type = AccountType.Asset, bool isHeader = false) =>
-            With<ISavedAccount>(a => { a.Id = id; a.Identifier = identifier; a.AccountType = type; a.IsHeader = isHeader; a.IsVisible = true; });
+            Make<ISavedAccount>(a => { a.Id = id; a.Identifier = identifier; a.AccountType = type; a.IsHeader = isHeader; a.IsVisible = true; });
 
         private static IJournalTransaction JournalOn(int accountId) =>
-            With<IJournalTransaction>(t => t.JournalLines.Add(With<IJournalLine>(l => l.AccountId = accountId)));
+            Make<IJournalTransaction>(t => t.JournalLines.Add(Make<IJournalLine>(l => l.AccountId = accountId)));
 
         private static ISAPIAccountBalance Balance(int accountId, decimal balance) =>
-            With<ISAPIAccountBalance>(b => { b.AccountId = accountId; b.CurrentBalance = balance; });
+            Make<ISAPIAccountBalance>(b => { b.AccountId = accountId; b.CurrentBalance = balance; });
 
         private static IDefaultAccountSettingValidationProjection DefaultAccount(DefaultAccountSettingType type, int accountId) =>
-            With<IDefaultAccountSettingValidationProjection>(s => { s.SettingType = type; s.AccountId = accountId; });
+            Make<IDefaultAccountSettingValidationProjection>(s => { s.SettingType = type; s.AccountId = accountId; });
 
         /// <summary>
         /// The host's part for accounts: the company file (the header 1-0000 and the given records),
@@ -74,7 +67,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         /// </summary>
         private static ScopedDictionary AccountScope(bool useAlphaIdentifiers, params object[] records)
         {
-            var preferences = With<ISavedPreferences>(p => p.UseAlphaAccountIdentifier = useAlphaIdentifiers);
+            var preferences = Make<ISavedPreferences>(p => p.UseAlphaAccountIdentifier = useAlphaIdentifiers);
             var context = Scope(records.Concat(new object[] { preferences, Saved(1, "1-0000", isHeader: true) }).ToArray());
             foreach (var key in new[] { SBSScopedValues.LinkedSpecIds, SBSScopedValues.LinkedSalariesIds, SBSScopedValues.LinkedSquIds, SBSScopedValues.LinkedOqIds })
             {
@@ -225,7 +218,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             var account = Account(2, "6-1200", AccountType.Expense);
             account.IsProfitAndLossAccount = true;
             account.OpeningBalance.Value = 100m;
-            var properties = With<IAccountingPropertiesProjection>(p =>
+            var properties = Make<IAccountingPropertiesProjection>(p =>
             {
                 p.ConvertDate = DateTime.Parse(convertDate);
                 p.StartOfFinancialYear = new DateTime(2018, 7, 1);
@@ -243,7 +236,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [InlineData(ProductCode.MoneyManager, true)]
         public void Validate_keeps_a_header_off_payroll_categories_unless_the_product_has_no_payroll(ProductCode? product, bool passes)
         {
-            var records = new List<object> { Saved(2, "1-1200", isHeader: true), With<IPayrollCategoryProjection>(p => p.AccountId = 2) };
+            var records = new List<object> { Saved(2, "1-1200", isHeader: true), Make<IPayrollCategoryProjection>(p => p.AccountId = 2) };
             if (product.HasValue)
             {
                 records.Add(product.Value);
@@ -284,15 +277,15 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             switch (use)
             {
                 case "journal transaction": records.Add(JournalOn(2)); break;
-                case "item": records.Add(With<IItemProjection>(i => i.IncomeAccountId = 2)); break;
-                case "sale line": records.Add(With<IBusinessEventProjection>(e => { e.BusinessEventType = BusinessEventOfType.Sale; e.EventLines.Add(With<IBusinessEventLineProjection>(l => l.AccountId = 2)); })); break;
-                case "register": records.Add(With<IAccountRegister>(r => { r.AccountId = 2; r.Activity = 10m; })); break;
-                case "tax code": records.Add(With<ITaxCodeProjection>(t => { t.Id = 5; t.PaidAccountId = 2; })); break;
+                case "item": records.Add(Make<IItemProjection>(i => i.IncomeAccountId = 2)); break;
+                case "sale line": records.Add(Make<IBusinessEventProjection>(e => { e.BusinessEventType = BusinessEventOfType.Sale; e.EventLines.Add(Make<IBusinessEventLineProjection>(l => l.AccountId = 2)); })); break;
+                case "register": records.Add(Make<IAccountRegister>(r => { r.AccountId = 2; r.Activity = 10m; })); break;
+                case "tax code": records.Add(Make<ITaxCodeProjection>(t => { t.Id = 5; t.PaidAccountId = 2; })); break;
                 case "default account": records.Add(DefaultAccount(DefaultAccountSettingType.Tax, 2)); break;
-                case "payroll category": records.Add(With<IPayrollCategoryProjection>(p => p.ExpenseAccountId = 2)); break;
-                case "employee wages": records.Add(With<IEmployeePayrollDetailProjection>(p => p.WagesExpenseAccountId = 2)); break;
-                case "bank feed rule": records.Add(With<IBankFeedRuleAllocation>(r => r.AccountId = 2)); break;
-                case "profit split": records.Add(With<Huxley.API.Entities.ProfitSplit.IProfitSplitAllocation>(p => p.RetainedEarningsAccountRecordId = 2)); break;
+                case "payroll category": records.Add(Make<IPayrollCategoryProjection>(p => p.ExpenseAccountId = 2)); break;
+                case "employee wages": records.Add(Make<IEmployeePayrollDetailProjection>(p => p.WagesExpenseAccountId = 2)); break;
+                case "bank feed rule": records.Add(Make<IBankFeedRuleAllocation>(r => r.AccountId = 2)); break;
+                case "profit split": records.Add(Make<Huxley.API.Entities.ProfitSplit.IProfitSplitAllocation>(p => p.RetainedEarningsAccountRecordId = 2)); break;
             }
 
             var context = AccountScope(false, records.ToArray());
@@ -307,7 +300,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [Fact]
         public void Validate_before_delete_lets_an_employee_wages_account_go_outside_Australia()
         {
-            var context = AccountScope(false, ComplianceRegion.NewZealand, Saved(2, "1-1200"), With<IEmployeePayrollDetailProjection>(p => p.WagesExpenseAccountId = 2));
+            var context = AccountScope(false, ComplianceRegion.NewZealand, Saved(2, "1-1200"), Make<IEmployeePayrollDetailProjection>(p => p.WagesExpenseAccountId = 2));
 
             Assert.Empty(Failures(new AccountDeleteValidator().Validate(context, Account(2, "1-1200"))));
         }
@@ -317,7 +310,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [InlineData(true, false, false)]
         public void Validate_before_delete_skips_the_register_values_of_a_header_unless_told_not_to(bool isHeader, bool? skipHeaders, bool passes)
         {
-            var context = AccountScope(false, Saved(2, "1-1200", isHeader: isHeader), With<IAccountRegister>(r => { r.AccountId = 2; r.Adjustment = -5m; }));
+            var context = AccountScope(false, Saved(2, "1-1200", isHeader: isHeader), Make<IAccountRegister>(r => { r.AccountId = 2; r.Adjustment = -5m; }));
             if (skipHeaders.HasValue)
             {
                 context.SetScopedValue(ScopedValues.SkipDeleteRegisterValuesOfHeaderAccountsRule, skipHeaders.Value);

@@ -33,17 +33,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         private const int Gst = 20, Wet = 21, Input = 22, Exempt = 23, Lct = 24;
         private const int HeaderJob = 40, PaymentMethod = 30;
 
-        private static T Make<T>(object values) where T : class
-        {
-            var item = New<T>();
-            foreach (var value in values.GetType().GetProperties())
-            {
-                item.GetType().GetProperty(value.Name).SetValue(item, value.GetValue(values));
-            }
-
-            return item;
-        }
-
         private static IEnumerable<object> CompanyFile() => new object[]
         {
             Make<IAccountValidationProjection>(new { Id = Bank, AccountType = AccountType.Asset, SubType = SubAccountType.Bank }),

@@ -27,5 +27,17 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             set(record);
             return record;
         }
+
+        /// <summary>A record of the company file with the given property values (get-only ones too).</summary>
+        public static T Make<T>(object values) where T : class
+        {
+            var record = New<T>();
+            foreach (var property in values.GetType().GetProperties())
+            {
+                record.GetType().GetProperty(property.Name).SetValue(record, property.GetValue(values));
+            }
+
+            return record;
+        }
     }
 }

@@ -45,33 +45,22 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => File.Delete(path);
         }
 
-        private static T Record<T>(object values) where T : class
-        {
-            var record = New<T>();
-            foreach (var property in values.GetType().GetProperties())
-            {
-                record.GetType().GetProperty(property.Name).SetValue(record, property.GetValue(values));
-            }
-
-            return record;
-        }
-
         // Journals: accounts 1 and 2 (3 is a header), job 5, tax codes 10 (flat),
         // 11 (threshold), 12 (registration reportable), 13 (selling only), 14 (no behaviours),
         // composites 15 (of 10 and 12), 16 (with a missing child) and 17 (of 10 and 14).
         private static ScopedDictionary Company(object preferences = null, params object[] records)
         {
             ITaxCodeRecord TaxCode(int id, TaxCodeType type, string method = "Flat", TransactionType behaviour = TransactionType.Exclusive, params int[] children) =>
-                Record<ITaxCodeRecord>(new { Id = id, CodeType = type, CalculationMethod = method, CollectedBehaviour = behaviour, PayedBehaviour = behaviour, Children = (IList<int>)children.ToList() });
+                Make<ITaxCodeRecord>(new { Id = id, CodeType = type, CalculationMethod = method, CollectedBehaviour = behaviour, PayedBehaviour = behaviour, Children = (IList<int>)children.ToList() });
 
             return Scope(records.Concat(new object[]
             {
-                Record<ICompanyPreferencesValidationProjection>(preferences ?? new { ChangeableTransactions = true }),
-                Record<IAccountingPropertiesValidationProjection>(new { ConvertDate = new DateTime(2023, 7, 1), StartOfFinancialYear = new DateTime(2024, 7, 1) }),
-                Record<IAccountValidationProjection>(new { Id = 1 }),
-                Record<IAccountValidationProjection>(new { Id = 2 }),
-                Record<IAccountValidationProjection>(new { Id = 3, IsHeader = true }),
-                Record<IJobValidationProjection>(new { Id = 5 }),
+                Make<ICompanyPreferencesValidationProjection>(preferences ?? new { ChangeableTransactions = true }),
+                Make<IAccountingPropertiesValidationProjection>(new { ConvertDate = new DateTime(2023, 7, 1), StartOfFinancialYear = new DateTime(2024, 7, 1) }),
+                Make<IAccountValidationProjection>(new { Id = 1 }),
+                Make<IAccountValidationProjection>(new { Id = 2 }),
+                Make<IAccountValidationProjection>(new { Id = 3, IsHeader = true }),
+                Make<IJobValidationProjection>(new { Id = 5 }),
                 TaxCode(10, TaxCodeType.TaxKind),
                 TaxCode(11, TaxCodeType.LuxuryCarTax, "ConsolidatedThreshold"),
                 TaxCode(12, TaxCodeType.RegistrationReportable),
@@ -83,22 +72,22 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             }).ToArray());
         }
 
-        private static IMutableAmount Amount(decimal value) => Record<IMutableAmount>(new { Value = value });
+        private static IMutableAmount Amount(decimal value) => Make<IMutableAmount>(new { Value = value });
 
         private static ITaxTransaction Tax(int taxCodeId, decimal amount, bool collected = true, params ITaxTransactionComponent[] components) =>
-            Record<ITaxTransaction>(new { TaxCodeId = taxCodeId, IsCollected = collected, EffectiveTaxAmount = Amount(amount), EffectiveTaxAmountForeign = (decimal?)amount, Component = (IList<ITaxTransactionComponent>)components.ToList() });
+            Make<ITaxTransaction>(new { TaxCodeId = taxCodeId, IsCollected = collected, EffectiveTaxAmount = Amount(amount), EffectiveTaxAmountForeign = (decimal?)amount, Component = (IList<ITaxTransactionComponent>)components.ToList() });
 
         private static IPostableComponent Component(int taxCodeId, int? accountId) =>
-            Record<IPostableComponent>(new { TaxCodeId = taxCodeId, AccountId = accountId });
+            Make<IPostableComponent>(new { TaxCodeId = taxCodeId, AccountId = accountId });
 
         private static IGeneralAccountingEventLine Line(int? accountId, decimal amount, bool isCredit, ITaxTransaction tax = null, int? jobId = null) =>
-            Record<IGeneralAccountingEventLine>(new { AccountId = accountId, Amount = Amount(amount), AmountForeign = (decimal?)amount, IsCredit = isCredit, TaxTransaction = tax, JobId = jobId });
+            Make<IGeneralAccountingEventLine>(new { AccountId = accountId, Amount = Amount(amount), AmountForeign = (decimal?)amount, IsCredit = isCredit, TaxTransaction = tax, JobId = jobId });
 
         private static ISAPIGeneralAccountingEvent Journal(params IGeneralAccountingEventLine[] lines) =>
-            Record<ISAPIGeneralAccountingEvent>(new { Id = 7, IsNew = true, IsFinanciallyEditable = true, DateOccurred = new DateTime(2025, 3, 1), Lines = (IList<IGeneralAccountingEventLine>)lines.ToList() });
+            Make<ISAPIGeneralAccountingEvent>(new { Id = 7, IsNew = true, IsFinanciallyEditable = true, DateOccurred = new DateTime(2025, 3, 1), Lines = (IList<IGeneralAccountingEventLine>)lines.ToList() });
 
         private static ILoginRoleEntitlementProjection Role(int roleId, SystemEntitlementId entitlement, bool add) =>
-            Record<ILoginRoleEntitlementProjection>(new { RoleId = roleId, EntitlementId = (int)entitlement, DeltaToggle = add });
+            Make<ILoginRoleEntitlementProjection>(new { RoleId = roleId, EntitlementId = (int)entitlement, DeltaToggle = add });
 
         private static List<IValidationResult> Failures(IEnumerable<IValidationResult> results) =>
             results.Where(a => a.Code != ValidationCodes.Success).ToList();
@@ -184,11 +173,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             var journal = Journal(Line(1, 100m, false), Line(2, 100m, true));
             journal.IsNew = false;
             journal.IsFinanciallyEditable = editable;
-            var line = Record<IJournalLine>(new { ReconciledDate = reconciled ? new DateTime(2025, 3, 31) : (DateTime?)null });
+            var line = Make<IJournalLine>(new { ReconciledDate = reconciled ? new DateTime(2025, 3, 31) : (DateTime?)null });
             var context = Company();
             context.SetScopedValue(ScopedValues.JournalTransactions, (IEnumerable<IJournalTransaction>)new[]
             {
-                Record<IJournalTransaction>(new { BusinessEventId = 7, JournalLines = (IList<IJournalLine>)new List<IJournalLine> { line } }),
+                Make<IJournalTransaction>(new { BusinessEventId = 7, JournalLines = (IList<IJournalLine>)new List<IJournalLine> { line } }),
             });
 
             AssertCodes(new GeneralAccountingEventValidator().ValidateAggregate(context, journal), expected);
@@ -239,12 +228,12 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             object preferences = new { ChangeableTransactions = true };
             var lines = new List<IBusinessEventLineProjection>
             {
-                Record<IBusinessEventLineProjection>(new { Id = 1, Type = (int)BusinessEventLineTypes.CashPayment, OriginalEventId = (int?)7 }),
+                Make<IBusinessEventLineProjection>(new { Id = 1, Type = (int)BusinessEventLineTypes.CashPayment, OriginalEventId = (int?)7 }),
             };
             switch (reason)
             {
                 case "transactions not changeable": preferences = new { ChangeableTransactions = false }; break;
-                case "referenced by a journal line": lines.Add(Record<IBusinessEventLineProjection>(new { Id = 2, Type = (int)BusinessEventLineTypes.GeneralAccounting, OriginalEventId = (int?)7 })); break;
+                case "referenced by a journal line": lines.Add(Make<IBusinessEventLineProjection>(new { Id = 2, Type = (int)BusinessEventLineTypes.GeneralAccounting, OriginalEventId = (int?)7 })); break;
             }
 
             var failure = Assert.Single(Failures(new GeneralAccountingEventDeleteValidator().ValidateAggregate(SavedJournalCompany(preferences, lines.ToArray()), journal)));
@@ -375,9 +364,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         public void TaxTableDataValidator_passes_only_stored_tables_equal_to_the_signed_data(string stored, ValidationCodes expected)
         {
             ITaxTableLineProjection Row(decimal low, decimal high, decimal rate, decimal amount) =>
-                Record<ITaxTableLineProjection>(new { LowEnd = low, HighEnd = high, TaxRate = rate, TaxAmount = amount });
+                Make<ITaxTableLineProjection>(new { LowEnd = low, HighEnd = high, TaxRate = rate, TaxAmount = amount });
             ITaxTableProjection Table(int id, string description, params ITaxTableLineProjection[] rows) =>
-                Record<ITaxTableProjection>(new { Id = id, Description = description, RevisionDate = stored == "older revision" ? new DateTime(2023, 7, 1) : new DateTime(2024, 7, 1), Lines = (IList<ITaxTableLineProjection>)rows.ToList() });
+                Make<ITaxTableProjection>(new { Id = id, Description = description, RevisionDate = stored == "older revision" ? new DateTime(2023, 7, 1) : new DateTime(2024, 7, 1), Lines = (IList<ITaxTableLineProjection>)rows.ToList() });
 
             var tables = new List<object>
             {
@@ -390,7 +379,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
                 lines.Add(TaxLine("Foreign Resident", 0m, 99999m, 0.325m, 0m));
             }
 
-            var context = Scope(tables.Append(Record<ITaxTableDataProjection>(new { Id = 1, Data = SignedData(lines.ToArray()) })).ToArray());
+            var context = Scope(tables.Append(Make<ITaxTableDataProjection>(new { Id = 1, Data = SignedData(lines.ToArray()) })).ToArray());
 
             var result = Assert.Single(new TaxTableDataValidator().Validate(context, New<IPayRunParameters>()));
 

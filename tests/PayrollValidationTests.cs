@@ -38,13 +38,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         // The payroll year (and financial year) of today: payroll year 2025 runs from 1 July 2024.
         private static readonly int ThisYear = Today.Month > 6 ? Today.Year + 1 : Today.Year;
 
-        private static T Make<T>(Action<dynamic> fill) where T : class
-        {
-            T item = New<T>();
-            fill(item);
-            return item;
-        }
-
         /// <summary>A company paying employee 10, with the payroll categories, accounts, jobs and settings the tests use.</summary>
         private static List<object> Company(Action<dynamic> preferences = null, Action<dynamic> employee = null)
         {

@@ -22,18 +22,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 {
     public class SuperProfitCompanyValidationTests
     {
-        /// <summary>A new record with the given property values (get-only ones too).</summary>
-        private static T Make<T>(object values) where T : class
-        {
-            var instance = New<T>();
-            foreach (var property in values.GetType().GetProperties())
-            {
-                instance.GetType().GetProperty(property.Name).SetValue(instance, property.GetValue(values));
-            }
-
-            return instance;
-        }
-
         /// <summary>Sets a property, or one of a nested record ("Address.State").</summary>
         private static void Set(object target, string path, object value)
         {
