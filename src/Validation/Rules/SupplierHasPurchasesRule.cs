@@ -18,7 +18,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 
     /// <summary>
     /// Warns about updating a supplier that is linked to purchases; the decision comes from the
-    /// initialization operation and the DatabaseRule base.
+    /// initialization operation.
     /// </summary>
     public class SupplierHasPurchasesRule<TEntity> : DatabaseRule<TEntity>
         where TEntity : ISAPIBaseTransferEvent

@@ -10,7 +10,7 @@ using VALNEVIK.Huxley.Utilities.API;
 namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 {
     /// <summary>
-    /// Reports as a warning, not an error. Only the code and severity are set here.
+    /// Reports as a warning, not an error.
     /// </summary>
     public class VoidTransactionRule<TEntity>: ObjectRule<TEntity>
         where TEntity : IBaseTransferEvent
