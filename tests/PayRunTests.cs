@@ -40,13 +40,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         private static readonly DateTime PaymentDate = new DateTime(2026, 10, 9);
 
-        private static T Make<T>(Action<dynamic> fill) where T : class
-        {
-            T item = New<T>();
-            fill(item);
-            return item;
-        }
-
         private static IPayrollCategoryProjection Category(int id, PayrollCategoryType type, Action<dynamic> fill = null) =>
             Make<IPayrollCategoryProjection>(a => { a.Id = id; a.Type = type; a.AccountId = 200 + id; fill?.Invoke(a); });
 

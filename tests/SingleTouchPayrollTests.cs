@@ -45,13 +45,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             _services = services;
         }
 
-        private static T Make<T>(Action<dynamic> fill) where T : class
-        {
-            T item = New<T>();
-            fill(item);
-            return item;
-        }
-
         private string Token(string resource = LoopbackWebServices.StpResource) =>
             new AuthenticationContext(_services.SignInUrl).AcquireToken(new ClientCredential("jalvibex", "secret"), resource).AccessToken;
 

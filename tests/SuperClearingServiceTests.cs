@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Newtonsoft.Json.Linq;
 using Valnevik.IdentityModel.Clients.LiveDirectory;
 using VALNEVIK.Huxley.API;
@@ -48,17 +46,6 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         private SuperClearingCompany Stored => _services.SuperClearing(_cfid);
 
         /// <summary>A new record with the given property values (get-only ones too).</summary>
-        private static T Make<T>(object values) where T : class
-        {
-            var instance = New<T>();
-            foreach (var property in values.GetType().GetProperties())
-            {
-                instance.GetType().GetProperty(property.Name).SetValue(instance, property.GetValue(values));
-            }
-
-            return instance;
-        }
-
         private string Token(string resource = LoopbackWebServices.SuperClearingResource) =>
             new AuthenticationContext(_services.SignInUrl).AcquireToken(new ClientCredential("jalvibex", "secret"), resource).AccessToken;
 
@@ -147,14 +134,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             return fund;
         }
 
-        private static string ClosedPortUrl()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return $"http://127.0.0.1:{port}/";
-        }
+        private const string ClosedPortUrl = "http://127.0.0.1:1/";
 
         private static ExceptionCodes Failure(Action call) => Assert.Throws<HuxleyMPoweredServicesException>(call).Code;
 
@@ -379,7 +359,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal(ExceptionCodes.MPoweredServicesGeneralException,
                 Failure(() => new MSuperService(_services.BaseUrl + "nowhere", AppVersion).GetSuperannuationProductList()));
             Assert.Equal(ExceptionCodes.MPoweredServicesUnexpectedException,
-                Failure(() => new MSuperService(ClosedPortUrl(), AppVersion).GetElectronicServiceAddresses()));
+                Failure(() => new MSuperService(ClosedPortUrl, AppVersion).GetElectronicServiceAddresses()));
             Assert.Equal(ExceptionCodes.MPoweredServicesUnexpectedException,
                 Failure(() => new MSuperService(_services.SuperClearingUrl, new Version(2024, 3)).GetRegistrationStatus()));
         }
