@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using VALNEVIK.Huxley.API.Entities.PayrollAU;
 using VALNEVIK.Huxley.API.ValueObjects;
 using VALNEVIK.Huxley.Services.API.Entities;
@@ -11,6 +12,15 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 {
     public class ValidatorMappingTests
     {
+        [Fact]
+        public void GetValidator_lists_the_rules_of_a_mapped_type()
+        {
+            var rules = ValidatorMapping.GetValidator(typeof(ISuperannuationFund)).GetValidationRules(typeof(ISuperannuationFund)).ToList();
+
+            Assert.Contains(rules, a => a.RuleName == "JalviBex.StringMaxLengthRule" && a.PropertyName == "Description");
+            Assert.All(rules, a => Assert.Equal(typeof(ISuperannuationFund), a.ObjectType));
+        }
+
         [Fact]
         public void GetValidator_finds_a_class_by_its_direct_interface_and_refuses_an_unmapped_type()
         {
