@@ -21,6 +21,7 @@ using VALNEVIK.JalviBex.BusinessLayer.Extensions;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SystemServices;
 using VALNEVIK.JalviBex.BusinessOperations;
+using VALNEVIK.JalviBex.CommonLedger;
 using VALNEVIK.JalviBex.QueryRepository.Utilities;
 using Xunit;
 using static VALNEVIK.JalviBex.BusinessLayer.Tests.CompanyFileContext;
@@ -433,6 +434,23 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         // ---- Year end and profit split --------------------------------------------------------------
+
+        [Fact]
+        public void A_profit_split_of_All_moves_current_and_retained_earnings_onto_the_partners_accounts()
+        {
+            var records = Company();
+            var split = Make<IProfitSplit>(a => { a.CompanyType = ProfitSplitCompanyType.IndexChart; a.FiscalYear = 2026; a.LastFiscalMonth = 6; });
+            new[] { 50m, 30m, 20m }.Select((share, i) => Make<IProfitSplitAllocation>(a => { a.LineNumber = i; a.CurrentEarningsAccountRecordId = 11 + i; a.RetainedEarningsAccountRecordId = 21 + i; a.AllocationValue = share; }))
+                .ToList().ForEach(split.ProfitSplitAllocations.Add);
+            records.Add(split);
+            var accounts = new[] { (CurrentEarnings, 1000m), (RetainedEarnings, 500m), (11, 0m), (12, 0m), (13, 0m), (21, 0m), (22, 0m), (23, 0m) }
+                .Select(a => Make<IHaveProfitSplit>(b => { b.AccountRecordId = a.Item1; b.CurrentBalance = a.Item2; })).ToList();
+
+            Assert.True(new ProfitSplitter<IHaveProfitSplit>(Tree(records.ToArray()), accounts, ProfitSplitOptions.All).Apply(null));
+
+            Assert.Equal(new[] { (CurrentEarnings, 0m), (RetainedEarnings, 0m), (11, 500m), (12, 300m), (13, 200m), (21, 250m), (22, 150m), (23, 100m) },
+                accounts.Select(a => (a.AccountRecordId, a.CurrentBalance)));
+        }
 
         [Fact]
         public void StartNewFinancialYear_closes_the_earnings_and_splits_them_and_RollbackFinancialYear_reverses_them()

@@ -301,6 +301,23 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         private static IEnumerable<IBusinessOperation> Ops(Tree<IBusinessOperation> node) =>
             node.Children.SelectMany(a => new[] { a.Item }.Concat(Ops(a)));
 
+        // The six payroll links each have their own key beside the clearing, receivables and tax links.
+        [Fact]
+        public void CheckPayrollLoaded_needs_all_six_payroll_links()
+        {
+            var full = PostingCompany();
+            full.AddRange(new[]
+            {
+                DefaultAccountSettingType.PayrollCash, DefaultAccountSettingType.PayrollExpense, DefaultAccountSettingType.PayrollPayableLiability,
+                DefaultAccountSettingType.PAYGWithholdingsPayable, DefaultAccountSettingType.SuperannuationExpense, DefaultAccountSettingType.SuperannuationLiability,
+            }.Select(t => Linked(t, WagesExpense)));
+            var partial = PostingCompany();
+            partial.AddRange(new[] { DefaultAccountSettingType.Receivables, DefaultAccountSettingType.Tax, DefaultAccountSettingType.SuperannuationLiability }.Select(t => Linked(t, WagesExpense)));
+
+            Assert.Equal(PayrollSetupStatus.NoError, new PayRunService().CheckPayrollLoaded(Tree(full.ToArray())));
+            Assert.Equal(PayrollSetupStatus.MissingDefaultPayrollLinkedAccounts, new PayRunService().CheckPayrollLoaded(Tree(partial.ToArray())));
+        }
+
         // Job 3: both pays recorded: their journals, pay events, registers and accruals; Ana's net pay split 80/20 across her bank accounts.
         [Fact]
         public void ProcessEmployeePayments_records_each_pay_with_its_journal_registers_and_accruals()

@@ -336,8 +336,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             new PurchaseEventService().InsertItem(tree, Purchase(ItemLine<IPurchaseEventItemLine>(4m, 32m)));
 
             var transactions = Ops(tree).OfType<CreateInventoryTransactionBusinessOperation>().Select(a => a.InventoryTransaction).ToList();
-            Assert.Equal(new[] { (InventoryEntryType.Credit, 0, 4d, 8m), (InventoryEntryType.Debit, 80, 0d, -9m) },
+            Assert.Equal(new[] { (InventoryEntryType.Credit, 0, 4d, 8m), (InventoryEntryType.CogsSystemAdjustment, 80, 0d, -9m) },
                 transactions.Select(a => (a.EntryType, a.InventoryPoolId, a.Quantity, a.UnitAmount)));
+            // The 9 the three cost more than they were sold at goes to cost of sales.
+            Assert.Equal(new[] { (Payables, 32m, true, (int?)null), (Inventory, 23m, false, null), (CostOfSales, 9m, false, null) }, Lines(Journal(tree)));
+            Assert.Equal(9m, Ops(tree).OfType<ItemRegisterPurchaseEventUpdateBusinessOperation>().Single().SystemAdjustment);
             // The known-cost pool keeps one; the negative pool is closed.
             Assert.Equal((InventoryPoolType.KnownCost, 1d), (transactions[0].TransactionInventoryPool.PoolType, transactions[0].TransactionInventoryPool.Quantity));
             Assert.Equal((0d, true), (tree.GetInventoryPools()[80].Quantity, tree.GetInventoryPools()[80].IsClosed));

@@ -41,7 +41,7 @@ namespace VALNEVIK.Huxley.API.Entities.ProfitSplit
     {
         None = 0,
         DeleteNonPartnerAccounts = 1,
-        All = 3,
+        All = 2,
     }
 
     /// <summary>An account balance a profit split moves earnings into or out of.</summary>

@@ -119,7 +119,7 @@ namespace VALNEVIK.Huxley.API.Entities
     {
         Credit,
         Debit,
-        CogsSystemAdjustment,
+        CogsSystemAdjustment = Debit,
         InventoryTransaction = Credit,
     }
 

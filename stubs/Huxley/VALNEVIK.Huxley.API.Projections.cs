@@ -556,16 +556,16 @@ namespace VALNEVIK.Huxley.API.Projections
         PayrollCashClearingAccount,
         PayrollChequeClearingAccount,
         PayrollETransferClearingAccount,
-        /// <summary>The receivables account a sale is charged to.</summary>
-        AccountsReceivable = Receivables,
-        /// <summary>The payables account a purchase is owed on.</summary>
-        PurchasesAccountId = Payables,
         PayrollCash,
         PayrollExpense,
         PayrollPayableLiability,
         PAYGWithholdingsPayable,
         SuperannuationExpense,
         SuperannuationLiability,
+        /// <summary>The receivables account a sale is charged to.</summary>
+        AccountsReceivable = Receivables,
+        /// <summary>The payables account a purchase is owed on.</summary>
+        PurchasesAccountId = Payables,
     }
 
     public interface IDefaultAccountSettingProjection
