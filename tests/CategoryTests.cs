@@ -1,6 +1,7 @@
 using System.Linq;
 using VALNEVIK.Huxley.API;
 using VALNEVIK.Huxley.Services.API.Entities;
+using VALNEVIK.Huxley.Services.API.Events;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Validators;
 using VALNEVIK.JalviBex.BusinessOperations;
@@ -67,6 +68,10 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal("15", Assert.Single(maxIdentifier.Parameters).Value);
             Assert.Equal(typeof(ISAPICategory), maxIdentifier.ObjectType);
             Assert.Contains(rules, a => a.RuleName == "JalviBex.CategoryIdentifierExistsRule" && !a.Parameters.Any());
+            // A null parameter is listed as null.
+            var text02 = new CashPaymentEventValidator().GetValidationRules(typeof(ISAPICashPaymentEvent))
+                .Single(a => a.RuleName == "JalviBex.RegularExpressionMatchByRegionRule" && a.PropertyName == "Text02");
+            Assert.Equal(new[] { null, "^[^\\x00-\\x1f,a-z\\r\\n]*$" }, text02.Parameters.Select(a => a.Value));
         }
 
         [Fact]

@@ -305,6 +305,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Empty(ValidateTemplate(template));
             var failure = Assert.Single(Failures(validator.ValidateAggregate(Scope(), template.EmployeePaymentTemplateAllocations[1])));
             Assert.Equal((ValidationCodes.BankNumberFormatIncorrect, "BankNumber"), (failure.Code, failure.PropertyName));
+            // Without banking details the allocation's own rule reports them missing.
+            var missing = Allocation(AllocationType.Percentage, 100, null);
+            Assert.Equal(ValidationCodes.BankingDetailsFieldRequired, Assert.Single(Failures(validator.ValidateAggregate(Scope(), missing))).Code);
         }
 
         [Theory]

@@ -178,6 +178,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             var payment = new SuperPayment();
             payment.Records.Remove(payment.Summary);
             Assert.Equal(new[] { ValidationCodes.PaySuperEventLineEmployeePaymentEventLineMustMatchStatusOnLiveSuper }, payment.Validate());
+            payment.Records.Remove(payment.Employee);
+            Assert.Equal(new[] { ValidationCodes.PaySuperEventLineEmployeePaymentEventLineMustMatchStatusOnLiveSuper }, payment.Validate());
 
             payment = new SuperPayment();
             Set(payment.Card, "Type", CardType.Supplier);

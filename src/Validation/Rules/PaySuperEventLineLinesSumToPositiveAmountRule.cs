@@ -47,9 +47,10 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 
             if (!employees.Any()) return Enumerable.Empty<ISuperContributionSummary>();
 
-            // Reversal lines are left out, so only forward payments count toward each group's sum.
+            // Reversal lines are left out, so only forward payments count toward each group's sum;
+            // a line whose employee payment line is not found is left to the line's own rule.
             return paySuperEvent.Lines
-                .Where(line => !line.IsReversal)
+                .Where(line => !line.IsReversal && employees.ContainsKey(line.EmployeePaymentEventLineId))
                 .Select(line => new
                 {
                     line,

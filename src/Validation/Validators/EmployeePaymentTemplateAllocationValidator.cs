@@ -30,9 +30,12 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Validators
             // details.
             var retVal = new List<IBoundValidationOperation>(this.BindObjectValidationOperations(scopedDictionary, aggregate));
  
-            // BankingDetails is passed as is, even when null, so null handling depends on that
-            // binder.
-            retVal.AddRange(new BankingDetailsValidationOperationContainerValidationBinder().BindObject(aggregate.BankingDetails));
+            // Banking details are bound only when present; the allocation's own rule reports them
+            // missing.
+            if (aggregate.BankingDetails != null)
+            {
+                retVal.AddRange(new BankingDetailsValidationOperationContainerValidationBinder().BindObject(aggregate.BankingDetails));
+            }
 
             return retVal;
         }

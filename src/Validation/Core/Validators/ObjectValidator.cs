@@ -66,12 +66,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Validators
 
                 foreach (var parameter in operation.Parameters)
                 {
-                    // Only the parameter's string form is kept; its name and type are left empty.
+                    // Only the parameter's string form (null for a null parameter) is kept; its name
+                    // and type are left empty.
                     parameters.Add(new RuleParameter
                     {
                         Name = string.Empty,
                         Type = string.Empty,
-                        Value = parameter.ToString(),
+                        Value = parameter?.ToString(),
                     });
                 }
 
