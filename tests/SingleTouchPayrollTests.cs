@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.API.JalviBex.Projections;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.API.SingleTouchPayroll;
 using VALNEVIK.Huxley.Utilities.Http;
+using VALNEVIK.Huxley.Utilities.RestClient;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPayroll;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPayroll.DataModel;
 using VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPayroll.Mapper;
@@ -222,6 +223,65 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal(status, service.GetStpPayRunStatus(_services.StpPayEventStatusUrl, operation.AuthToken, 10, _cfid, payRunId));
             var details = service.GetStpPayRunDetails(_services.StpPayEventStatusUrl, operation.AuthToken, 10, _cfid, payRunId);
             Assert.Equal(tfn == "" ? new[] { "EMPLOYEE_TFN_MISSING" } : new string[0], service.ConstructErrorsArrayFromStpPayRunErrorDetailsResponse(details).Select(e => e.ErrorCode));
+        }
+
+        // The latest pay run is reported with errors after its declaration failed (Sam has no tax file number); once a sound pay run is
+        // sent and declared after it, the latest has none.
+        [Fact]
+        public void GetIsLatestPayRunHasErrors_reports_the_latest_pay_run_after_a_faulty_declaration()
+        {
+            var service = new SingleTouchPayrollService();
+            foreach (var (tfn, errors) in new[] { ("", true), ("123456782", false) })
+            {
+                var operation = Operation(tfn);
+                service.SendPayEvent(operation);
+                service.SubmitDeclaration(_services.StpDeclarationUrl, operation.AuthToken, 10, _cfid, operation.PayEvents[0].PayrunId, "Sam Boss", "Owner");
+
+                Assert.Equal(Tuple.Create(errors, errors ? operation.PayEvents[0].PayrunId : (Guid?)null), service.GetIsLatestPayRunHasErrors(_services.StpPayEventStatusUrl, operation.AuthToken, 10, _cfid));
+            }
+        }
+
+        // The previous BMS id is ready unless, in STP phase 2, the business has one that was not sent yet.
+        [Theory]
+        [InlineData(true, "BMS-1", false, false)]
+        [InlineData(true, "BMS-1", true, true)]
+        [InlineData(false, "BMS-1", false, true)]
+        [InlineData(true, null, false, true)]
+        public void GetIsStpPreviousBmsIdReady_goes_by_the_phase_and_the_sent_flag(bool phase2, string previousBmsId, bool sent, bool ready)
+        {
+            var operation = Operation();
+            operation.IsStpPhase2 = phase2;
+            var service = new SingleTouchPayrollService();
+            service.SendPayEvent(operation);
+            _services.StpPreviousBmsIds[_cfid] = (previousBmsId, sent);
+
+            Assert.Equal(ready, service.GetIsStpPreviousBmsIdReady(_services.StpPayEventStatusUrl, operation.AuthToken, 10, _cfid));
+        }
+
+        // The business as the gateway holds it: from the pay event sent, and the previous BMS id set for it.
+        [Fact]
+        public void GetBusinessDetails_reads_the_business_back()
+        {
+            var operation = Operation();
+            var service = new SingleTouchPayrollService();
+            service.SendPayEvent(operation);
+            _services.StpPreviousBmsIds[_cfid] = ("BMS-1", true);
+
+            var business = service.GetBusinessDetails(string.Format(_services.StpBusinessDetailsUrl, _cfid), operation.AuthToken, 10, _cfid);
+
+            Assert.Equal(((Guid?)_cfid, "53004085616", (int?)2, "BMS-1", (bool?)true), (business.GlobalId, business.Abn, business.StpPhase, business.PreviousBmsId, business.IsPreviousBmsIdSent));
+        }
+
+        // The declarer check passes for a file the gateway holds a pay run of; for a file it doesn't, its refusal (403) reaches the caller.
+        [Fact]
+        public void ValidateUserIsAuthorizedDeclarer_refuses_a_file_the_gateway_does_not_hold()
+        {
+            var operation = Operation();
+            var service = new SingleTouchPayrollService();
+            service.SendPayEvent(operation);
+
+            Assert.True(service.ValidateUserIsAuthorizedDeclarer(_services.StpUserAuthorizationUrl, operation.AuthToken, 10, _cfid));
+            Assert.Equal(403, Assert.Throws<RestClientException>(() => service.ValidateUserIsAuthorizedDeclarer(_services.StpUserAuthorizationUrl, operation.AuthToken, 10, Guid.NewGuid())).StatusCode);
         }
 
         // Job 4: data validation of a pay run and the readiness check of the company: an employee without a tax file number comes back

@@ -5,6 +5,11 @@
 // none) answer with the faults found in what they are sent: an employer without an ABN or WPN, an employee without a
 // tax file number or date of birth and, in the readiness check, an earnings category with no ATO reporting category.
 // A declared pay run with faulty employees has failed (ERROR) or, when some employees are sound, partly (PARTIAL_ERROR).
+// For a company file it holds pay runs of, it answers the latest pay run's status (the last submitted;
+// stp/businesses/{cfid}/latest-payrun-status), the business (stp/businesses/{cfid}: its global id, ABN and STP phase
+// from that pay run; a previous BMS id and its sent flag that a test's own call may set) and the declarer check
+// (stp/authorized-declarers, the file named in the resource-id header); a file it holds none of gets 404, and
+// from the declarer check a refusal (403).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -21,7 +26,10 @@ namespace VALNEVIK.Stubs.WebServices
         /// <summary>Where pay events are posted.</summary>
         public string StpPayEventUrl => BaseUrl + "stp/payevents";
 
-        /// <summary>A pay run's status: {0} the company file id, {1} the pay run id (its details are the same less "/status").</summary>
+        /// <summary>
+        /// A pay run's status: {0} the company file id, {1} the pay run id (its details are the same less "/status"; the
+        /// business and its latest pay run's status are the same less "/payruns/{1}/status", the latter plus "/latest-payrun-status").
+        /// </summary>
         public string StpPayEventStatusUrl => BaseUrl + "stp/businesses/{0}/payruns/{1}/status";
 
         public string StpDeclarationUrl => BaseUrl + "stp/declarations";
@@ -30,8 +38,17 @@ namespace VALNEVIK.Stubs.WebServices
 
         public string StpReadinessCheckUrl => BaseUrl + "stp/readiness-checks";
 
+        /// <summary>The business: {0} the company file id.</summary>
+        public string StpBusinessDetailsUrl => BaseUrl + "stp/businesses/{0}";
+
+        /// <summary>Whether the signed-in user may declare for the company file its request names.</summary>
+        public string StpUserAuthorizationUrl => BaseUrl + "stp/authorized-declarers";
+
         /// <summary>The pay runs sent, by company file id and pay run id.</summary>
         public ConcurrentDictionary<(Guid CompanyFileId, Guid PayRunId), StpPayRun> StpPayRuns { get; } = new ConcurrentDictionary<(Guid, Guid), StpPayRun>();
+
+        /// <summary>A company file's previous BMS id and whether it was sent; absent: none.</summary>
+        public ConcurrentDictionary<Guid, (string Id, bool Sent)> StpPreviousBmsIds { get; } = new ConcurrentDictionary<Guid, (string, bool)>();
 
         private void MapStp()
         {
@@ -51,8 +68,31 @@ namespace VALNEVIK.Stubs.WebServices
                 StpPayRuns[(StpGuid(payRun.SelectToken("employerDetails.globalId")).Value, StpGuid(payRun["payrunId"]).Value)] = new StpPayRun { Payload = payRun };
                 return new LoopbackResponse { StatusCode = 202 };
             }, StpResource);
-            Map("GET", "stp/businesses/{cfid}/payruns/{id}/status", request => WithStpPayRun(request, (id, payRun) =>
-                LoopbackResponse.Json(new { data = new { id, attributes = new { status = payRun.Status } } })), StpResource);
+            Map("GET", "stp/businesses/{cfid}/payruns/{id}/status", request => WithStpPayRun(request, StpStatus), StpResource);
+            Map("GET", "stp/businesses/{cfid}/latest-payrun-status", request => WithStpPayRun(request, StpStatus), StpResource);
+            Map("GET", "stp/businesses/{cfid}", request => WithStpPayRun(request, (_, payRun) =>
+            {
+                var cfid = StpGuid(request.RouteValues["cfid"]).Value;
+                StpPreviousBmsIds.TryGetValue(cfid, out var previous);
+                return LoopbackResponse.Json(new
+                {
+                    data = new
+                    {
+                        id = cfid,
+                        type = "Business",
+                        attributes = new
+                        {
+                            globalId = cfid,
+                            abn = payRun.Payload["employerDetails"]["abn"],
+                            stpPhase = (string)payRun.Payload.SelectToken("metadata.stpPhase") == "Phase2" ? 2 : 1,
+                            previousBmsId = previous.Id,
+                            isPreviousBmsIdSent = previous.Sent,
+                        },
+                    },
+                });
+            }), StpResource);
+            Map("GET", "stp/authorized-declarers", request =>
+                LoopbackResponse.Status(StpPayRuns.Keys.Any(a => a.CompanyFileId == StpGuid(request.Headers.GetValueOrDefault("x-myobapi-resourceid"))) ? 200 : 403), StpResource);
             Map("GET", "stp/businesses/{cfid}/payruns/{id}", request => WithStpPayRun(request, (id, payRun) =>
                 LoopbackResponse.Json(new
                 {
@@ -158,10 +198,16 @@ namespace VALNEVIK.Stubs.WebServices
             });
         }
 
-        private LoopbackResponse WithStpPayRun(LoopbackRequest request, Func<Guid, StpPayRun, LoopbackResponse> handler) =>
-            Guid.TryParse(request.RouteValues["cfid"], out var cfid) && Guid.TryParse(request.RouteValues["id"], out var id) && StpPayRuns.TryGetValue((cfid, id), out var payRun)
-                ? handler(id, payRun)
-                : LoopbackResponse.Status(404);
+        /// <summary>Answers from the company file's pay run the route names or, naming none, the one submitted last; 404 without one.</summary>
+        private LoopbackResponse WithStpPayRun(LoopbackRequest request, Func<Guid, StpPayRun, LoopbackResponse> handler)
+        {
+            var id = request.RouteValues.TryGetValue("id", out var named) ? StpGuid(named) : null;
+            var payRun = StpPayRuns.Where(a => a.Key.CompanyFileId == StpGuid(request.RouteValues["cfid"]) && (named == null || a.Key.PayRunId == id))
+                .OrderBy(a => (DateTime?)a.Value.Payload["submissionTime"]).LastOrDefault();
+            return payRun.Value == null ? LoopbackResponse.Status(404) : handler(payRun.Key.PayRunId, payRun.Value);
+        }
+
+        private static LoopbackResponse StpStatus(Guid id, StpPayRun payRun) => LoopbackResponse.Json(new { data = new { id, attributes = new { status = payRun.Status } } });
 
         private static Guid? StpGuid(JToken token) => Guid.TryParse((string)token, out var guid) && guid != Guid.Empty ? guid : (Guid?)null;
 
