@@ -387,6 +387,27 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.IsType<DeleteAggregateBusinessOperation<ISAPICashReceiptEvent>>(deleteReceipt.Children.Last().Item);
         }
 
+        [Fact]
+        public void CashPayment_update_moves_the_reconciliation_and_bank_feed_approval_to_the_new_bank_line()
+        {
+            var payment = Payment(12);
+            payment.EventId = "000100";
+            var stored = Journal(15, 12, (Bank, 110m, true), (Expenses, 100m, false), (GstPaid, 10m, false));
+            stored.EventIdentifier = "000100";
+            stored.JournalLines[0].Id = 501;
+            stored.JournalLines[0].Cleared = true;
+            stored.JournalLines[0].ReconciledDate = new DateTime(2025, 9, 30);
+            var tree = Tree(Company().Append(Make<ISAPIBankFeedJournalLine>(a => { a.BankFeedTransactionId = 70; a.JournalLine = stored.JournalLines[0]; })), stored);
+            tree.SetScopedValue(ScopedValues.BankFeedFullTransactionsFromDb, true);
+
+            new CashPaymentService().UpdateItem(tree, payment, Payment(12));
+
+            var posted = Saved<IJournalTransaction>(tree).Last();
+            Assert.Equal(new[] { (Bank, 110m, true), (Expenses, 100m, false), (GstPaid, 10m, false) }, Lines(posted));
+            Assert.Equal((new DateTime(2025, 9, 30), 70), (posted.JournalLines[0].ReconciledDate.Value, posted.JournalLines[0].BankFeedJournalLine.BankFeedTransactionId));
+            Assert.Equal((FeedTransactionStatus.Approved, 70), Ops(tree).OfType<BankFeedTransactionStatusUpdateBusinessOperation>().Select(a => (a.Status, a.BankFeedTransactionIds.Single())).Last());
+        }
+
         [Theory]
         [InlineData(null, true, true)]
         [InlineData("deposit", false, false)]

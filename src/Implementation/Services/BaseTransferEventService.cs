@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using VALNEVIK.Huxley.API.Entities;
+using VALNEVIK.Huxley.API.JalviBex.Extensions;
 using VALNEVIK.Huxley.API.Operations;
 using VALNEVIK.Huxley.API.Projections;
 using VALNEVIK.Huxley.API.Queries;
@@ -205,6 +206,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                 // branch is taken.
                 AddJournalLines(context, accountingEvent, result, isCredit, financeLines, false);
             }
+
+            result.UpdateJournalParent();
 
             return result;
         }
