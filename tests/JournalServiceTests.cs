@@ -520,5 +520,18 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.False(cleared.Cleared);
             Assert.Equal(new[] { (September, true), (September, false) }, Ops(tree).OfType<EmitBankFeedUnapproveEventBusinessOperation>().Single().EmitBankFeedUnapproveEventDetails.Select(a => (a.TransactionDateTime, a.RuleApplied)));
         }
+
+        [Fact]
+        public void UnapproveTransactionByJournalLineIds_adds_for_each_line_the_detail_of_its_own_bank_feed_transaction()
+        {
+            var journal = Journal(15, 12, (Bank, 50m, false), (Bank, 20m, false), (Bank, 5m, false));
+            var approvals = journal.JournalLines.Select((line, i) => Make<ISAPIBankFeedJournalLine>(a => { line.Id = 501 + i; a.BankFeedTransactionId = i < 2 ? 90 : 91; a.JournalLine = line; }));
+            var tree = Tree(Company().Concat(approvals));
+            tree.SetScopedValue(ScopedValues.BankFeedTransactionProjections, new[] { 90, 91 }.Select(id => Make<IBankFeedTransactionProjection>(a => { a.Id = id; a.Date = September.AddDays(id - 90); })));
+
+            new BankFeedsService().UnapproveTransactionByJournalLineIds(tree, new[] { 501, 503 });
+
+            Assert.Equal(new[] { September, September, September.AddDays(1) }, Ops(tree).OfType<EmitBankFeedUnapproveEventBusinessOperation>().Single().EmitBankFeedUnapproveEventDetails.Select(a => a.TransactionDateTime));
+        }
     }
 }

@@ -117,9 +117,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         }
         
         /// <summary>
-        /// Builds one event detail for each pair of journal line and transaction, so three lines
-        /// against two transactions give six details. A null input skips everything with only an
-        /// information log.
+        /// Builds one event detail for each journal line, from the transaction that line belongs
+        /// to. A null input skips everything with only an information log.
         /// </summary>
         private void EmitBankFeedUnapproveEvents(
             Tree<IBusinessOperation> context,
@@ -163,9 +162,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                             ruleApplied = this.GetRuleAppliedFromBusinessEvent(context, businessEventId.Value) != null;
                         }
 
-                        // Every transaction in the list is added for each line, not only the
-                        // transaction that line belongs to.
-                        foreach (var bankFeedTransactionProjection in bankFeedTransactionsList)
+                        // Only the transaction that line belongs to is added for each line.
+                        foreach (var bankFeedTransactionProjection in bankFeedTransactionsList.Where(a => a.Id == bankFeedJournalLine.BankFeedTransactionId))
                         {
                             var transactionDateTime = bankFeedTransactionProjection.Date;
 
