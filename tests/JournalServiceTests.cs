@@ -352,6 +352,28 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.IsType<DeleteAggregateBusinessOperation<ISAPIGeneralAccountingEvent>>(delete.Children.Last().Item);
         }
 
+        [Fact]
+        public void GeneralJournal_DeleteItems_deletes_mapped_journals_with_their_lines_and_tax_and_winds_the_sequence_back()
+        {
+            var journals = new[] { (12, "GJ000006", 80), (13, "GJ000007", 81) }.Select(j => GeneralAccountingService.MapToGeneralAccountingEvent(Make<IBusinessEventProjection>(a =>
+            {
+                a.Id = j.Item1;
+                a.EventId = j.Item2;
+                a.EventLines.Add(Make<IBusinessEventLineProjection>(l => l.TaxTransactionId = j.Item3));
+            }))).ToList();
+            var tree = Tree(Company());
+
+            new GeneralAccountingService().DeleteItems(tree, journals);
+
+            var ops = Ops(tree).ToList();
+            Assert.Equal(new[] { 12, 13 }, ops.OfType<DeleteEventPropertyByBusinessEventIdsBusinessOperation>().Single().BusinessEventIds);
+            Assert.Equal(new[] { 80, 81 }, ops.OfType<DeleteTaxTransactionComponentByTaxTransactionIdsBusinessOperation>().Single().TaxTransactionIds);
+            Assert.Equal(new[] { 12, 13 }, ops.OfType<DeleteBusinessEventLineByBusinessEventIdsBusinessOperation>().Single().BusinessEventIds);
+            Assert.Equal(new[] { 80, 81 }, ops.OfType<DeleteTaxTransactionByRecordIdsBusinessOperation>().Single().TaxTransactionIds);
+            Assert.Equal(journals, ops.OfType<BulkDeleteAggregateBusinessOperation<IGeneralAccountingEvent>>().Single().Instances);
+            Assert.Equal(5, ops.OfType<SequenceNumberChangedBusinessOperation>().Last().SequenceNumber.LastNumber);
+        }
+
         // ---- Cash payments and receipts -----------------------------------------------------------
 
         [Fact]

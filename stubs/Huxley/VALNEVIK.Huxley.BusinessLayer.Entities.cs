@@ -3,6 +3,7 @@
 // general journal record and its lines; and the concrete line classes that the rules tell apart with
 // `is`: template, quote and freight lines.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using VALNEVIK.Huxley.API.AuditHistory;
 using VALNEVIK.Huxley.API.Core;
@@ -202,7 +203,7 @@ namespace VALNEVIK.Huxley.BusinessLayer.Entities
     }
 
     /// <summary>A general journal record, with its lines as stored.</summary>
-    public class GeneralAccountingEvent : IGeneralAccountingEvent
+    public class GeneralAccountingEvent : ISAPIGeneralAccountingEvent
     {
         public int RecordID { get; set; }
         public bool IsNew { get; set; }
@@ -216,7 +217,16 @@ namespace VALNEVIK.Huxley.BusinessLayer.Entities
         public int? ReversalBusinessEventId { get; set; }
         public int? ForeignCurrencyId { get; set; }
         public bool IsForeignGeneralJournal { get; set; }
+        public string ForeignCurrencyCode { get; set; }
+        public bool IsSystem { get; set; }
+        public bool DateOccurredIs13Period { get; set; }
+        public int? SourceTemplateId { get; set; }
+        public int? ReversedGeneralAccountingEventId { get; set; }
+        public bool IsDeposited { get; set; }
+        public bool IsFinanciallyEditable { get; set; }
+        public bool IsFinanciallyDeletable { get; set; }
         public IList<IGeneralAccountingEventLine> Lines { get; set; } = new List<IGeneralAccountingEventLine>();
+        IEnumerable ILineCollection.Lines => Lines;
         public ICollection<GeneralAccountingEventLine> BusinessEventLine { get; } = new List<GeneralAccountingEventLine>();
 
         public int Id

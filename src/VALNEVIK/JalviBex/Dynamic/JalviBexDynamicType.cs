@@ -13,7 +13,7 @@ namespace VALNEVIK.JalviBex.Dynamic
     /// <summary>
     /// Creates instances of runtime-generated classes that implement an interface and every interface it inherits.
     /// </summary>
-    /// <typeparam name="T">The interface to implement.</typeparam>
+    /// <typeparam name="T">The interface to implement, or the class to create.</typeparam>
     public static class JalviBexDynamicType<T> where T : class
     {
         private const MethodAttributes PublicAccessor = MethodAttributes.Public | MethodAttributes.Virtual | MethodAttributes.Final
@@ -29,7 +29,7 @@ namespace VALNEVIK.JalviBex.Dynamic
         /// becomes a public auto-property with a getter and a setter (also usable through <c>dynamic</c>), collection
         /// properties start as empty <see cref="List{T}"/> or <see cref="Dictionary{TKey,TValue}"/> instances, owned
         /// values (an amount) start as new instances, a read-only property that only widens another's type reads that
-        /// property, and interface methods throw <see cref="NotSupportedException"/>.
+        /// property, and interface methods throw <see cref="NotSupportedException"/>. A class gives a new instance of itself.
         /// </summary>
         /// <returns>A new instance implementing <typeparamref name="T"/>.</returns>
         public static T NewInstance()
@@ -42,7 +42,7 @@ namespace VALNEVIK.JalviBex.Dynamic
             Type root = typeof(T);
             if (!root.IsInterface)
             {
-                throw new InvalidOperationException(root + " is not an interface.");
+                return root;
             }
 
             var interfaces = new[] { root }.Concat(root.GetInterfaces()).Distinct().ToList();
