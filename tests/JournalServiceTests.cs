@@ -353,6 +353,28 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.IsType<DeleteAggregateBusinessOperation<ISAPIGeneralAccountingEvent>>(delete.Children.Last().Item);
         }
 
+        [Fact]
+        public void GeneralJournal_DeleteItems_deletes_mapped_journals_with_their_lines_and_tax_and_winds_the_sequence_back()
+        {
+            var journals = new[] { (12, "GJ000006", 80), (13, "GJ000007", 81) }.Select(j => GeneralAccountingService.MapToGeneralAccountingEvent(Make<IBusinessEventProjection>(a =>
+            {
+                a.Id = j.Item1;
+                a.EventId = j.Item2;
+                a.EventLines.Add(Make<IBusinessEventLineProjection>(l => l.TaxTransactionId = j.Item3));
+            }))).ToList();
+            var tree = Tree(Company());
+
+            new GeneralAccountingService().DeleteItems(tree, journals);
+
+            var ops = Ops(tree).ToList();
+            Assert.Equal(new[] { 12, 13 }, ops.OfType<DeleteEventPropertyByBusinessEventIdsBusinessOperation>().Single().BusinessEventIds);
+            Assert.Equal(new[] { 80, 81 }, ops.OfType<DeleteTaxTransactionComponentByTaxTransactionIdsBusinessOperation>().Single().TaxTransactionIds);
+            Assert.Equal(new[] { 12, 13 }, ops.OfType<DeleteBusinessEventLineByBusinessEventIdsBusinessOperation>().Single().BusinessEventIds);
+            Assert.Equal(new[] { 80, 81 }, ops.OfType<DeleteTaxTransactionByRecordIdsBusinessOperation>().Single().TaxTransactionIds);
+            Assert.Equal(journals, ops.OfType<BulkDeleteAggregateBusinessOperation<IGeneralAccountingEvent>>().Single().Instances);
+            Assert.Equal(5, ops.OfType<SequenceNumberChangedBusinessOperation>().Last().SequenceNumber.LastNumber);
+        }
+
         // ---- Cash payments and receipts -----------------------------------------------------------
 
         [Fact]
@@ -386,6 +408,27 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal(new[] { (Bank, 50m, true), (Sales, 50m, false) }, Lines(Saved<IJournalTransaction>(deleteReceipt).Single()));
             Assert.Equal(13, Ops(deleteReceipt).OfType<RemoveReversalReferenceToCashReceiptEventBusinessOperation>().Single().EventId);
             Assert.IsType<DeleteAggregateBusinessOperation<ISAPICashReceiptEvent>>(deleteReceipt.Children.Last().Item);
+        }
+
+        [Fact]
+        public void CashPayment_update_moves_the_reconciliation_and_bank_feed_approval_to_the_new_bank_line()
+        {
+            var payment = Payment(12);
+            payment.EventId = "000100";
+            var stored = Journal(15, 12, (Bank, 110m, true), (Expenses, 100m, false), (GstPaid, 10m, false));
+            stored.EventIdentifier = "000100";
+            stored.JournalLines[0].Id = 501;
+            stored.JournalLines[0].Cleared = true;
+            stored.JournalLines[0].ReconciledDate = new DateTime(2025, 9, 30);
+            var tree = Tree(Company().Append(Make<ISAPIBankFeedJournalLine>(a => { a.BankFeedTransactionId = 70; a.JournalLine = stored.JournalLines[0]; })), stored);
+            tree.SetScopedValue(ScopedValues.BankFeedFullTransactionsFromDb, true);
+
+            new CashPaymentService().UpdateItem(tree, payment, Payment(12));
+
+            var posted = Saved<IJournalTransaction>(tree).Last();
+            Assert.Equal(new[] { (Bank, 110m, true), (Expenses, 100m, false), (GstPaid, 10m, false) }, Lines(posted));
+            Assert.Equal((new DateTime(2025, 9, 30), 70), (posted.JournalLines[0].ReconciledDate.Value, posted.JournalLines[0].BankFeedJournalLine.BankFeedTransactionId));
+            Assert.Equal((FeedTransactionStatus.Approved, 70), Ops(tree).OfType<BankFeedTransactionStatusUpdateBusinessOperation>().Select(a => (a.Status, a.BankFeedTransactionIds.Single())).Last());
         }
 
         [Theory]
@@ -516,6 +559,19 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal(new[] { 501, 502 }, cleared.JournalLineIds);
             Assert.False(cleared.Cleared);
             Assert.Equal(new[] { (September, true), (September, false) }, Ops(tree).OfType<EmitBankFeedUnapproveEventBusinessOperation>().Single().EmitBankFeedUnapproveEventDetails.Select(a => (a.TransactionDateTime, a.RuleApplied)));
+        }
+
+        [Fact]
+        public void UnapproveTransactionByJournalLineIds_adds_for_each_line_the_detail_of_its_own_bank_feed_transaction()
+        {
+            var journal = Journal(15, 12, (Bank, 50m, false), (Bank, 20m, false), (Bank, 5m, false));
+            var approvals = journal.JournalLines.Select((line, i) => Make<ISAPIBankFeedJournalLine>(a => { line.Id = 501 + i; a.BankFeedTransactionId = i < 2 ? 90 : 91; a.JournalLine = line; }));
+            var tree = Tree(Company().Concat(approvals));
+            tree.SetScopedValue(ScopedValues.BankFeedTransactionProjections, new[] { 90, 91 }.Select(id => Make<IBankFeedTransactionProjection>(a => { a.Id = id; a.Date = September.AddDays(id - 90); })));
+
+            new BankFeedsService().UnapproveTransactionByJournalLineIds(tree, new[] { 501, 503 });
+
+            Assert.Equal(new[] { September, September, September.AddDays(1) }, Ops(tree).OfType<EmitBankFeedUnapproveEventBusinessOperation>().Single().EmitBankFeedUnapproveEventDetails.Select(a => a.TransactionDateTime));
         }
     }
 }
