@@ -23,7 +23,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation
             // If the schedule started on a month's last day, it stays on the last day. Otherwise
             // the original day is restored when the target month is long enough. The sentinel date
             // is left untouched.
-            if (dueDate != MaxDueDateValue && dueDate.Day != startDate.Day && DateUtility.IsLastDayInMonth(startDate))
+            if (dueDate != MaxDueDateValue && DateUtility.IsLastDayInMonth(startDate))
             {
                 dueDate = DateUtility.GetLastDayOfThisMonth(dueDate);
             }
