@@ -58,12 +58,12 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             // AddToAccountCurrentBalance and SetRegister above, which both return early on null.
             if (accountSummary != null && accountSummary.IsProfitAndLossAccount)
             {
-                // Indexes the settings by type, so a ledger with no retained earnings setting at
-                // all fails here rather than returning; only a setting with no account id returns
-                // quietly.
-                var retainedEarningClosingAccountSetting = context.GetDefaultAccountSettings()[DefaultAccountSettingType.RetainedEarnings];
+                // A ledger with no retained earnings setting, or a setting with no account id,
+                // returns quietly.
+                IDefaultAccountSettingProjection retainedEarningClosingAccountSetting;
+                context.GetDefaultAccountSettings().TryGetValue(DefaultAccountSettingType.RetainedEarnings, out retainedEarningClosingAccountSetting);
 
-                if (!retainedEarningClosingAccountSetting.AccountId.HasValue)
+                if (retainedEarningClosingAccountSetting == null || !retainedEarningClosingAccountSetting.AccountId.HasValue)
                 {
                     return;
                 }
@@ -224,17 +224,20 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 
             if (account.IsProfitAndLossAccount)
             {
-                // This may be null when no retained earnings account is configured; the next line
-                // then dereferences it.
+                // This may be null when no retained earnings account is configured; the current
+                // earnings step is then skipped.
                 var currentEarningsAccount = GetEquityAccountCurrentEarnings(context);
-                AddToAccountCurrentBalance(context, currentEarningsAccount, amount, null, currentEarningsAccount.ForeignCurrencyId, account.IsCredit, pushChangeToTop);
-                if (account.IsCredit)
+                if (currentEarningsAccount != null)
                 {
-                    context.AddChild(new AccountUpdateConversionOpeningBalanceBusinessOperation(currentEarningsAccount.Id, amount));
-                }
-                else
-                {
-                    context.AddChild(new AccountUpdateConversionOpeningBalanceBusinessOperation(currentEarningsAccount.Id, -amount));
+                    AddToAccountCurrentBalance(context, currentEarningsAccount, amount, null, currentEarningsAccount.ForeignCurrencyId, account.IsCredit, pushChangeToTop);
+                    if (account.IsCredit)
+                    {
+                        context.AddChild(new AccountUpdateConversionOpeningBalanceBusinessOperation(currentEarningsAccount.Id, amount));
+                    }
+                    else
+                    {
+                        context.AddChild(new AccountUpdateConversionOpeningBalanceBusinessOperation(currentEarningsAccount.Id, -amount));
+                    }
                 }
             }
 
