@@ -33,8 +33,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         /// <returns>The <see cref="string"/></returns>
         public string IncrementAndReturnFormattedValue(Tree<IBusinessOperation> context, int accountId)
         {
-            // A null sequence skips the increment, but the return below then dereferences null, so
-            // an account without a sequence throws NullReferenceException here.
+            // A null sequence skips the increment, and the method then returns null.
             var accountIdentifierSequence = FindAccountIdentifierSequence(context, accountId);
 
             if (accountIdentifierSequence != null)
@@ -44,7 +43,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                     accountIdentifierSequence));
             }
 
-            return accountIdentifierSequence.GetFormattedValue();
+            return accountIdentifierSequence != null ? accountIdentifierSequence.GetFormattedValue() : null;
         }
 
         /// <summary>
