@@ -150,7 +150,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                         // A line with no resolvable business event adds no details and is skipped.
                         if (!businessEventId.HasValue)
                         {
-                            _logger.Information("businessEvent is not available for bankFeedJournalLine " + bankFeedJournalLine.JournalLine.Id + ".");
+                            _logger.Information("businessEvent is not available for bankFeedJournalLine " + bankFeedJournalLine.JournalLine?.Id + ".");
                             continue;
                         }
 
@@ -173,7 +173,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                     }
                     catch (Exception ex)
                     {
-                        _logger.ErrorException($"Error occurred trying to emit unapprove event for companyfile {companyFile} and line {bankFeedJournalLine.JournalLine.Id}.", ex);
+                        _logger.ErrorException($"Error occurred trying to emit unapprove event for companyfile {companyFile} and line {bankFeedJournalLine.JournalLine?.Id}.", ex);
                     }
                 }
 
@@ -205,10 +205,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             if (bankFeedJournalLine.JournalLine == null)
             {
                 // ConvertFileOperation scenario: BFlineJournal is null, so attempt to fetch from context
-                bankFeedJournalLine = context.GetAllBankFeedJournalLinesAndRelatedTables().Where(x => x.JournalLine.Id == bankFeedJournalLine.JournalLine.Id).FirstOrDefault();
+                int bankFeedTransactionId = bankFeedJournalLine.BankFeedTransactionId;
+                bankFeedJournalLine = context.GetAllBankFeedJournalLinesAndRelatedTables().Where(x => x.JournalLine != null && x.BankFeedTransactionId == bankFeedTransactionId).FirstOrDefault();
             }
-            // The lookup above can return null, and this check does not cover that case.
-            if (bankFeedJournalLine.JournalLine == null || bankFeedJournalLine.JournalLine.JournalParent == null)
+            // The lookup above can return null, and this check covers that case.
+            if (bankFeedJournalLine == null || bankFeedJournalLine.JournalLine == null || bankFeedJournalLine.JournalLine.JournalParent == null)
             {
                 // Attempt to fetch from context resulted in nothing
                 return null;
