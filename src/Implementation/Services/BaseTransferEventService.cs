@@ -415,7 +415,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                     }
                     else if (financeLine.Amount.Value == decimal.Zero && taxTransactionComponent.Amount.Value == decimal.Zero)
                     {
-                        return;
+                        continue;
                     }
                     else
                     {
