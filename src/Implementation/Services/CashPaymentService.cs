@@ -55,11 +55,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                 }
             }
 
-            // When the caller already knows the deposit state it is used as given, and false
+            // When the caller already knows the deposit state it is used as given, and true
             // blocks editing; null falls back to a repository lookup.
             if (isIncludedInBankDeposit.HasValue)
             {
-                if (!isIncludedInBankDeposit.Value)
+                if (isIncludedInBankDeposit.Value)
                 {
                     return false;
                 }
