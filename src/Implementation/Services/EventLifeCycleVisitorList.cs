@@ -65,13 +65,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 
 		public IEnumerable<IJournalTransaction> OnPreviewJournal(Tree context, TIEvent eventToInsert, IList<IJournalTransaction> journalTransactions)
 		{
-			// The visitors' preview results are discarded; callers always receive an empty list,
-			// whatever the visitors return.
+			// The visitors' preview results are collected in registration order and returned
+			// together.
 			var result = new List<IJournalTransaction>();
 
 			foreach(var visitor in _visitors)
 			{
-				visitor.Value.OnPreviewJournal(context, eventToInsert, journalTransactions);
+				result.AddRange(visitor.Value.OnPreviewJournal(context, eventToInsert, journalTransactions));
 			}
 
 			return result;
