@@ -129,9 +129,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                     eventVoucher.Amount.Value - eventVoucher.FreightAmount);
             }
 
-            // Average days to pay are updated here only for overpaid vouchers, using the
-            // settlement date as the close date.
-            if (eventVoucher.IsOverpaid)
+            // Average days to pay are updated here only for overpaid vouchers with a card, using
+            // the settlement date as the close date.
+            if (eventVoucher.IsOverpaid && eventVoucher.CardId.HasValue)
             {
                 this.UpdateAverageDaysToPay(context, eventVoucher, ClosedVoucherUpdateType.Register, default(DateTime?));
             }
