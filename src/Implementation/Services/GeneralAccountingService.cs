@@ -97,11 +97,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 				return false;
 
 			// When the caller supplies the deposit flag, it is used as given and the repository
-			// lookup is skipped. A false flag makes the event non-editable. Only a null flag
+			// lookup is skipped. A true flag makes the event non-editable. Only a null flag
 			// triggers the query.
 			if (isIncludedInBankDeposit.HasValue)
 			{
-				if (!isIncludedInBankDeposit.Value)
+				if (isIncludedInBankDeposit.Value)
 					return false;
 			}
 			else
