@@ -168,7 +168,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             }
             else
             {
-                inventoryPool.Quantity -= (double)quantity;
+                inventoryPool.Quantity = (double)((decimal)inventoryPool.Quantity - quantity);
                 // Quantity is stored as a double, so the comparison is made after converting to
                 // decimal; a residue that does not convert to exactly zero leaves the pool open.
                 if ((decimal)inventoryPool.Quantity == 0.0000M)
@@ -188,7 +188,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         {
             // Unlike the overload that looks up a pool, this one uses the caller's pool and passes
             // the caller's average cost into the recalculation.
-            pool.Quantity -= (double)quantity;
+            pool.Quantity = (double)((decimal)pool.Quantity - quantity);
             if ((decimal)pool.Quantity == 0.0000M)
             {
                 pool.Quantity = 0;
@@ -204,7 +204,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         /// </summary>
         public ISAPIInventoryPool DecrementReceiveOrNegativePool(Tree<IBusinessOperation> context, ISAPIInventoryPool pool, decimal quantity)
         {
-            pool.Quantity -= (double)quantity;
+            pool.Quantity = (double)((decimal)pool.Quantity - quantity);
             if ((decimal)pool.Quantity == 0.0000M)
             {
                 pool.Quantity = 0;
