@@ -154,7 +154,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             Tree<IBusinessOperation> context, IJournalTransaction transaction, bool postToAccounts)
          {
             // no transaction should be inserted without business event
-            if (transaction.BusinessEvent == null && transaction.BusinessEventId == 0)
+            if (transaction.BusinessEvent == null && (transaction.BusinessEventId == null || transaction.BusinessEventId == 0))
             {
                throw new HuxleyApplicationException(ExceptionCodes.BusinessEventNotCreatedForTransaction);
             }
