@@ -5,6 +5,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.MPoweredServic
     /// <summary>
     /// The member name must match the key the super service expects.
     /// </summary>
+    [DataContract]
     public class SuperServiceRegsitrationStatusRequest
     {
         [DataMember(Name = "cfid")]
