@@ -47,10 +47,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             if (payRunDocumentProjection != null)
             {
                 JsonSerializer m_JsonSerializer = new JsonSerializer();
-                // Unlike LoadPayRunDocument, only the active pay run is restored here; the
-                // reference data is not decompressed or attached.
+                // As in LoadPayRunDocument, the active pay run is restored and the
+                // reference data is decompressed and attached.
                 string payRunString = StringCompressor.Decompress(payRunDocumentProjection.ActivePayRun);
                 IPayRunDocument payRunDocument = m_JsonSerializer.Deserialize<IPayRunDocument>(payRunString);
+
+                string referenceDataString = StringCompressor.Decompress(payRunDocumentProjection.ReferenceData);
+                payRunDocument.ReferenceDataContainer = m_JsonSerializer.Deserialize<IPayRunReferenceDataContainer>(referenceDataString);
 
                 context.AddChild(new PayRunDocumentOperation(payRunDocument));
             }
@@ -85,8 +88,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 
             string referenceData = StringCompressor.Decompress(source.ReferenceData);
             // ReferenceData is a separate compressed field from the pay run, so the container is
-            // attached after the document is built; CheckForSavedPayRunDocument skips this step
-            // and leaves the container as deserialized.
+            // attached after the document is built; CheckForSavedPayRunDocument does the same.
             payRunDocument.ReferenceDataContainer = serializer.Deserialize<IPayRunReferenceDataContainer>(referenceData);
 
             return payRunDocument;
