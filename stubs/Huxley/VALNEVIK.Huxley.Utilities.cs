@@ -32,9 +32,6 @@ namespace VALNEVIK.Huxley.Utilities
         public static DateTime GetStartOfWeek(DateTime date, DayOfWeek weekStarts) =>
             date.Date.AddDays(-(((int)date.DayOfWeek - (int)weekStarts + 7) % 7));
 
-        /// <summary>The last day of the seven-day week that starts on <paramref name="startOfWeek"/>.</summary>
-        public static DateTime GetEndOfWeek(DateTime startOfWeek) => startOfWeek.Date.AddDays(6);
-
         /// <summary>The current time of the client (the user's machine).</summary>
         public static Func<DateTime> NowForClient { get; set; } = () => DateTime.Now;
 
