@@ -860,9 +860,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                     templateLine.JobAllocationList.Remove(originalJobAllocation);
                 }
                 // The standard-pay portion is the standard amount times the periods, added to any
-                // timesheet amount already booked to that job. It is added even when standard pay
-                // amounts are excluded.
-                previousAllocationAmount = ((context.SourcePayrollDetailsLine.Amount.GetValueOrDefault() * totalHours) + previousAllocationAmount).Round(2);
+                // timesheet amount already booked to that job. It is added only when standard pay
+                // amounts are included.
+                previousAllocationAmount = ((_includeStandardPayAmounts ? context.SourcePayrollDetailsLine.Amount.GetValueOrDefault() * totalHours : 0m) + previousAllocationAmount).Round(2);
 
                 templateLine.JobAllocationList.Add(GetNewEmployeePaymentTemplateLineJobAllocation(context.SourcePayrollDetailsLine.JobId.Value, previousAllocationAmount));
             }
