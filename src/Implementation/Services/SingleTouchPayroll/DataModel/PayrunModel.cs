@@ -191,6 +191,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPay
     /// The status uses StatusEnumConverter so a blank status from the service still deserializes.
     /// The dates are non-nullable and default to DateTime.MinValue when absent.
     /// </summary>
+    [DataContract]
     public class PayRunDetailsResponseAttribute
     {
         [DataMember(Name = "status")]
