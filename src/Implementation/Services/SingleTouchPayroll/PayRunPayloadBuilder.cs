@@ -15,6 +15,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPay
     {
         private const string QualifyingEarningsDisplayName = "Qualifying Earnings";
         private readonly IStpPayloadMapper _stpPayloadMapper;
+        private readonly HashSet<StpPayload.PayItem> _itemsMergedThisPay = new HashSet<StpPayload.PayItem>();
 
         public PayRunPayloadBuilder(IStpPayloadMapper stpPayloadMapper)
         {
@@ -112,6 +113,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPay
             IEmployeePaymentTemplate employeePayEvent,
             IDictionary<int, IPayrollCategoryProjection> categoryDictionary)
         {
+            _itemsMergedThisPay.Clear();
             // Null lists are replaced first so MergePayItem can add to any of them.
             payEvent.Earnings = payEvent.Earnings ?? new List<StpPayload.PayItem>();
             payEvent.Deductions = payEvent.Deductions ?? new List<StpPayload.PayItem>();
@@ -323,7 +325,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPay
             bool isTaxExempt)
         {
             // Items are keyed by category Description. Lines from different categories with the
-            // same description collapse into one item, and the last line's amount wins.
+            // same description collapse into one item, and their amounts are summed.
             var matchingItem = payItems.FirstOrDefault(o => o.Name == payrollCategory.Description);
 
             if (matchingItem == null)
@@ -339,13 +341,14 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPay
                     YtdAmount = amount,
                     IsTaxExempt = isTaxExempt
                 });
+                _itemsMergedThisPay.Add(payItems.Last());
             }
             else
             {
-                // An existing item with this description has its amount replaced, not summed. The
-                // new amount is then added to the YTD already carried.
-                matchingItem.Amount = amount;
-                matchingItem.YtdAmount += matchingItem.Amount;
+                // An existing item has its amount replaced by the first line of this pay, and later
+                // lines of this pay are summed. The new amount is then added to the YTD already carried.
+                matchingItem.Amount = _itemsMergedThisPay.Add(matchingItem) ? amount : matchingItem.Amount + amount;
+                matchingItem.YtdAmount += amount;
             }
 
         }
