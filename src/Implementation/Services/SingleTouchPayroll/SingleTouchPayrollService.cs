@@ -215,6 +215,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SingleTouchPay
 
             // The timeout here is always 5 seconds, whatever the caller's setting.
             var response = GetStpPayRunDetails(url, authToken, 5, cfid, payRunId);
+            if (response?.Data?.Attributes == null)
+            {
+                return false;
+            }
+
             var errors = ConstructErrorsArrayFromStpPayRunErrorDetailsResponse(response);
             var shouldShow = ShouldShowATOErrorAlert(errors);
             return shouldShow;
