@@ -65,17 +65,22 @@ namespace VALNEVIK.JalviBex.BusinessOperations.Services
     private CloudBlobContainer _cloudBlobContainer;
 
     /// <summary>
-    /// Uses the queue and container set up by EnqueueMessage, so it fails with a null reference if
-    /// called before any enqueue. The message is read but never deleted here.
+    /// Sets up the queue and container if no enqueue has done so yet. The message is deleted from
+    /// the queue once its text has been read.
     /// </summary>
     public string DequeueMessage()
     {      
+      if (_cloudQueue == null || _cloudBlobContainer == null)
+        SetupQueue();
+
       var queue = _cloudQueue.GetMessage();
       if (queue == null)
         return null;
 
       var queueMessage = JsonConvert.DeserializeObject<QueueMessage>(queue.AsString);
-      return _cloudBlobContainer.GetBlockBlobReference(queueMessage.Id.ToString()).DownloadText();
+      var text = _cloudBlobContainer.GetBlockBlobReference(queueMessage.Id.ToString()).DownloadText();
+      _cloudQueue.DeleteMessage(queue);
+      return text;
     }
 
     /// <summary>
