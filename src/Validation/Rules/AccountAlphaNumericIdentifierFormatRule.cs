@@ -20,13 +20,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 
             if (string.IsNullOrEmpty(value))
             {
-                // Empty text gets its own code; the field keeps that code for later failures on
-                // this instance, including over-length ones.
+                // Empty text gets its own code; over-length failures use the format code.
                 _failureCode = ValidationCodes.AlphaAccountNumberMissingWarning;
                 return false;
             }
 
             // param is the maximum length, so with param 10 an 11-character value fails.
+            _failureCode = ValidationCodes.InvalidAccountNumberFormatWarning;
             return value.Length <= param;
         }
     }
