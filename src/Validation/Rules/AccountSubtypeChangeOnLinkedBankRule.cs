@@ -75,14 +75,17 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
                 {DefaultAccountSettingType.InvoicePaySendingAccount, ValidationCodes.AccountSubtypeChangeFailedDueDefaultInvoicePayment}
             };
 
-            // Look up the setting type of the first matching setting in the common setting types dictionary
+            // Look up the setting type of each matching setting in the common setting types dictionary
             ValidationCodes failureCode;
-            // Only the first matching setting is examined; if it is of an unmapped type the rule
-            // passes even when a later setting is mapped.
-            if (defaultBankSettingTypesDictionary.TryGetValue(defaultBankSettingsWithMatchingIds.First().SettingType, out failureCode))
+            // Every matching setting is examined; the first one of a mapped type decides the
+            // failure code.
+            foreach (var defaultBankSetting in defaultBankSettingsWithMatchingIds)
             {
-                _defaultFailureCode = failureCode;
-                return false;
+                if (defaultBankSettingTypesDictionary.TryGetValue(defaultBankSetting.SettingType, out failureCode))
+                {
+                    _defaultFailureCode = failureCode;
+                    return false;
+                }
             }
 
             return true;
