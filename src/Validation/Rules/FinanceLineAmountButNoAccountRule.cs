@@ -52,9 +52,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
                 return true;
             }
 
-            // Amount.Value throws if Amount has no value, while a missing AmountForeign counts as
+            // A missing Amount or AmountForeign counts as
             // zero.
-            if ((financeLine.Amount.Value == Decimal.Zero) && (financeLine.AmountForeign.GetValueOrDefault() == Decimal.Zero))
+            if (((financeLine.Amount?.Value).GetValueOrDefault() == Decimal.Zero) && (financeLine.AmountForeign.GetValueOrDefault() == Decimal.Zero))
             {
                 return true;
             }
