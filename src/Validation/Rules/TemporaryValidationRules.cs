@@ -546,8 +546,10 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 
             var accountingPropertiesValidationProjection = context.GetAccountingProperties();
 
-            // The accounting properties are used without a null check here, unlike the other date
-            // rules.
+            // A missing accounting properties record passes, as in the other date rules.
+            if (accountingPropertiesValidationProjection == null)
+                return true;
+
             var convertDate = accountingPropertiesValidationProjection.ConvertDate;
 
             // Dates before the conversion date pass. On or after it, a sale or purchase marked
