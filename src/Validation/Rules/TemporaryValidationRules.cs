@@ -395,9 +395,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 
         public override bool Evaluate(IScopedDictionary context, TEntity beb)
         {
-            if ((beb is ISaleEvent eventVoucher1) && eventVoucher1.IsHistorical)
+            if ((beb is ISaleEvent saleEvent) && saleEvent.IsHistorical)
                 return true;
-            if ((beb is IPurchaseEvent purchaseEvent1) && purchaseEvent1.IsHistorical)
+            if ((beb is IPurchaseEvent purchaseEvent) && purchaseEvent.IsHistorical)
                 return true;
 
             var accountingPropertiesValidationProjection = context.GetAccountingProperties();
@@ -405,12 +405,10 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
             if (accountingPropertiesValidationProjection == null)
                 return true;
 
-            var date1 = accountingPropertiesValidationProjection.ConvertDate;
-            var dateTime1 = date1.Date;
-            DateTime date2 = beb.DateOccurred;
+            var convertDate = accountingPropertiesValidationProjection.ConvertDate;
 
             // Only the date parts are compared, so any time on the conversion day passes.
-            if (date2.Date.CompareTo(dateTime1.Date) < 0)
+            if (beb.DateOccurred.Date.CompareTo(convertDate.Date) < 0)
                 return false;
 
             return true;
@@ -426,9 +424,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
     {
         public override bool Evaluate(IScopedDictionary context, TEntity beb)
         {
-            if ((beb is ISaleEvent eventVoucher1) && eventVoucher1.IsHistorical)
+            if ((beb is ISaleEvent saleEvent) && saleEvent.IsHistorical)
                 return true;
-            if ((beb is IPurchaseEvent purchaseEvent1) && purchaseEvent1.IsHistorical)
+            if ((beb is IPurchaseEvent purchaseEvent) && purchaseEvent.IsHistorical)
                 return true;
 
             var accountingPropertiesValidationProjection = context.GetAccountingProperties();
@@ -436,11 +434,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
             if (accountingPropertiesValidationProjection == null)
                 return true;
 
-            var dateTime1 = accountingPropertiesValidationProjection.StartOfFinancialYear.Date;
+            var startOfFinancialYear = accountingPropertiesValidationProjection.StartOfFinancialYear.Date;
             var date = beb.DateOccurred.Date;
 
             // An event on the first day of the financial year passes.
-            if (date.CompareTo(dateTime1.Date) >= 0)
+            if (date.CompareTo(startOfFinancialYear) >= 0)
                 return true;
 
             // The failure code is picked here just before the rule reports failure.
@@ -472,9 +470,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 
         public override bool Evaluate(IScopedDictionary context, TEntity beb)
         {
-            if ((beb is ISaleEvent eventVoucher1) && eventVoucher1.IsHistorical)
+            if ((beb is ISaleEvent saleEvent) && saleEvent.IsHistorical)
                 return true;
-            if ((beb is IPurchaseEvent purchaseEvent1) && purchaseEvent1.IsHistorical)
+            if ((beb is IPurchaseEvent purchaseEvent) && purchaseEvent.IsHistorical)
                 return true;
             // Orders and quotes are never blocked by the lock date.
             if ((beb is ISaleOrder) || (beb is ISaleQuote) || (beb is IPurchaseOrder) || (beb is IPurchaseQuote))
@@ -492,18 +490,16 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
             if (!lockDate.HasValue)
                 return true;
 
-            DateTime dateTime1 = lockDate.Value;
-
-            if (!(beb is IBusinessEventBase hBeb))
+            if (!(beb is IBusinessEventBase businessEvent))
                 return true;
 
 
             // A date before the lock date fails, for both new and existing events.
-            if (hBeb.DateOccurred.Date.CompareTo(dateTime1.Date) < 0)
+            if (businessEvent.DateOccurred.Date.CompareTo(lockDate.Value.Date) < 0)
                 return false;
 
             // All entities after this point that are new are allowed
-            if (hBeb.Id == default(int))
+            if (businessEvent.Id == default(int))
                 return true;
 
             // For an existing event, the scoped flag set up during initialization decides. It
@@ -558,10 +554,10 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
             if (beb.DateOccurred.Date.CompareTo(convertDate.Date) < 0)
                 return true;
 
-            if ((beb is ISaleEvent eventVoucher1) && eventVoucher1.IsHistorical)
+            if ((beb is ISaleEvent saleEvent) && saleEvent.IsHistorical)
                 return false;
 
-            if ((beb is IPurchaseEvent purchaseEvent1) && purchaseEvent1.IsHistorical)
+            if ((beb is IPurchaseEvent purchaseEvent) && purchaseEvent.IsHistorical)
                 return false;
 
             return true;
