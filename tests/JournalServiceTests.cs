@@ -456,6 +456,18 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal((editable, deletable), (service.EstablishIsFinanciallyEditable(tree, payment, null), service.EstablishIsFinanciallyDeletable(tree, payment)));
         }
 
+        // A deposit flag given by the caller is used without a lookup: in a deposit, not editable.
+        [Theory]
+        [InlineData(true, false)]
+        [InlineData(false, true)]
+        public void CashPayment_and_GeneralJournal_are_editable_only_when_the_given_flag_says_not_in_a_bank_deposit(bool isIncludedInBankDeposit, bool editable)
+        {
+            var tree = Tree(Company());
+
+            Assert.Equal((editable, editable), (new CashPaymentService().EstablishIsFinanciallyEditable(tree, Payment(12), isIncludedInBankDeposit),
+                new GeneralAccountingService().EstablishIsFinanciallyEditable(tree, GeneralJournal(12), isIncludedInBankDeposit)));
+        }
+
         [Fact]
         public void CashPayment_reversal_negates_a_copy_and_takes_a_client_receipt_number()
         {
