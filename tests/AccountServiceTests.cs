@@ -346,6 +346,23 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Fact]
+        public void A_profit_and_loss_account_posts_and_takes_an_opening_balance_without_a_retained_earnings_setting()
+        {
+            var root = Tree(Projection(1, "4-0000", 1, null), Projection(11, "4-1000", 2, 1, isHeader: false, isProfitAndLoss: true));
+            var account = Edited(11, "4-1000", 2, 1);
+            account.IsProfitAndLossAccount = true;
+
+            new AccountFinancialService().UpdateAccountFinancialInfo(root, root.GetAccounts()[11], 40, null, null, false,
+                new DateTime(2024, 6, 30), false, true, null);
+            Assert.Equal(new Dictionary<int, decimal> { [11] = 40, [1] = 40 }, Balances(root));
+
+            new AccountFinancialService().OnOpeningBalanceUpdate(root, account, 30, 0, true);
+
+            Assert.Equal(new Dictionary<int, decimal> { [11] = 70, [1] = 70 }, Balances(root));
+            Assert.Equal(new Dictionary<int, decimal> { [1] = 30 }, OpeningBalances(root));
+        }
+
+        [Fact]
         public void AddToParentOpeningBalance_fails_when_the_parent_is_missing()
         {
             var root = Tree(Projection(11, "1-1300", 2, 9, isHeader: false));
@@ -444,6 +461,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         [InlineData(ScheduleFrequency.Quarterly, "2024-01-31", "2024-01-31", "2024-04-30")]
         [InlineData(ScheduleFrequency.Tridaily, "2024-01-01", "2024-01-01", "2024-01-22")]
         [InlineData(ScheduleFrequency.Yearly, "2020-02-29", "2023-02-28", "2024-02-29")]
+        [InlineData(ScheduleFrequency.Monthly, "2025-02-28", "2025-02-28", "2025-03-31")]
         [InlineData(ScheduleFrequency.Daily, "9999-12-31", "9999-12-31", "9999-12-31")]
         public void PerformReschedule_keeps_month_ends_and_stops_at_the_last_date(ScheduleFrequency frequency, string startDate, string nextDue, string expected)
         {
