@@ -261,6 +261,26 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal((tax, net), (Amount<IEmployeePaymentTemplateTaxLine>(ana), ana.CalculatedNetAmount()));
         }
 
+        // A pay run from timesheets only: Ben's standard hours are booked to job 9, but only his 5 timesheet hours are paid, so only they go to the job.
+        [Fact]
+        public void GetEmployeePaymentTemplates_without_standard_pay_allocates_only_the_timesheet_amount_to_the_standard_job()
+        {
+            const int Job = 9;
+            var records = Company();
+            var benDetails = records.OfType<IEmployeePayrollDetailProjection>().Single(d => d.EmployeeId == Ben);
+            ((dynamic)benDetails.StandardPay.OfType<IEmployeePayrollDetailsHourlyWagesLine>().First()).JobId = Job;
+            var context = Tree(records.ToArray());
+            var payRun = PayRun();
+            payRun.IncludeStandardPay = false;
+            var timesheet = Make<ITimesheetEntryCalculationProjection>(t => { t.EmployeeId = Ben; t.HourlyWagesPayrollCategoryId = Hourly; t.Hours = 5m; t.JobId = Job; });
+
+            new PayRunTemplateService().GetEmployeePaymentTemplates(context, payRun, new List<ITimesheetEntryCalculationProjection> { timesheet });
+
+            var ben = Items<PayRunEmployeeTemplateOperation>(context).Select(o => o.EmployeePaymentTemplate).Single(t => t.EmployeeId == Ben);
+            var line = ben.Lines.OfType<IEmployeePaymentTemplateHourlyWagesLine>().First();
+            Assert.Equal((150m, (Job, 150m)), (line.Amount.Value, line.JobAllocationList.Select(a => (a.JobId, a.Amount.Value)).Single()));
+        }
+
         public interface IPreferencesRecord : ICompanyPreferencesValidationProjection, ICompanyPreferencesProjection { }
 
         private static IAccountProjection Account(int id, AccountType type) => Make<IAccountProjection>(a =>

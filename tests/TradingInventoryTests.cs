@@ -308,6 +308,20 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.All(sold, a => Assert.Equal(InventoryEntryType.Credit, a.EntryType));
         }
 
+        [Fact]
+        public void Selling_a_pool_in_fractions_that_add_up_to_it_closes_the_pool()
+        {
+            var tree = Tree(Company(1m, 5m, 1m).ToArray());
+
+            // One unit sold as 0.7 and then 0.3 leaves nothing: the pool closes at exactly zero.
+            foreach (var quantity in new[] { 0.7m, 0.3m })
+            {
+                new InventoryTransactionService().CreateSellItemTransaction(tree, Sale(), new ISAPIInventoryTransaction[0], September, Item, 0, Inventory, CostOfSales, quantity);
+            }
+
+            Assert.Equal((0d, true), (tree.GetInventoryPools()[Pool].Quantity, tree.GetInventoryPools()[Pool].IsClosed));
+        }
+
         [Theory]
         [InlineData(0, 4, ComplianceRegion.Australia, 4)]
         [InlineData(11, 4, ComplianceRegion.Australia, 10)]
