@@ -247,7 +247,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
             Assert.Same(request, new NotificationService(queue).AddBusinessOperation(request));
 
-            var json = JObject.Parse(queue.DequeueMessage());
+            // Another instance on the same queue reads it, and the message is then gone from the queue.
+            var json = JObject.Parse(new CloudStorageQueue(queue.QueueName, MailServices.StorageConnectionString).DequeueMessage());
+            var raw = CloudStorageAccount.Parse(MailServices.StorageConnectionString).CreateCloudQueueClient().GetQueueReference(queue.QueueName);
+            raw.FetchAttributes();
+            Assert.Equal(0, raw.ApproximateMessageCount);
             Assert.NotEqual(Guid.Empty, (Guid)json["RequestId"]);
             var message = json["Messages"].Single();
             Assert.Equal(FileGuid.ToString(), (string)message["CompanyFileId"]);

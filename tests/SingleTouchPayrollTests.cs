@@ -167,6 +167,26 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal(new[] { ("Super Guarantee", 60m, 60m), ("Qualifying Earnings", qe, qeYtd) }, pay.SuperExpenses.Select(i => (i.Name, i.Amount, i.YtdAmount)));
         }
 
+        // The current pay merged into the built pay event: its two lines of one wage category make the item's amount together, and its
+        // YTD rises by both.
+        [Fact]
+        public void AddCurrentDataToPayload_sums_the_current_lines_of_one_category()
+        {
+            var operation = Operation();
+            var builder = new PayRunPayloadBuilder(new StpPayloadMapper());
+            var payload = builder.BuildPayRunPayload(operation);
+            var current = Make<IEmployeePaymentTemplate>(t =>
+            {
+                t.EmployeeId = Sam;
+                foreach (var amount in new[] { 100m, 50m })
+                    t.Lines.Add(Make<IEmployeePaymentTemplateHourlyWagesLine>(l => { l.HourlyWagesPayrollCategoryId = Wages; l.Amount = Money(amount); }));
+            });
+
+            builder.AddCurrentDataToPayload(payload, new[] { current }, operation.PayrollCategories);
+
+            Assert.Equal(("Base Hourly", 150m, 2000m + 150m), payload.PayEvents.Single().Earnings.Select(i => (i.Name, i.Amount, i.YtdAmount)).Single());
+        }
+
         // Job 2: the pay event sent (as JSON:API, its QE item with it); the gateway keeps it awaiting its declaration, and its details
         // carry its dates and no errors.
         [Fact]
