@@ -46,14 +46,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             // if not record is created then it is not false, it is null
             if (payRunDocumentProjection != null)
             {
-                JsonSerializer m_JsonSerializer = new JsonSerializer();
                 // As in LoadPayRunDocument, the active pay run is restored and the
                 // reference data is decompressed and attached.
-                string payRunString = StringCompressor.Decompress(payRunDocumentProjection.ActivePayRun);
-                IPayRunDocument payRunDocument = m_JsonSerializer.Deserialize<IPayRunDocument>(payRunString);
-
-                string referenceDataString = StringCompressor.Decompress(payRunDocumentProjection.ReferenceData);
-                payRunDocument.ReferenceDataContainer = m_JsonSerializer.Deserialize<IPayRunReferenceDataContainer>(referenceDataString);
+                IPayRunDocument payRunDocument = Deserialize(payRunDocumentProjection);
 
                 context.AddChild(new PayRunDocumentOperation(payRunDocument));
             }
@@ -88,7 +83,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 
             string referenceData = StringCompressor.Decompress(source.ReferenceData);
             // ReferenceData is a separate compressed field from the pay run, so the container is
-            // attached after the document is built; CheckForSavedPayRunDocument does the same.
+            // attached after the document is built.
             payRunDocument.ReferenceDataContainer = serializer.Deserialize<IPayRunReferenceDataContainer>(referenceData);
 
             return payRunDocument;

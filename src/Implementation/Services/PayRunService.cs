@@ -187,7 +187,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                         summaryProjection.StartDate = DateUtility.GetStartOfWeek(a.Date, timesheetsWeekStarts);
                         // The summary spans from the start of the week to the end of the week that
                         // contains the grouped date.
-                        summaryProjection.EndDate = DateUtility.GetStartOfWeek(a.Date, timesheetsWeekStarts).AddDays(6);
+                        summaryProjection.EndDate = summaryProjection.StartDate.AddDays(6);
                         // The source lines are copied, so the hours behind each weekly total can
                         // still be traced.
                         summaryProjection.Lines =

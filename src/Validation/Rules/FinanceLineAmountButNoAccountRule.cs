@@ -52,8 +52,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
                 return true;
             }
 
-            // A missing Amount or AmountForeign counts as
-            // zero.
+            // A missing Amount or AmountForeign counts as zero.
             if (((financeLine.Amount?.Value).GetValueOrDefault() == Decimal.Zero) && (financeLine.AmountForeign.GetValueOrDefault() == Decimal.Zero))
             {
                 return true;
