@@ -11,6 +11,7 @@ using VALNEVIK.Huxley.BusinessLayer.Entities;
 using VALNEVIK.Huxley.Services.API.Entities;
 using VALNEVIK.Huxley.Utilities.API;
 using VALNEVIK.JalviBex.API.Entities;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Rules;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Validators;
 using VALNEVIK.JalviBex.QueryRepository.Utilities;
 using Xunit;
@@ -198,6 +199,25 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
             Assert.Equal(expected.HasValue ? new[] { expected.Value } : new ValidationCodes[0], failures.Select(a => a.Code));
             Assert.All(failures, a => Assert.Equal("ParentPtr", a.PropertyName));
+        }
+
+        [Fact]
+        public void A_reused_identifier_or_parent_rule_reports_the_code_of_its_own_failure()
+        {
+            var identifierRule = new AccountNonAlphaNumericIdentifierFormatRule();
+            var numeric = AccountScope(false);
+            identifierRule.Evaluate(numeric, Account(0, ""));
+            Assert.False(identifierRule.Evaluate(numeric, Account(0, "CHQ")));
+            Assert.Equal(ValidationCodes.InvalidAccountIdForDictionaryAccount, identifierRule.DefaultFailureCode);
+
+            var parentRule = new AccountParentAlphaNumericRule();
+            var alpha = AccountScope(true, Saved(3, "LIAB", AccountType.Liability, isHeader: true));
+            var account = Account(0, "CHQ");
+            account.ParentAccountId = 3;
+            parentRule.Evaluate(alpha, account);
+            account.ParentAccountId = null;
+            Assert.False(parentRule.Evaluate(alpha, account));
+            Assert.Equal(ValidationCodes.ParentAccountMustSpecifyDictionaryParentIfAlphaNumericPreferenceIsOn, parentRule.DefaultFailureCode);
         }
 
         [Fact]

@@ -111,6 +111,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
         [Theory]
         [InlineData("zero lines one way", ValidationCodes.TransactionLinesCreditDebitRequired)]
+        [InlineData("a line with no amount and a zero line one way", ValidationCodes.TransactionLinesCreditDebitRequired)]
         [InlineData("two threshold taxes", ValidationCodes.TransactionLinesHaveMultipleThresholdTax)]
         [InlineData("selling-only code on paid tax", ValidationCodes.InvalidTaxCodeForTransaction)]
         [InlineData("tax within balance", new ValidationCodes[0])]
@@ -119,6 +120,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             var lines = journal switch
             {
                 "zero lines one way" => new[] { Line(1, 0m, true), Line(2, 0m, true) },
+                "a line with no amount and a zero line one way" => new[] { Make<IGeneralAccountingEventLine>(new { AccountId = (int?)1, Amount = (IMutableAmount)null, IsCredit = true }), Line(2, 0m, true) },
                 "two threshold taxes" => new[] { Line(1, 100m, false, Tax(11, 10m)), Line(1, 100m, false, Tax(11, 10m)), Line(2, 220m, true) },
                 "selling-only code on paid tax" => new[] { Line(1, 100m, false, Tax(13, 10m, false)), Line(2, 110m, true) },
                 _ => new[] { Line(1, 100m, false, Tax(10, 10m)), Line(2, 100m, true, Tax(10, 10m)) },

@@ -14,6 +14,7 @@ using VALNEVIK.Huxley.Services.API.PayrollAU.Entities;
 using VALNEVIK.Huxley.Utilities.API;
 using VALNEVIK.JalviBex.BusinessLayer.Validation;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Core.Validators;
+using VALNEVIK.JalviBex.BusinessLayer.Validation.Rules;
 using VALNEVIK.JalviBex.BusinessLayer.Validation.Validators;
 using VALNEVIK.JalviBex.QueryRepository.Utilities;
 using Xunit;
@@ -579,6 +580,16 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             var failures = Failures(new PayRunParametersValidator().ValidateAggregate(Scope(Company(preferences).Concat(more).ToArray()), parameters));
 
             Assert.Contains((expected, severity, "PaymentDate"), failures.Select(a => (a.Code, a.Severity, a.PropertyName)));
+        }
+
+        [Fact]
+        public void The_end_of_year_window_lets_a_payment_date_pass_for_one_month_after_the_year_end()
+        {
+            var now = VALNEVIK.Huxley.Utilities.DateUtility.NowForServices();
+            var yearEnd = new DateTime(now.Year, now.Month, DateTime.DaysInMonth(now.Year, now.Month));
+
+            Assert.True(DateNotInCurrentPayrollYearRule.InLastMonthOfCurrentPayrollYear(yearEnd.AddDays(15), yearEnd));
+            Assert.False(DateNotInCurrentPayrollYearRule.InLastMonthOfCurrentPayrollYear(yearEnd.AddMonths(9), yearEnd));
         }
 
         [Theory]

@@ -329,6 +329,10 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
             Assert.Equal(ValidationCodes.ProfitSplitAllocationCurrentAccountWithOpeningBalance, failure.Code);
             Assert.Equal(new object[] { 1 }, failure.Parameters);
+
+            records[3] = Make<IAccountProjection>(new { Id = 12 });
+            Assert.Equal(new[] { ValidationCodes.CannotSaveWithCurrentEarningsAccountRecordIdThatDoesNotExist },
+                Failures(new ProfitSplitValidator().ValidateAggregate(Scope(records.ToArray()), Split(Allocation(0, 99, 21, 60m), Allocation(1, 12, 22, 40m)))));
         }
 
         [Theory]

@@ -29,8 +29,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 		#region Fields
 
         /// <summary>
-        /// Overwritten by Evaluate and the helper and never reset, so the code reflects the last
-        /// failure on this instance.
+        /// Set by Evaluate and the helper on each failing path.
         /// </summary>
         private ValidationCodes _failureCode = ValidationCodes.InvalidAccountIdForDictionaryAccount;
 
@@ -91,7 +90,10 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
 
 			//check the account id matches the regex for non alpha
 			if (regex.IsMatch(value.Identifier) == false)
+			{
+				this._failureCode = ValidationCodes.InvalidAccountIdForDictionaryAccount;
 				return false;
+			}
 
             //now check the formate against the account type
             return this.ValidAccountIdentifierType(value.AccountType, value.Identifier);

@@ -35,8 +35,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
         #region Fields
 
         /// <summary>
-        /// The failure code is overwritten by Evaluate and never reset, so a reused instance keeps
-        /// the code from its last failing check.
+        /// Set by Evaluate on each failing path.
         /// </summary>
         private ValidationCodes _defaultFailureCode = ValidationCodes.ParentAccountMustSpecifyDictionaryParentIfAlphaNumericPreferenceIsOn;
 
@@ -48,7 +47,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
         {
             get 
             {        
-                // Read after Evaluate; the value depends on which check failed last.
+                // Read after Evaluate; the value depends on which check failed.
                 return this._defaultFailureCode;
             }
         }
@@ -74,12 +73,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
                 return true;
 
             //if there's no parent account, they're using dictionaries so it's invalid
+            this._defaultFailureCode = ValidationCodes.ParentAccountMustSpecifyDictionaryParentIfAlphaNumericPreferenceIsOn;
             if ( newAccount.ParentAccountId.HasValue == false)
                 return false;
 
             var parentAccount = context.GetAccountById<IAccountValidationProjection>(newAccount.ParentAccountId);
 
-            // A parent id that no longer resolves to an account fails with the default code.
+            // A parent id that no longer resolves to an account fails with the same code.
             if ( parentAccount == null )
                 return false;
 

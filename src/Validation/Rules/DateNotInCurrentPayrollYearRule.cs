@@ -62,9 +62,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
             var currentDate = DateUtility.NowForServices();
             if (endOfFinancialYearDate.Month == currentDate.Month && endOfFinancialYearDate.Year == currentDate.Year)
             {
-                // Despite its name, endOfMonth is one year after the financial year end; for
-                // example an end of 30 June 2024 lets dates up to 30 June 2025 pass.
-                var endOfMonth = endOfFinancialYearDate.AddYears(1);
+                var endOfMonth = endOfFinancialYearDate.AddMonths(1);
 
                 // The end date is compared with its time of day, while dateToCheck is compared as
                 // a calendar day.

@@ -54,8 +54,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
         }
 
         /// <summary>
-        /// Allocations with no current earnings account are skipped; the accounts lookup is indexed
-        /// directly by the record id.
+        /// Allocations with no current earnings account, or one that is not in the file, are skipped;
+        /// an unset opening balance counts as zero.
         /// </summary>
         private static IEnumerable<int> GetNonZeroLines(IScopedDictionary context, IProfitSplit profitSplit)
         {
@@ -63,7 +63,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
             var accounts = context.GetAccounts();
             foreach (var allocation in profitSplit.ProfitSplitAllocations)
             {
-                if (allocation.CurrentEarningsAccountRecordId.HasValue && accounts[allocation.CurrentEarningsAccountRecordId.Value].OpeningBalance.Value != 0m)
+                if (allocation.CurrentEarningsAccountRecordId.HasValue && accounts.TryGetValue(allocation.CurrentEarningsAccountRecordId.Value, out var account) && account.OpeningBalance.GetValueOrDefault() != 0m)
                 {
                     lines.Add(allocation.LineNumber);
                 }

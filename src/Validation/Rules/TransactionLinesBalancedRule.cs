@@ -29,8 +29,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
             if (value is IGeneralAccountingEvent accountingEvent)
             {
                 // Credits count as negative and debits as positive. When a foreign currency is
-                // set, the foreign amounts are used. The local path reads Amount.Value directly,
-                // so a null amount throws instead of counting as zero.
+                // set, the foreign amounts are used. A missing amount counts as zero on both paths.
                 balance =
                     accountingEvent.Lines.Select(
                             line => new {line, isForeign = accountingEvent.ForeignCurrencyId.GetValueOrDefault(0) != 0})
@@ -38,7 +37,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
                         {
                             a.line, realAmount = a.isForeign
                                 ? (a.line.AmountForeign.GetValueOrDefault(decimal.Zero)) + (a.line.TaxTransaction?.EffectiveTaxAmountForeign ?? decimal.Zero)
-                                : (a.line.Amount.Value + (a.line.TaxTransaction?.EffectiveTaxAmount.Value ?? decimal.Zero))
+                                : ((a.line.Amount?.Value).GetValueOrDefault() + (a.line.TaxTransaction?.EffectiveTaxAmount.Value ?? decimal.Zero))
                         })
                         .Sum(a => a.line.IsCredit ? -a.realAmount : a.realAmount);
             }

@@ -27,7 +27,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
             if (generalAccountingEvent.Lines != null)
             {
                 // ReSharper disable once PossibleMultipleEnumeration
-                if (generalAccountingEvent.Lines.All(l => l.Amount.Value == decimal.Zero))
+                if (generalAccountingEvent.Lines.All(l => (l.Amount?.Value).GetValueOrDefault() == decimal.Zero))
                 {
                     // ReSharper disable once PossibleMultipleEnumeration
                     if (generalAccountingEvent.Lines.All(l => l.IsCredit) || generalAccountingEvent.Lines.All(l => l.IsCredit == false))
