@@ -293,6 +293,12 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal(new[] { 11, 2, 1, 50 }, registers.Select(a => a.AccountId));
             Assert.All(registers, a => Assert.Equal((2024, 3, 0m), (a.Year, a.Month, a.Amount13Period)));
             Assert.Equal(new decimal?[] { 2, 2, 2, null }, registers.Select(a => a.UnitCount));
+
+            var period13 = Tree(records);
+            new AccountFinancialService().UpdateAccountFinancialInfo(period13, period13.GetAccounts()[11], 40, null, null, false,
+                new DateTime(2024, 6, 30), true, true, null);
+            Assert.Equal(new[] { (11, 0m, 40m), (50, 0m, -40m) },
+                Ops(period13).OfType<AccountRegisterUpdateBusinessOperation>().Where(a => a.AccountId is 11 or 50).Select(a => (a.AccountId, a.Amount, a.Amount13Period)));
         }
 
         [Theory]

@@ -391,6 +391,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal(2m, paid.JournalLines[1].UnitCount);
             Assert.Equal(100, Ops(payments).OfType<AccountIdentifierSequenceChangedBusinessOperation>().Single().SequenceNumber.LastNumber);
 
+            var typed = Payment();
+            typed.EventId = "1005";
+            var unsequenced = Tree(Company().Where(a => (a as ISequenceNumberProjection)?.AccountId != Bank));
+            new CashPaymentService().InsertItem(unsequenced, typed);
+            Assert.Equal(("1005", 0), (typed.EventId, Ops(unsequenced).OfType<AccountIdentifierSequenceChangedBusinessOperation>().Count()));
+            Assert.Single(Saved<IJournalTransaction>(unsequenced));
+
             var receipt = Receipt();
             var receipts = Tree(Company());
             new CashReceiptService().InsertItem(receipts, receipt);
@@ -512,11 +519,12 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         {
             var records = Company();
             records.AddRange(new[] { 7, 8, 9, 10 }.Select(a => Account(a, AccountType.Equity, true)));
+            records.Add(Account(15, AccountType.OtherIncome, true));
             var split = Make<IProfitSplit>(a => { a.Id = 50; a.CompanyType = ProfitSplitCompanyType.IndexChart; a.FiscalYear = 2026; a.LastFiscalMonth = 6; });
             split.ProfitSplitAllocations.Add(Make<IProfitSplitAllocation>(a => { a.LineNumber = 0; a.CurrentEarningsAccountRecordId = 7; a.RetainedEarningsAccountRecordId = 9; a.AllocationValue = 60m; }));
             split.ProfitSplitAllocations.Add(Make<IProfitSplitAllocation>(a => { a.LineNumber = 1; a.CurrentEarningsAccountRecordId = 8; a.RetainedEarningsAccountRecordId = 10; a.AllocationValue = 40m; }));
             records.Add(split);
-            var activity = (IDictionary<int, IAccountRegisterSummaryProjection>)new[] { (Sales, 1000m), (Expenses, 300m) }
+            var activity = (IDictionary<int, IAccountRegisterSummaryProjection>)new[] { (Sales, 1000m), (Expenses, 300m), (15, 200m) }
                 .ToDictionary(a => a.Item1, a => Make<IAccountRegisterSummaryProjection>(b => b.Amount = a.Item2));
             var start = Tree(records);
             start.SetScopedValue(ScopedValues.AccountSummaryRegister, activity);
@@ -526,7 +534,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             var closing = Saved<ISAPIGeneralAccountingEvent>(start);
             Assert.Equal(new[] { ("End of Year Adjustment", "GJ000000", new DateTime(2026, 7, 1)), ("Profit/Loss Distribution", "GJ000000", new DateTime(2026, 7, 1)) },
                 closing.Select(a => (a.Memo, a.EventId, a.DateOccurred)));
-            Assert.Equal(new[] { (CurrentEarnings, 700m, false), (RetainedEarnings, 700m, true), (RetainedEarnings, 700m, false), (9, 420m, true), (10, 280m, true) },
+            Assert.Equal(new[] { (CurrentEarnings, 900m, false), (RetainedEarnings, 900m, true), (RetainedEarnings, 900m, false), (9, 540m, true), (10, 360m, true) },
                 closing.SelectMany(a => a.Lines).Select(a => (a.AccountId.Value, a.Amount.Value, a.IsCredit)));
             Assert.Equal(new[] { (Sales, -1000m), (Expenses, -300m) }, Ops(start).OfType<AccountBalanceUpdateBusinessOperation>().Where(a => a.AccountId == Sales || a.AccountId == Expenses).Select(a => (a.AccountId, a.Amount)));
             Assert.Equal((2027, 6), Ops(start).OfType<AccountingPropertiesUpdateStartOfFinancialYearBusinessOperation>().Select(a => (a.CurrentFiscalYear, a.LastFiscalMonth)).Single());

@@ -435,7 +435,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
 
             var ops = Ops(context).ToList();
             var journal = ops.OfType<SaveAggregateBusinessOperation<IJournalTransaction>>().Single().Instance;
-            Assert.Equal((SourceJournalType.PaySuperannuation, "SP000005"), (journal.JournalType, payment.EventId));
+            Assert.Equal((SourceJournalType.PaySuperannuation, "SP000005", "SP000005"), (journal.JournalType, payment.EventId, journal.EventIdentifier));
             Assert.Equal(new[] { (Bank, 256.80m, true), (200 + SuperGuarantee, 256.80m, false) }, journal.JournalLines.Select(l => (l.AccountId.Value, l.Amount.Value, l.IsCredit)));
             Assert.Equal(new[] { 0, 1 }, payment.Lines.Select(l => l.LineNumber));
             Assert.Equal(new[] { (31, !reversal), (32, !reversal) }, ops.OfType<EmployeePaymentEventLiabilityUpdateBusinessOperation>().Select(o => (o.EmployeePaymentEventLineId, o.IsLiabilityPaid)));

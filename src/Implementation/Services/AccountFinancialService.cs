@@ -72,9 +72,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                 // Currency id is passed as null, so no foreign-currency operation is queued for
                 // the retained earnings side even when amountForeign is given.
                 AddToAccountCurrentBalance(context, retainedEarningClosingAccount, amount, amountForeign, null, isCreditAmount, true);
-                // The retained earnings register always goes to the normal period column, even
-                // when the source posting was a 13th-period entry.
-                SetRegister(context, retainedEarningClosingAccount, eventDate, amount, isCreditAmount, false, unitCount: null);
+                // The retained earnings register goes to the same period column as the posting.
+                SetRegister(context, retainedEarningClosingAccount, eventDate, amount, isCreditAmount, is13Period, unitCount: null);
             }
         }
 

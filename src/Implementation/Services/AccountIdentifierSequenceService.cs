@@ -142,8 +142,13 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         public void SetSequenceValue(Tree<IBusinessOperation> context, int accountId, int value)
         {
             var record = FindAccountIdentifierSequence(context, accountId);
-            // Throws NullReferenceException if the account has no sequence in the context, because
-            // this method never creates one.
+            // An account with no sequence in the context has nothing to set, as in
+            // IncrementAndReturnFormattedValue.
+            if (record == null)
+            {
+                return;
+            }
+
             record.LastNumber = value;
             context.AddChild(IdentifierSequenceNumberMapping.MapAccountIdentifierSequenceToBusinessOperation(
                 record));

@@ -74,16 +74,16 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
         }
 
         /// <summary>
-        /// The base insert runs first, so the journal exists before the event id is filled in and
-        /// the liabilities are updated.
+        /// The event id is filled in before the base insert, so the journal carries it, and the
+        /// liabilities are updated after.
         /// </summary>
         protected override void OnInsertEvent(Tree<IBusinessOperation> context,
                                               IPaySuperannuationEvent accountingEvent)
         {
-            base.OnInsertEvent(context, accountingEvent);
-            // The id must be set before the batch payment operation is queued below, because that
-            // operation receives the event.
+            // The id must be set before the journal is built and before the batch payment
+            // operation is queued below, because both take it from the event.
             UpdateEventIdIfNull(context, accountingEvent);
+            base.OnInsertEvent(context, accountingEvent);
             // A normal payment marks the linked pay liabilities paid. A reversal unmarks them.
             UpdateEmployeePaymentEvent(context, accountingEvent, !accountingEvent.IsReversal);
 

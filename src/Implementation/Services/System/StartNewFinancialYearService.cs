@@ -251,8 +251,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SystemServices
         }
 
         /// <summary>
-        /// Income and revenue add to the profit, while cost of sales and expenses subtract from it.
-        /// Other account types are ignored. For example, income 1000 and expense 300 give 700.
+        /// Income, other income and revenue add to the profit, while cost of sales and expenses
+        /// subtract from it. Other account types are ignored. For example, income 1000, other
+        /// income 200 and expense 300 give 900.
         /// Header accounts are excluded so that amounts are not counted twice.
         /// </summary>
         private decimal GetCurrentYearActivityTotal(Tree<IBusinessOperation> context, DateTime conversionYear, DateTime startOfFinancialYear)
@@ -279,6 +280,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services.SystemServices
                 {
                     case AccountType.Revenue:
                     case AccountType.Income:
+                    case AccountType.OtherIncome:
                         total += partialOpeningBalance + partialAmount;
                         break;
                     case AccountType.CostOfSales:
