@@ -272,7 +272,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         // Tax tables: 53-character records (description 25, low end 7, high end 7, rate 6,
-        // amount 8) after a 167-character header that starts with the revision date.
+        // amount 8) after a 159-character header that starts with the revision date.
         private static string TaxLine(string description, decimal low, decimal high, decimal rate, decimal amount) =>
             description.PadRight(25) + Text(low, 7) + Text(high, 7) + Text(rate, 6) + Text(amount, 8);
 
@@ -285,7 +285,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             TaxLine("Tax Free Threshold", 359m, 438m, 0.19m, 68.3462m),
         };
 
-        private static string Plain(string revisionDate, params string[] lines) => revisionDate.PadRight(167) + string.Concat(lines);
+        private static string Plain(string revisionDate, params string[] lines) => revisionDate.PadRight(159) + string.Concat(lines);
 
         private static string Xml(string body) =>
             $"<TaxTables><Header><MinProductVersion>2024.1</MinProductVersion><Version>3</Version><RevisionDate>2024-07-01</RevisionDate></Header><Body>{body}</Body></TaxTables>";

@@ -261,6 +261,26 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal((tax, net), (Amount<IEmployeePaymentTemplateTaxLine>(ana), ana.CalculatedNetAmount()));
         }
 
+        // Without a tax line the default salary line (Ana), failing that the default hourly line (Ben), takes the rounding to $11.
+        [Fact]
+        public void GetEmployeePaymentTemplates_without_a_tax_line_rounds_net_pay_through_the_default_wages_line()
+        {
+            var records = Company();
+            ((dynamic)records.OfType<IPayrollSettingsProjection>().Single()).RoundNetPay = 1100;
+            foreach (var details in records.OfType<IEmployeePayrollDetailProjection>())
+            {
+                details.StandardPay.Remove(details.StandardPay.OfType<IEmployeePayrollDetailsTaxLine>().Single());
+            }
+
+            var context = Tree(records.ToArray());
+
+            new PayRunTemplateService().GetEmployeePaymentTemplates(context, PayRun(), new List<ITimesheetEntryCalculationProjection>());
+
+            var templates = Items<PayRunEmployeeTemplateOperation>(context).Select(o => o.EmployeePaymentTemplate).ToDictionary(t => t.EmployeeId);
+            Assert.Equal((999m, 979m), (Amount<IEmployeePaymentTemplateLine>(templates[Ana]), templates[Ana].CalculatedNetAmount()));
+            Assert.Equal(1133m, templates[Ben].CalculatedNetAmount());
+        }
+
         // A pay run from timesheets only: Ben's standard hours are booked to job 9, but only his 5 timesheet hours are paid, so only they go to the job.
         [Fact]
         public void GetEmployeePaymentTemplates_without_standard_pay_allocates_only_the_timesheet_amount_to_the_standard_job()
@@ -390,6 +410,25 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal(2, ops.OfType<SaveAggregateBusinessOperation<IContactLog>>().Count());
             Assert.Equal(EmployeePaymentFrequency.Weekly, Items<PayRunSaveFilterFlagForPaymentFrequencyBusinessOperation>(context).Single().PaymentFrequency);
             Assert.True(Items<PayRunSaveFilterFlagForMultipleEmployeesBusinessOperation>(context).Single().MultipleEmployees);
+        }
+
+        // A pay dated in an earlier payroll year (June 2026, before 2027) queues a zero accrual for each entitlement category it uses.
+        [Fact]
+        public void A_pay_dated_in_an_earlier_payroll_year_queues_an_accrual_for_its_entitlement_categories()
+        {
+            var scope = Scope(PostingCompany().ToArray());
+            var payRun = PayRun();
+            payRun.PaymentDate = new DateTime(2026, 6, 15);
+            var templates = new Tree<IBusinessOperation>(scope);
+            new PayRunTemplateService().GetEmployeePaymentTemplates(templates, payRun, new List<ITimesheetEntryCalculationProjection>());
+            var service = new EmployeePaymentEventService();
+            var pay = service.GetNewItem(templates, payRun, Items<PayRunEmployeeTemplateOperation>(templates).Single(o => o.EmployeePaymentTemplate.EmployeeId == Ben).EmployeePaymentTemplate);
+            var context = new Tree<IBusinessOperation>(scope);
+
+            service.InsertItem(context, pay);
+
+            Assert.Equal(new[] { (BenDetails, AnnualLeave, 2026, 0m) },
+                Ops(context).OfType<EmployeePayrollDetailsEntitlementAccrualUpdateBusinessOperation>().Select(o => (o.EmployeePayrollDetailsId, o.EntitlementPayrollCategoryId, o.PayrollYear, o.Amount)));
         }
 
         // Job 6: a super payment posts its journal and marks the liabilities it pays; only a payment (not a reversal) is sent to the super service.

@@ -309,6 +309,17 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
         }
 
         [Fact]
+        public void A_return_of_an_item_with_none_on_hand_opens_a_pool_at_its_last_cost()
+        {
+            var records = Company(0m, 0m, 0m);
+            ((dynamic)records.OfType<IInventoryItemProjection>().Single()).LastPurchasedPrice = 11m;
+
+            var returned = new InventoryTransactionService().CreateSellItemTransaction(Tree(records.ToArray()), Sale(), new ISAPIInventoryTransaction[0], September, Item, 0, Inventory, CostOfSales, -1m);
+
+            Assert.Equal(new[] { (InventoryPoolType.AverageCost, 1d, 11m) }, Transactions(returned));
+        }
+
+        [Fact]
         public void Selling_a_pool_in_fractions_that_add_up_to_it_closes_the_pool()
         {
             var tree = Tree(Company(1m, 5m, 1m).ToArray());

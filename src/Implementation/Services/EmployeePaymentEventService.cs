@@ -242,9 +242,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                     .Select(x => x.PayrollYear)
                     .FirstOrDefault();
 
-                // Every category the employee already accrues starts at zero. Categories used only
-                // in this event get no entry on this path.
-                var entitlementPayrollCategoriesAndBalanceAdjustments = existingEntitlementAccruals.Select(x => x.EntitlementPayrollCategoryId).Distinct()
+                // Every category this pay touches starts at zero, as in the current-year branch.
+                var entitlementPayrollCategoriesAndBalanceAdjustments = entitlementPayrollCategories
                     .ToDictionary(x => x, x => decimal.Zero);
 
                 // Carry-overs are copied only when the pay run predates all recorded years, so the

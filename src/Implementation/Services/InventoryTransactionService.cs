@@ -48,11 +48,11 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             locationId = locationId ?? GetDefaultLocation(context).Id;
 
             // A negative sale quantity returns stock. It goes back into a new known-cost pool at
-            // the on-hand average cost.
+            // the on-hand average cost while stock is held, else at the last or standard cost.
             if (quantity < 0)
             {
                 var transactions = new List<ISAPIInventoryTransaction>();
-                var averageCost = GetOnHandAverageCostForInventoriedItemId(context, itemId);
+                var averageCost = GetAverageOrLastKnownCostForItem(context, itemId);
                 ISAPIInventoryPool pool = new InventoryPoolService().CreateKnownCostPool(context, itemId, locationId.Value, -quantity, averageCost);
                 ISAPIInventoryTransaction tiTransaction = CreateInventoryTransaction(
                     context,

@@ -324,7 +324,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                 return;
             }
 
-            var templateWagesLine = templateWages.FirstOrDefault(l => l.AccountId == payrollSettings.DefaultSalaryWagesPayrollCategoryId);
+            var templateWagesLine = templateWages.FirstOrDefault(l => l.PayrollCategoryId == payrollSettings.DefaultSalaryWagesPayrollCategoryId);
 
             if (templateWagesLine != null)
             {
@@ -333,7 +333,7 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
                 return;
             }
 
-            var templateHourlyWagesLine = templateHourlyWages.FirstOrDefault(l => l.AccountId == payrollSettings.DefaultHourlyWagesPayrollCategoryId);
+            var templateHourlyWagesLine = templateHourlyWages.FirstOrDefault(l => l.HourlyWagesPayrollCategoryId == payrollSettings.DefaultHourlyWagesPayrollCategoryId);
             
             if (templateHourlyWagesLine == null)
                 return;

@@ -77,10 +77,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
 
         private static IEnumerable<TaxTableLineItem> GetTaxTableLines(string data)
         {
-            // Lines start after RevisionDateByteCount + HeaderByteCount = 8 + 159 = 167
-            // characters, which counts the date twice because HeaderByteCount already includes it.
-            // Data shorter than that throws.
-            string taxTableLinesData = data.Substring(RevisionDateByteCount + HeaderByteCount);
+            // Data shorter than the header throws.
+            string taxTableLinesData = data.Substring(HeaderByteCount);
 
             int thisLineIndex = 0;
             IList<TaxTableLineItem> taxTableLines = new List<TaxTableLineItem>();
