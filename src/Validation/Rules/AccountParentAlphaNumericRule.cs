@@ -72,8 +72,9 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Validation.Rules
             if (newAccount.Level == LEVEL_SYSTEM_ACCOUNT)
                 return true;
 
-            //if there's no parent account, they're using dictionaries so it's invalid
             this._defaultFailureCode = ValidationCodes.ParentAccountMustSpecifyDictionaryParentIfAlphaNumericPreferenceIsOn;
+
+            //if there's no parent account, they're using dictionaries so it's invalid
             if ( newAccount.ParentAccountId.HasValue == false)
                 return false;
 
