@@ -254,6 +254,14 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Tests
             Assert.Equal(account == Bank, lines.Contains(line));
         }
 
+        [Fact]
+        public void GetNewNormalizedJournalLine_posts_a_negative_amount_and_foreign_amount_as_positive_on_the_other_side()
+        {
+            var line = new JournalService().GetNewNormalizedJournalLine(GstPaid, -50m, false, null, string.Empty, -20m);
+
+            Assert.Equal((50m, true, 20m), (line.Amount.Value, line.IsCredit, line.AmountForeign));
+        }
+
         [Theory]
         [InlineData(typeof(IPostEventComponent), null, false, new object[] { GstPaid, true, Expenses, false })]
         [InlineData(typeof(IClaimableComponent), Bank, false, new object[] { GstPaid, false, Bank, true })]

@@ -127,9 +127,8 @@ namespace VALNEVIK.JalviBex.BusinessLayer.API.Services
         IJournalLine GetNewJournalLine(int accountId, decimal amount, bool isCredit, int? jobId, string description, decimal amountForeign = 0, decimal? unitCount = null);
 
         /// <summary>
-        /// Same parameters as GetNewJournalLine, but the line is normalized. The name suggests the
-        /// sign and direction are brought into a consistent form, for example a negative debit
-        /// becoming a positive credit, but the contract does not show this.
+        /// Same parameters as GetNewJournalLine, but the line is normalized: a negative debit
+        /// becomes a positive credit, and the foreign amount is made positive.
         /// </summary>
         IJournalLine GetNewNormalizedJournalLine(int accountId, decimal amount, bool isCredit, int? jobId, string description, decimal amountForeign = 0, decimal? unitCount = null);
 

@@ -231,11 +231,12 @@ namespace VALNEVIK.JalviBex.BusinessLayer.Implementation.Services
             decimal? unitCount = null)
          {
             // Normalises the sign. For example, amount -50 as a debit becomes a 50 credit, keeping
-            // Amount non-negative. amountForeign is passed through unchanged.
+            // Amount and amountForeign non-negative.
             decimal adjAmount = (amount < 0) ? -amount : amount;
             bool adjIsCredit = (amount < 0) ? !isCredit : isCredit;
+            decimal adjAmountForeign = (amountForeign < 0) ? -amountForeign : amountForeign;
 
-            return GetNewJournalLine(accountId, adjAmount, adjIsCredit, jobId, description, amountForeign, unitCount);
+            return GetNewJournalLine(accountId, adjAmount, adjIsCredit, jobId, description, adjAmountForeign, unitCount);
          }
 
          public IJournalLine GetNewJournalLine(
